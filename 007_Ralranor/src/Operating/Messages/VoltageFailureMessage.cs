@@ -1,0 +1,18 @@
+namespace Ralranor.Operating.Messages
+{
+	public class VoltageFailureMessage : AbstractOperationalMessage
+	{
+		public VoltageFailureMessage() : base(OperationalMessageType.VoltageFailure, OperationalMessageSeverity.High, OperationalMessageComponent.Application)
+		{
+		}
+
+		#region AbstractOperationalMessage Members
+		public override object[] GetSpecificData()
+		{
+			// Null means no extra fields, so the record ends after the severity.
+			return null;
+		}
+
+		#endregion
+	}
+}
