@@ -424,7 +424,7 @@ namespace ECoSCom
         /// <param name="id">ID der Message</param>
         /// <param name="command">Befehl</param>
         /// <param name="parameters">Parameter</param>
-        public void AddRequest(int id, string command, string[] parameters)
+        public void AddRequest(int id, string command, params string[] parameters)
         {
             AddRequest(id, command, parameters, TimeSpan.FromSeconds(0));
         }

@@ -4,7 +4,7 @@ using System.Text;
 using System.Runtime.Serialization;
 using System.Runtime.InteropServices;
 
-using Ralranor.Native.WinApi;
+using Win32FileAttributeData = Ralranor.Native.WinApi.Win32FileAttributeData;
 
 namespace Ralranor.Io
 {

@@ -658,6 +658,14 @@ namespace Ralranor.Native
 		}
 
 		/// <summary>
+		/// Flags of CreateFile that are not file attributes.
+		/// </summary>
+		public enum CreateFileAttributes : uint
+		{
+			FILE_FLAG_BACKUP_SEMANTICS			= FileAttributes.FILE_FLAG_BACKUP_SEMANTICS,
+		}
+
+		/// <summary>
 		/// Maps each System.IO flag to its native bit. Flags that have no match are dropped.
 		/// </summary>
 		public static FileAttributes FromFileAttributes(System.IO.FileAttributes attributes)

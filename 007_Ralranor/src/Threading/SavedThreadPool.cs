@@ -14,7 +14,7 @@ namespace Ralranor.Threading
 		/// <summary>
 		/// Never assigned here, so callers without a handler get the silent one below.
 		/// </summary>
-		private static Infrastructure.Action<Exception> _defaultExceptionHandler;
+		private static Infrastructure.A<Exception> _defaultExceptionHandler;
 
 		/// <summary>
 		/// Keeps the timer reachable from its own callback so it can dispose itself and is not
@@ -33,7 +33,7 @@ namespace Ralranor.Threading
 		/// </summary>
 		/// <param name="callback">Method to be called</param>
 		/// <param name="exceptionHandler">Handle exception occured in thread</param>
-		public static void QueueUserWorkItem(WaitCallback callback, Infrastructure.Action<Exception> exceptionHandler)
+		public static void QueueUserWorkItem(WaitCallback callback, Infrastructure.A<Exception> exceptionHandler)
 		{
 			QueueUserWorkItem(callback, null, exceptionHandler);
 		}
@@ -44,7 +44,7 @@ namespace Ralranor.Threading
 		/// <param name="callback">Method to be called</param>
 		/// <param name="state">Some object sent to the thread (the state parameter of WaitCallback)</param>
 		/// <param name="exceptionHandler">Handle exception occured in thread</param>
-		public static void QueueUserWorkItem(WaitCallback callback, object state, Infrastructure.Action<Exception> exceptionHandler)
+		public static void QueueUserWorkItem(WaitCallback callback, object state, Infrastructure.A<Exception> exceptionHandler)
 		{
 			Ensure.ArgumentNotNull(callback, "callback");
 
