@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Threading;
-using Ralranor.System;
 using Ralranor.Log;
 using ECoSObj;
 using ECoSCom;

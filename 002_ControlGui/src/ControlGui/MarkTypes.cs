@@ -7,6 +7,7 @@ namespace ControlGui {
         /// None is 0, so it is the default of an unset field.
         /// </summary>
         None,
-        Outer
+        Outer,
+        Inner
     }
 }

@@ -1495,7 +1495,7 @@ namespace ControlGui
 														doSuspend = true;
 													}
 												}
-												else if(threadSample.Status==ThreadSampleStatus.NotPlayed)
+												else if(threadSample.Status==ThreadSampleStatus.Waiting)
 												{
 													// Starting a queued sample replaces the stream's
 													// buffer, and PlayInStream starts it at -5000, so

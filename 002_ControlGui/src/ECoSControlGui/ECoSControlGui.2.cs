@@ -2,7 +2,7 @@ namespace ECoSControlGui
 {
     using ControlGuiConst;
     using ECoSControl;
-    using ECoSMisc;
+    using ECosMisc;
     using ECoSObj;
     using Microsoft.DirectX.DirectInput;
     using System;

@@ -14,11 +14,6 @@ using Microsoft.DirectX.DirectSound;
 using Microsoft.Win32;
 using Ralranor.Io;
 using Ralranor.Log;
-using Ralranor.Message;
-using Ralranor.Message.Les;
-using Ralranor.Message.Xslt;
-using Ralranor.Timer;
-using Ralranor.WindowsForms.Controls;
 
 using ECoSCom;
 using ECoSControl;

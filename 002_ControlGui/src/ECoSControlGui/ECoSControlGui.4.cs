@@ -216,9 +216,9 @@ namespace ECoSControlGui
 			{
 			// When an invoker is set, the update is marshalled onto the UI thread with Invoke;
 			// otherwise it runs directly on the calling thread.
-			if (OnButtonStateChangedInternalVoidInvoker != null)
+			if (OnButtonStateChangedInternal != null)
 				{
-				Invoke(OnButtonStateChangedInternalVoidInvoker, null);
+				Invoke(OnButtonStateChangedInternal, null);
 				}
 			else OnButtonStateChangedInternalVoid();
 			}

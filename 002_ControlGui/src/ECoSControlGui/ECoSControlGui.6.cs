@@ -18,8 +18,6 @@ using ECoSObj;
 using ECoSCom.TCP;
 
 using Ralranor;
-using Ralranor.Win.Forms.Controls;
-using Ralranor.Win.Forms;
 using Ralranor.Log;
 
 namespace ECoSControlGui

@@ -19,10 +19,10 @@ namespace ECoSControlGui
 		// Events
 		public event OnKeyboardInputEventInternal OnKeyboardInputEventInternalVoid
 		{
-			// Subscriptions are forwarded to k rather than to an implicit event field, so handlers
-			// added here are only reached through k.
-			add { k += value; }
-			remove { k -= value; }
+			// Subscriptions are forwarded to onKeyboardInputInternal rather than to an implicit event field, so handlers
+			// added here are only reached through that field.
+			add { onKeyboardInputInternal += value; }
+			remove { onKeyboardInputInternal -= value; }
 		}
 
 		#region Lokomotiven
@@ -58,7 +58,7 @@ namespace ECoSControlGui
 			{
 				// Failures while toggling are only logged. The user sees no message, unlike the
 				// dialog handlers below.
-				m_Logger.AddException(LogLevel.m_High, ex);
+				m_Logger.AddException(LogLevel.Error, ex);
 			}
 		}
 		#endregion
@@ -147,7 +147,7 @@ namespace ECoSControlGui
 			}
 			catch (Exception ex)
 			{
-				m_Logger.AddException(LogLevel.m_High, ex);
+				m_Logger.AddException(LogLevel.Error, ex);
 			}
 			finally
 			{
@@ -824,7 +824,7 @@ namespace ECoSControlGui
 			}
 			catch (Exception ex)
 			{
-				m_Logger.AddException(LogLevel.m_High, ex);
+				m_Logger.AddException(LogLevel.Error, ex);
 			}
 		}
 
@@ -849,7 +849,7 @@ namespace ECoSControlGui
 			}
 			catch (Exception ex)
 			{
-				m_Logger.AddException(LogLevel.m_High, ex);
+				m_Logger.AddException(LogLevel.Error, ex);
 			}
 		}
 
@@ -874,7 +874,7 @@ namespace ECoSControlGui
 			}
 			catch (Exception ex)
 			{
-				m_Logger.AddException(LogLevel.m_High, ex);
+				m_Logger.AddException(LogLevel.Error, ex);
 			}
 		}
 
@@ -899,7 +899,7 @@ namespace ECoSControlGui
 			}
 			catch (Exception ex)
 			{
-				m_Logger.AddException(LogLevel.m_High, ex);
+				m_Logger.AddException(LogLevel.Error, ex);
 			}
 		}
 
@@ -924,7 +924,7 @@ namespace ECoSControlGui
 			}
 			catch (Exception ex)
 			{
-				m_Logger.AddException(LogLevel.m_High, ex);
+				m_Logger.AddException(LogLevel.Error, ex);
 			}
 		}
 		#endregion
@@ -947,7 +947,7 @@ namespace ECoSControlGui
 			}
 			catch(Exception ex)
 			{
-				m_Logger.AddException(LogLevel.m_High, ex);
+				m_Logger.AddException(LogLevel.Error, ex);
 			}
 		}
 		#endregion
@@ -979,7 +979,7 @@ namespace ECoSControlGui
 			}
 			catch (Exception ex)
 			{
-				m_Logger.AddException(LogLevel.m_High, ex);
+				m_Logger.AddException(LogLevel.Error, ex);
 			}
 
 		}
@@ -1007,7 +1007,7 @@ namespace ECoSControlGui
 			}
 			catch (Exception ex)
 			{
-				m_Logger.AddException(LogLevel.m_High, ex);
+				m_Logger.AddException(LogLevel.Error, ex);
 			}
 		}
 
@@ -1034,7 +1034,7 @@ namespace ECoSControlGui
 			}
 			catch (Exception ex)
 			{
-				m_Logger.AddException(LogLevel.m_High, ex);
+				m_Logger.AddException(LogLevel.Error, ex);
 			}
 		}
 		
@@ -1061,7 +1061,7 @@ namespace ECoSControlGui
 			}
 			catch (Exception ex)
 			{
-				m_Logger.AddException(LogLevel.m_High, ex);
+				m_Logger.AddException(LogLevel.Error, ex);
 			}
 		}
 
@@ -1088,7 +1088,7 @@ namespace ECoSControlGui
 			}
 			catch (Exception ex)
 			{
-				m_Logger.AddException(LogLevel.m_High, ex);
+				m_Logger.AddException(LogLevel.Error, ex);
 			}
 		}
 		#endregion

@@ -31,8 +31,8 @@ namespace ECoSControlGui
 		/// </summary>
 		private void m_KeyboardInputForm_OnKeyboardInputEventInternal(KeyEventArgs args)
 		{
-			if(k != null)
-				this.Invoke(k, new object[] { args });
+			if(onKeyboardInputInternal != null)
+				this.Invoke(onKeyboardInputInternal, new object[] { args });
 		}
 
 		/// <summary>
@@ -81,20 +81,20 @@ namespace ECoSControlGui
 		{
 			add
 			{
-				l += value;
+				onJoystickChangedInternal += value;
 			}
 			remove
 			{
-				l -= value;
+				onJoystickChangedInternal -= value;
 			}
 		}
 
 		private void m_JoystickControl_OnJoystickStateChangedInternal(Microsoft.DirectX.DirectInput.JoystickState state)
 		{
 			// While the keyboard input form exists, joystick changes are not forwarded at all.
-			if(m_KeyboardInputForm == null && l != null)
+			if(m_KeyboardInputForm == null && onJoystickChangedInternal != null)
 			{
-				this.Invoke(l, new object[] { state });
+				this.Invoke(onJoystickChangedInternal, new object[] { state });
 			}
 		}
 

@@ -111,6 +111,11 @@ namespace ECoSControlGui
             return DateTime.Parse(IniReader.GetKey(SubKeyName, identifier, def.ToString()));
         }
 
+        public int GetValueInt(string identifier)
+        {
+            return GetValueInt(identifier, 0);
+        }
+
         public int GetValueInt(string identifier, int def)
         {
             int num;

@@ -5,10 +5,9 @@ using System.Text;
 using System.Windows.Forms;
 
 using Ralranor.Log;
-using Ralranor.Utils;
 
 using ECoSControl;
-using ECoSControlGuiConst;
+using ControlGuiConst;
 using ECoSObj;
 
 

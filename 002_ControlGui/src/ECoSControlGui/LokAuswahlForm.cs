@@ -254,7 +254,7 @@ namespace ECoSControlGui
 			}
 			catch (Exception anException)
 			{
-				m_Logger.AddException(Ralranor.Log.LogLevel.LOG_LEVEL_FATAL, anException);
+				m_Logger.AddException(Ralranor.Log.LogLevel.Error, anException);
 			}
 			finally
 			{

@@ -335,7 +335,7 @@ namespace ECoSControlGui
 			}
 			catch (Exception exc)
 			{
-				m_Logger.AddException(LogLevel.err, exc);
+				m_Logger.AddException(LogLevel.Error, exc);
 			}
 			finally
 			{

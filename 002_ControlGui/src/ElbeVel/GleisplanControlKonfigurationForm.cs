@@ -3,7 +3,7 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using ECoSControl;
-using ECoSMisc;
+using ECosMisc;
 using ECoSObj;
 using ECoSCom;
 

@@ -16,7 +16,7 @@ namespace ElbeVel
 		/// Erforderliche Designervariable.
 		/// </summary>
 		private System.ComponentModel.Container components = null;
-		private SelroLiaControl.CGControl m_SelroLiaControl;
+		private ECoSControl.CGControl m_SelroLiaControl;
 		private string m_Filename;
 		private System.Drawing.Color m_BackColor;
 		private System.Collections.ArrayList m_Objects;
@@ -35,7 +35,7 @@ namespace ElbeVel
 		private System.Windows.Forms.ToolBar m_Toolbar_Objekte;
 
 
-		private GleisplanControl CreateObject(int id, int type, System.Drawing.RotateFlipType rotateFlip, int x, int y, SelroLiaObj.SelroLiaSchaltartikel schaltartikel, bool schaltartikelInvers_01, bool schaltartikelInvers_23, SelroLiaObj.ECoSS88 s88, int s88Port, SelroLiaObj.SelroLiaSchalter schalter, string textLine, int textSize, Color textColor, Color textBackColor, string direktAdresse)
+		private GleisplanControl CreateObject(int id, int type, System.Drawing.RotateFlipType rotateFlip, int x, int y, ECoSObj.ECoSSchaltartikel schaltartikel, bool schaltartikelInvers_01, bool schaltartikelInvers_23, ECoSObj.ECoSS88 s88, int s88Port, ECoSObj.ECoSSchalter schalter, string textLine, int textSize, Color textColor, Color textBackColor, string direktAdresse)
 		{
 			if(id == -1)
 			{
@@ -108,12 +108,12 @@ namespace ElbeVel
 			// MaxItemsIntern becomes type 10000. Row 1 is placed below height[0]. That works
 			// because all row-0 items come first in this ascending loop, so height[0] is final
 			// before any row-1 item is made.
-			for(int i = 0; i < SelroLiaObj.SelroLiaSchaltartikel.MaxItems; i ++)
+			for(int i = 0; i < ECoSObj.ECoSSchaltartikel.MaxItems; i ++)
 			{
 				int type = i;
-				if(type >= SelroLiaObj.SelroLiaSchaltartikel.MaxItemsIntern)
+				if(type >= ECoSObj.ECoSSchaltartikel.MaxItemsIntern)
 				{
-					type += 10000 - SelroLiaObj.SelroLiaSchaltartikel.MaxItemsIntern;
+					type += 10000 - ECoSObj.ECoSSchaltartikel.MaxItemsIntern;
 					GleisplanControl con = CreateToolbarObject(backColor, i, type, width[1], height[0] + 5);
 					width[1] += con.Size.Width + 2;
 					if(con.Height > height[1])
@@ -167,13 +167,13 @@ namespace ElbeVel
 					// unpacks the same bits.
 					int schaltartikelInvers = (con.SchaltArtikelInvers_01?1:0) + (con.SchaltArtikelInvers_23?2:0);
 					in_Gleisbild.SetKey(string.Format("Object_{0}", idx), "Invers", schaltartikelInvers.ToString());
-					// Stored as an index into SelroLia_Direct_Adresses. It stays -1 when the
+					// Stored as an index into ECoS_Direct_Adresses. It stays -1 when the
 					// address is empty or not in that list.
 					int direktAdresseID = -1;
 					if(con.DirektAdresse != null && con.DirektAdresse != "")
 					{
 						int j = 0;
-						foreach(string da in SelroLiaCom.Const.SelroLia_Direct_Adresses)
+						foreach(string da in ECoSCom.Const.ECoS_Direct_Adresses)
 						{
 							if(da == con.DirektAdresse)
 							{
@@ -250,16 +250,16 @@ namespace ElbeVel
 					string direktAdresse = "";
 
 					// Objekt-Schaltartikel:
-					SelroLiaObj.SelroLiaSchaltartikel schaltartikel = null;
+					ECoSObj.ECoSSchaltartikel schaltartikel = null;
 
 					// Objekt-S88:
-					SelroLiaObj.ECoSS88 s88 = null;
+					ECoSObj.ECoSS88 s88 = null;
 
 					// Objekt-Schalter:
-					SelroLiaObj.SelroLiaSchalter schalter = null;
+					ECoSObj.ECoSSchalter schalter = null;
 
 					// Haben wir nur ein einfaches Objekt?
-					SelroLiaObj.GPObject gpObj = SelroLiaObj.SelroLiaSchaltartikel.GetObject(objType);
+					ECoSObj.GPObject gpObj = ECoSObj.ECoSSchaltartikel.GetObject(objType);
 					// Types that GetObject does not know are dropped without notice.
 					if(gpObj != null)
 					{
@@ -270,7 +270,7 @@ namespace ElbeVel
 							if(schalterS88ID != -1)
 							{
 								// An ID not found in the control unit lists leaves the link null.
-								foreach(SelroLiaObj.ECoSS88 tmpS88 in m_SelroLiaControl.ECoSS88List)
+								foreach(ECoSObj.ECoSS88 tmpS88 in m_SelroLiaControl.ECoSS88List)
 								{
 									if(tmpS88.ID == schalterS88ID)
 									{
@@ -281,7 +281,7 @@ namespace ElbeVel
 							}
 							if(schalterID != -1)
 							{
-								foreach(SelroLiaObj.SelroLiaSchalter tmpSchalter in m_SelroLiaControl.SelroLiaSchalterList)
+								foreach(ECoSObj.ECoSSchalter tmpSchalter in m_SelroLiaControl.ECoSSchalterList)
 								{
 									if(tmpSchalter.ID == schalterID)
 									{
@@ -295,7 +295,7 @@ namespace ElbeVel
 						{
 							if(schaltartikelID != -1)
 							{
-								foreach(SelroLiaObj.SelroLiaSchaltartikel tmpSchaltartikel in m_SelroLiaControl.SelroLiaSchaltartikelList)
+								foreach(ECoSObj.ECoSSchaltartikel tmpSchaltartikel in m_SelroLiaControl.ECoSSchaltartikelList)
 								{
 									if(tmpSchaltartikel.ID == schaltartikelID)
 									{
@@ -306,7 +306,7 @@ namespace ElbeVel
 							}
 							if(schalterID != -1)
 							{
-								foreach(SelroLiaObj.SelroLiaSchalter tmpSchalter in m_SelroLiaControl.SelroLiaSchalterList)
+								foreach(ECoSObj.ECoSSchalter tmpSchalter in m_SelroLiaControl.ECoSSchalterList)
 								{
 									if(tmpSchalter.ID == schalterID)
 									{
@@ -317,13 +317,13 @@ namespace ElbeVel
 							}
 							if(schalterDirektAdresseID != -1)
 							{
-								// The stored index must lie within SelroLia_Direct_Adresses, or
+								// The stored index must lie within ECoS_Direct_Adresses, or
 								// this throws.
-								direktAdresse = SelroLiaCom.Const.SelroLia_Direct_Adresses[schalterDirektAdresseID];
+								direktAdresse = ECoSCom.Const.ECoS_Direct_Adresses[schalterDirektAdresseID];
 							}
 							if(schalterS88ID != -1)
 							{
-								foreach(SelroLiaObj.ECoSS88 tmpS88 in m_SelroLiaControl.ECoSS88List)
+								foreach(ECoSObj.ECoSS88 tmpS88 in m_SelroLiaControl.ECoSS88List)
 								{
 									if(tmpS88.ID == schalterS88ID)
 									{
@@ -345,7 +345,7 @@ namespace ElbeVel
 
 		private System.Collections.ArrayList m_ActiveControls = new ArrayList();
 
-		public GleisplanEditorForm(Ralranor.Log.ILogger logger, Color backColor, string dataDirectoryGleisobjekteBilder, SelroLiaControl.CGControl selroliaControl, string filename)
+		public GleisplanEditorForm(Ralranor.Log.ILogger logger, Color backColor, string dataDirectoryGleisobjekteBilder, ECoSControl.CGControl selroliaControl, string filename)
 		{
 			m_Logger = logger;
 			m_DataDirectoryGleisobjekteBilder = dataDirectoryGleisobjekteBilder;
@@ -566,7 +566,7 @@ namespace ElbeVel
 		#region Object-Methoden
 		private void GleisplanEditorForm_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-			DialogResult dlgRes = MessageBox.Show(SelroLiaMisc.Localization.GetString("Änderungen speichern?"), SelroLiaMisc.Localization.GetString("Frage"), MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
+			DialogResult dlgRes = MessageBox.Show(ECosMisc.Localization.GetString("Änderungen speichern?"), ECosMisc.Localization.GetString("Frage"), MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
 			// Cancel keeps the form open. No closes without saving.
 			if(dlgRes == DialogResult.Cancel)
 			{
@@ -700,9 +700,9 @@ namespace ElbeVel
 				if(mi == sender)
 				{
 					int type = i;
-					if(type >= SelroLiaObj.SelroLiaSchaltartikel.MaxItemsIntern)
+					if(type >= ECoSObj.ECoSSchaltartikel.MaxItemsIntern)
 					{
-						type += 10000 - SelroLiaObj.SelroLiaSchaltartikel.MaxItemsIntern;
+						type += 10000 - ECoSObj.ECoSSchaltartikel.MaxItemsIntern;
 					}
 					Objects.Add(CreateObject(-1, type, System.Drawing.RotateFlipType.RotateNoneFlipNone, m_ObjectAddPosition.X, m_ObjectAddPosition.Y, null, false, false, null, 0, null, "", 8, Color.Black, Color.White, ""));
 					break;
@@ -731,16 +731,16 @@ namespace ElbeVel
 				// object for every index below MaxItems.
 				if(m_ObjectAdd_Menu.MenuItems.Count == 0)
 				{
-					for(int idx = 0; idx < SelroLiaObj.SelroLiaSchaltartikel.MaxItems; idx ++)
+					for(int idx = 0; idx < ECoSObj.ECoSSchaltartikel.MaxItems; idx ++)
 					{
 						int type = idx;
-						if(type >= SelroLiaObj.SelroLiaSchaltartikel.MaxItemsIntern)
+						if(type >= ECoSObj.ECoSSchaltartikel.MaxItemsIntern)
 						{
-							type += 10000 - SelroLiaObj.SelroLiaSchaltartikel.MaxItemsIntern;
+							type += 10000 - ECoSObj.ECoSSchaltartikel.MaxItemsIntern;
 						}
-						SelroLiaObj.GPObject gpObj = SelroLiaObj.SelroLiaSchaltartikel.GetObject(type);
+						ECoSObj.GPObject gpObj = ECoSObj.ECoSSchaltartikel.GetObject(type);
 						string str = gpObj.FilenameMask;
-						m_ObjectAdd_Menu.MenuItems.Add(SelroLiaMisc.Localization.GetString(str), new EventHandler(OnObjectAddClick));
+						m_ObjectAdd_Menu.MenuItems.Add(ECosMisc.Localization.GetString(str), new EventHandler(OnObjectAddClick));
 					}
 				}
 				m_ObjectAdd_Menu.Show(m_Panel, m_ObjectAddPosition);
