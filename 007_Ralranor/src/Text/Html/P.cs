@@ -55,7 +55,7 @@ namespace Ralranor.Text.Html
 		#region Overwritten Methods
 
 		/// <summary>
-		/// Only the opening tag is produced; InLay is not written by this method.
+		/// The opening tag, InLay and the closing tag, as TagBase.GetTag writes them.
 		/// </summary>
 		public override string ToHtml(IHtmlBuilderConfiguration configuration)
 		{
