@@ -1,0 +1,16 @@
+using System;
+using System.Collections;
+
+namespace Ralranor.Kassenbuch
+{
+	/// <summary>
+	/// Liste von Kassenbuchsätzen
+	/// </summary>
+	public class KassenbuchObjectCollection : CollectionBase
+	{
+		public void Add(KassenbuchObject kassenbuchObject)
+		{
+			InnerList.Add(kassenbuchObject);
+		}
+	}
+}

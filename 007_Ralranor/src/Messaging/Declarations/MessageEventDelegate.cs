@@ -1,0 +1,4 @@
+namespace Ralranor.Messaging.Declarations
+{
+  public delegate void MessageEventDelegate(object sender, MessageEventArg e);
+}

@@ -1,0 +1,4 @@
+namespace Ralranor.Messaging.Declarations
+{
+  public delegate void MessageReceivedDelegate(object sender, IMessage message);
+}
