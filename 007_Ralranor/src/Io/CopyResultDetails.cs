@@ -1,0 +1,12 @@
+namespace Ralranor.Io
+{
+	/// <summary>
+	/// Ergebnis eines Kopiervorgangs.
+	/// </summary>
+	public enum CopyResultDetails
+	{
+		Ok,
+		SourceNotReadable,
+		DestinationNotWritable
+	}
+}
