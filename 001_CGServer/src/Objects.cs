@@ -214,4 +214,29 @@ namespace CGServer
             set { m_Symbol = value; }
         }
     }
+    /// <summary>
+    /// S88 feedback module; Ports is the number of contacts, the state is not kept here.
+    /// </summary>
+    public class S88
+    {
+        private string m_Description;
+        private int m_ID;
+        private int m_Ports;
+
+        public string Description
+        {
+            get { return m_Description; }
+            set { m_Description = value; }
+        }
+        public int ID
+        {
+            get { return m_ID; }
+            set { m_ID = value; }
+        }
+        public int Ports
+        {
+            get { return m_Ports; }
+            set { m_Ports = value; }
+        }
+    }
 }

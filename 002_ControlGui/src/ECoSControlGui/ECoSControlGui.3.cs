@@ -296,7 +296,7 @@ namespace ECoSControlGui
                             IR.SetKey(string.Format("Lok_{0}", LI), "Address", Lok.Address.ToString());
                             IR.SetKey(string.Format("Lok_{0}", LI), "Description", Lok.Description);
                             // Boolean values are stored as "1" or "0".
-                            IR.SetKey(string.Format("Lok_{0}", LI), "Backards", Lok.DirectionBackwards ? "1" : "0");
+                            IR.SetKey(string.Format("Lok_{0}", LI), "Backwards", Lok.DirectionBackwards ? "1" : "0");
                             IR.SetKey(string.Format("Lok_{0}", LI), "ID", Lok.ID.ToString());
                             IR.SetKey(string.Format("Lok_{0}", LI), "Protocol", Lok.Protocol);
                             IR.SetKey(string.Format("Lok_{0}", LI), "Speed", Lok.Speed.ToString());
