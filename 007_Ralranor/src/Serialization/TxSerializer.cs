@@ -212,7 +212,7 @@ namespace Ralranor.Serialization
         #endregion
         #region Deserialisierung
 
-        public T Deserialize<T>(XmlNode node, TxSerializationSettings settings)
+        public T Deserialize<T>(XmlNode node, TxSerializationSettings settings = null)
         {
             Ensure.ArgumentNotNull(node, "node");
 

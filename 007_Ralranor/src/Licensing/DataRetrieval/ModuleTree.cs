@@ -39,7 +39,7 @@ namespace Ralranor.Licensing.DataRetrieval
     /// <summary>
     /// Common shape of module, sub-module and feature descriptions.
     /// </summary>
-    interface IDescription
+    public interface IDescription
     {
         string Name { get; }
         string Description { get; }

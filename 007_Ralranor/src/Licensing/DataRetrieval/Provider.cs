@@ -7,9 +7,9 @@ namespace Ralranor.Licensing.DataRetrieval
 	using System.Collections.Generic;
 	using System.Collections.ObjectModel;
 	using System.Reflection;
-	using DataContracts;
 	using Infrastructure;
 	using Licensing.Attributes;
+	using Module = Ralranor.Licensing.Module;
 
 	#endregion
 

@@ -2,7 +2,6 @@ namespace Ralranor.Licensing.DataRetrieval
 {
     #region
 
-    using DataContracts;
     using Serialization.Attributes;
 
     #endregion

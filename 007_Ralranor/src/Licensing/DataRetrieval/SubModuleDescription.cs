@@ -3,8 +3,6 @@ namespace Ralranor.Licensing.DataRetrieval
     #region
 
     using System;
-    using Contracts;
-    using DataContracts;
     using Licensing.Attributes;
     using Serialization.Attributes;
 
