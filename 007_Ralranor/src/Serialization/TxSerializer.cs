@@ -795,13 +795,13 @@ namespace Ralranor.Serialization
                         continue;
                     }
                     var nodeAvailable = true;
-                    if (elementSpec.Storage == TxElementStorage.NodeText)
+                    if (elementSpec.Storage == TxElementStorage.ChildNode)
                     {
                         if (xmlReader.NodeType == XmlNodeType.Attribute)
                         {
                             xmlReader.MoveToContent();
                         }
-                        // The first NodeText child steps from the wrapper start tag into its
+                        // The first child node steps from the wrapper start tag into its
                         // content. groupDescending is then set so that later children do not step
                         // in again.
                         if (!groupDescending)
@@ -1225,7 +1225,7 @@ namespace Ralranor.Serialization
                 xmlReader.Read();
                 return null;
             }
-            if (elementSpec.Storage == TxElementStorage.NodeText)
+            if (elementSpec.Storage == TxElementStorage.ChildNode)
             {
                 // Only an xsi:nil="true" marker counts as nil. Any other nil value is read as
                 // normal content.
