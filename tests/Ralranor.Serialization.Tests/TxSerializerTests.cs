@@ -45,6 +45,9 @@ namespace Ralranor.Serialization.Tests
 
         [TxElement(8, "Antrieb", TxElementType.String, MinVersion = TestVersion.V2)]
         public Antrieb Antrieb { get; set; }
+
+        [TxElement(9, "Wagen", TxElementType.FlatList, ItemType = TxElementType.String, MinVersion = TestVersion.V2)]
+        public string[] Wagen { get; set; }
     }
 
     [TxType("Tempo", Namespace = "urn:lok")]
@@ -75,7 +78,8 @@ namespace Ralranor.Serialization.Tests
                            Kennung = new byte[] {0xAB, 0x01, 0xFF},
                            Funktionen = new short[] {-5, 0, 17},
                            Tempo = new Tempo {Einheit = "km/h", Wert = 120.5},
-                           Antrieb = Antrieb.Diesel
+                           Antrieb = Antrieb.Diesel,
+                           Wagen = new[] {"A", "B"}
                        };
         }
 
@@ -97,7 +101,7 @@ namespace Ralranor.Serialization.Tests
             Assert.Equal("120.5", tempo.InnerText);
 
             var doc2 = CreateSerializer(TestVersion.V2).Serialize(CreateLok(), null);
-            Assert.Equal(new[] {"Baujahr", "Name", "Kennung", "Funktionen", "Tempo", "Antrieb"}, ChildNames(doc2));
+            Assert.Equal(new[] {"Baujahr", "Name", "Kennung", "Funktionen", "Tempo", "Antrieb", "Wagen", "Wagen"}, ChildNames(doc2));
             Assert.Equal("Diesel", doc2.SelectSingleNode("/l:Lok/l:Antrieb", ns).InnerText);
 
             var back1 = v1.Deserialize<Lok>(doc1);
@@ -114,6 +118,8 @@ namespace Ralranor.Serialization.Tests
             }
             Assert.Equal(Antrieb.Dampf, back1.Antrieb);
             Assert.Equal(Antrieb.Diesel, back2.Antrieb);
+            Assert.Null(back1.Wagen);
+            Assert.Equal(new[] {"A", "B"}, back2.Wagen);
         }
 
         [Fact]
