@@ -565,7 +565,7 @@ namespace Ralranor.Kassenbuch
 				kassenbuchObject.Bemerkung = (kassenbuchObject.Bemerkung != null ? kassenbuchObject.Bemerkung : "");
 				if(kassenbuchObject.Bemerkung.StartsWith("TEMP"))
 				{
-					kassenbuchObject.Bemerkung = kassenbuchObject.Bemerkung.Substring(3, kassenbuchObject.Bemerkung.Length - 4);
+					kassenbuchObject.Bemerkung = kassenbuchObject.Bemerkung.Substring(4, kassenbuchObject.Bemerkung.Length - 4);
 				}
 
 				result = result && KassenbuchWriter.Write(kassenbuchObject);
