@@ -1,0 +1,43 @@
+namespace Ralranor.Security.Tests
+{
+    /// <summary>
+    /// A 1024 bit RSA test key made for these tests only (openssl genpkey), with a self-signed certificate.
+    /// </summary>
+    internal static class TestKey
+    {
+        public const string ModulusHex =
+            "C8C4F69D64F7599AEFD21ED81AA67F3519818C2CC7E2B73A41F48F3E15C8EAFB1948E7B83CE510D96AAE944FA44D6E7AA186B93A6F4DB310FD9632815AC6649D"
+            + "546EB7539E58E40E20EB89E125067BC45AB7022CA4B2A2B3C7A0758C301E0C6173B4B0681C55B5463EC4E74BCE6904D81B5823A945586CAE8112CF839BEA1B35";
+
+        public const string PrivateExponentHex =
+            "2835FAC6CF60131C4B08249157D51D093F9088C8B7481B3699DB278D61C399FCACB5C3634D1EFBDEEFD50373680EF21FB1965026F9FFEFEB693ED9E2BA919DB8"
+            + "E1DCA90FC6A1EBEEC1884E3B47C5C8A64D044A31AE2EE8D66590E57E074D539AD9603CF289EDAF34D310AD342D6E55F873A4722452E3D67DFB9B05359EE8CE09";
+
+        public const string Pkcs8Base64 =
+            "MIICdwIBADANBgkqhkiG9w0BAQEFAASCAmEwggJdAgEAAoGBAMjE9p1k91ma79Ie2BqmfzUZgYwsx+K3OkH0jz4VyOr7GUjnuDzl"
+            + "ENlqrpRPpE1ueqGGuTpvTbMQ/ZYygVrGZJ1UbrdTnljkDiDrieElBnvEWrcCLKSyorPHoHWMMB4MYXO0sGgcVbVGPsTnS85pBNgb"
+            + "WCOpRVhsroESz4Ob6hs1AgMBAAECgYAoNfrGz2ATHEsIJJFX1R0JP5CIyLdIGzaZ2yeNYcOZ/Ky1w2NNHvve79UDc2gO8h+xllAm"
+            + "+f/v62k+2eK6kZ244dypD8ah6+7BiE47R8XIpk0ESjGuLujWZZDlfgdNU5rZYDzyie2vNNMQrTQtblX4c6RyJFLj1n37mwU1nujO"
+            + "CQJBAPo5QkVdCZYqSkoy/ABFJMFN8pS+010LXgZVbxa0h0ldi1V8yP9Khd5fK22Eq8M0D+8PhlmwUNX+DAhyS+O259sCQQDNZ3IV"
+            + "Kk1D0CaIsSAVF8UqLhE/KvP/6bD7xxWdSv/T5tQlMU4Uazx2iNvSEnHSLXwyHfwK8xI/3TwcQJMIE74vAkEA0WO8+0KB1TGKfVDw"
+            + "5GD4AvLxflu5j/EFO5OepIdpdpFbGayUnl2EbLODKeCNw4n7k3eQW9lZq9ktxJuwudvDZQJAPzqOxbEl47AZjI5pv9R3XwqbSISi"
+            + "Y66+SmL4ZlkF82bk+yX4URTJoftzH3GKFBboWk0cnwpAHeSuckv2dtANBQJBAL2RY7YYO4ZhONNnXcC8OIfeVFOWP8cutsdL8aJa"
+            + "GCEU+RQm8PXf+uyccZJyPn400Nb+pmmYEBN7LUaqVR2mA40=";
+
+        public const string CertificatePem =
+            "-----BEGIN CERTIFICATE-----\n"
+            + "MIICDjCCAXegAwIBAgIUCiD9/ihUURS565IzKBvlpN7+lnMwDQYJKoZIhvcNAQEL\n"
+            + "BQAwGDEWMBQGA1UEAwwNUmFscmFub3IgVGVzdDAgFw0yNjEyMTQxNTA5NTVaGA8y\n"
+            + "MTI2MTEyMDE1MDk1NVowGDEWMBQGA1UEAwwNUmFscmFub3IgVGVzdDCBnzANBgkq\n"
+            + "hkiG9w0BAQEFAAOBjQAwgYkCgYEAyMT2nWT3WZrv0h7YGqZ/NRmBjCzH4rc6QfSP\n"
+            + "PhXI6vsZSOe4POUQ2WqulE+kTW56oYa5Om9NsxD9ljKBWsZknVRut1OeWOQOIOuJ\n"
+            + "4SUGe8RatwIspLKis8egdYwwHgxhc7SwaBxVtUY+xOdLzmkE2BtYI6lFWGyugRLP\n"
+            + "g5vqGzUCAwEAAaNTMFEwHQYDVR0OBBYEFEFCqAI7l1TUQVPn4viLypo2iTHrMB8G\n"
+            + "A1UdIwQYMBaAFEFCqAI7l1TUQVPn4viLypo2iTHrMA8GA1UdEwEB/wQFMAMBAf8w\n"
+            + "DQYJKoZIhvcNAQELBQADgYEARANvepdlQkq1BOvI+DZLZaORf2HEfSpdBRnTu9/y\n"
+            + "04trO3OH18pWcsb4Ulj8/QBhA9KoIvgPFKqH3wwa/Go1Pilcmm+CEuHgYXSbGNu1\n"
+            + "H6x5MSEePcNxOQy840Z+uqZ5lmMFde4tYNkuDawVb4YTbQvGZ9LB7WHcxc+LFEem\n"
+            + "7Ag=\n"
+            + "-----END CERTIFICATE-----\n";
+    }
+}
