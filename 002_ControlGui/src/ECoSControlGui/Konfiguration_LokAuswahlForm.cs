@@ -3,7 +3,6 @@ using System.Collections;
 using System.ComponentModel;
 using System.Windows.Forms;
 using Ralranor.Log;
-using Ralranor.Xml;
 
 using ECoSControl;
 using ECoSObj;
