@@ -270,11 +270,12 @@ static int is_event_memory(void *handle)
 	return 0;
 }
 
-EXPORT void *CreateEvent(void *securityAttributes, BOOL manualReset, BOOL initialState, const char *name)
+/* The first parameter stands where Windows takes the security attributes; the C# side passes 0. */
+EXPORT void *CreateEvent(int reserved, BOOL manualReset, BOOL initialState, const char *name)
 {
 	Event *e;
 
-	(void)securityAttributes;
+	(void)reserved;
 	pthread_once(&g_eventOnce, init_events);
 	pthread_mutex_lock(&g_eventLock);
 	if (name != NULL)
