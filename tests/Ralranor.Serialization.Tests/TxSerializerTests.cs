@@ -34,6 +34,7 @@ namespace Ralranor.Serialization.Tests
         [TxElement(3, "Baujahr", TxElementType.Date)]
         public DateTime Baujahr { get; set; }
 
+        [TxIgnore(typeof(OmitTxBaseIgnoreRule))]
         [TxElement(5, "Kennung", TxElementType.OctettString, MinLength = 2, MaxLength = 4)]
         public byte[] Kennung { get; set; }
 
@@ -132,6 +133,14 @@ namespace Ralranor.Serialization.Tests
             var ex = Assert.Throws<TxSerializationException>(
                 () => serializer.Deserialize<Lok>(new MemoryStream(Encoding.UTF8.GetBytes(xml)), null));
             Assert.Contains("Baujahr", ex.Message);
+        }
+
+        [Fact]
+        public void IgnoreRuleLeavesElementOut()
+        {
+            var doc = CreateSerializer(TestVersion.V1).Serialize(CreateLok(), new TxSerializationSettings {OmitTxBase = true});
+
+            Assert.Equal(new[] {"Name", "Baujahr", "Funktionen", "Tempo"}, ChildNames(doc));
         }
 
         private static string[] ChildNames(XmlDocument doc)
