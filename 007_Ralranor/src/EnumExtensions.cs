@@ -4,7 +4,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using System.Reflection;
 using JetBrains.Annotations;
-using OpenNETCF;
+using System.Linq;
 using Ralranor.Infrastructure;
 
 
@@ -41,7 +41,7 @@ namespace Ralranor
       // DescriptionAttribute is compared, and the first matching member wins.
       Ensure.ArgumentNotNull(description, "description");
 
-      Enum[] values = EnumEx.GetValues(typeof (T));
+      Enum[] values = Enum.GetValues(typeof (T)).Cast<Enum>().ToArray();
       foreach(Enum @enum in values)
       {
         FieldInfo info = typeof (T).GetField(@enum.ToString());
@@ -62,7 +62,7 @@ namespace Ralranor
     {
       Ensure.ArgumentNotNull(description, "description");
 
-      Enum[] values = EnumEx.GetValues(typeof(T));
+      Enum[] values = Enum.GetValues(typeof(T)).Cast<Enum>().ToArray();
       foreach (Enum value in values)
       {
         FieldInfo info = typeof(T).GetField(value.ToString());
@@ -99,7 +99,7 @@ namespace Ralranor
     /// <typeparam name="T">The generic type.</typeparam>
     /// <param name="enum">The enumeration value.</param>
     /// <returns>IEnumerator</returns>
-    public static IEnumerable<T> GetFlags<T>(T @enum) where T: IConvertible
+    public static IEnumerable<T> GetFlags<T>(this T @enum) where T: IConvertible
     {
       // GetFlags runs lazily because it is an iterator, so a missing FlagsAttribute only throws
       // once enumeration begins.
@@ -110,7 +110,7 @@ namespace Ralranor
         throw new InvalidOperationException("Die Enumeration ist nicht mit dem Flags Attribut definiert!");
       }
 
-      Enum[] values = EnumEx.GetValues(@enum.GetType());
+      Enum[] values = Enum.GetValues(@enum.GetType()).Cast<Enum>().ToArray();
       for (int i = 0; i < values.Length; i++)
       {
         Enum value = values[i];
@@ -120,7 +120,7 @@ namespace Ralranor
         // matches, so it is included too.
         if ((longValue & flagValue) == longValue)
         {
-          yield return (T) (object) EnumEx.ToObject(@enum.GetType(), value);
+          yield return (T) (object) Enum.ToObject(@enum.GetType(), value);
         }
       }
     }

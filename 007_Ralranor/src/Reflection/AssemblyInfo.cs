@@ -1,7 +1,7 @@
 using System;
 using System.Reflection;
 
-using OpenNETCF.Diagnostics;
+using System.Diagnostics;
 
 namespace Ralranor.Reflection
 {

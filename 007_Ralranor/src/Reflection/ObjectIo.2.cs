@@ -38,7 +38,9 @@ namespace Ralranor.Reflection
 		{
 			Yes,
 			No,
-			Forbidden
+			Forbidden,
+			/// <summary>Name, unter dem ObjectIo den Wert Yes liest.</summary>
+			Default = Yes
 		}
 
 		#endregion Internal enumeration EncryptObject
