@@ -10,10 +10,7 @@ using System.Collections;
 using Ralranor.Security.Cryptography;
 using Ralranor.Io;
 using Ralranor.Reflection;
-using Ralranor.Diagnostics;
 using Ralranor.Resources;
-using Ralranor.Drawing;
-using Ralranor.CommandLine;
 
 namespace Ralranor 
 {

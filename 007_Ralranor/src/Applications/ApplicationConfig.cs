@@ -7,6 +7,7 @@ using Nini.Ini;
 using Ralranor.Infrastructure;
 using Ralranor.Io;
 using CultureInfo=System.Globalization.CultureInfo;
+using IniSection=Nini.Ini.IniSection;
 
 namespace Ralranor.Applications
 {

@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Runtime.InteropServices;
 using Ralranor.Io;
 using Ralranor.Localization;
-using Ralranor.Runtime.InteropServices;
 
 namespace Ralranor.Scheduler
 {

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Text;
-using Isa.Core.IsaAssemblies.Exceptions;
 using Ralranor.Infrastructure;
 using CultureInfo = System.Globalization.CultureInfo;
 

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 //
 using Ralranor.Io;
-using Ralranor.System;
 
 namespace Ralranor.Data.Reader
 {

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 //
-using Ralranor.System;
 using Ralranor.Io;
 using Ralranor.Log;
 

@@ -1,0 +1,7 @@
+namespace Ralranor.Scheduler
+{
+    public enum RuntimeTypes
+    {
+        Syncron
+    }
+}

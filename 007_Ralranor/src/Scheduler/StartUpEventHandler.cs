@@ -1,0 +1,7 @@
+namespace Ralranor.Scheduler
+{
+    /// <summary>
+    /// Wird beim Start eines Jobs aufgerufen; args.Cancel verhindert den Lauf.
+    /// </summary>
+    public delegate void StartUpEventHandler(object sender, JobEventArgs args);
+}
