@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
+using System.Linq;
 using System.Reflection;
 using JetBrains.Annotations;
-using System.Linq;
 using Ralranor.Infrastructure;
 
 
