@@ -2,19 +2,19 @@ using System.Collections;
 
 namespace Ralranor.DataInterchange
 {
-    /// <summary>
-    /// Liste von Meldungen in der Reihenfolge des Einfügens.
-    /// </summary>
-    public class MessageObjectCollection : CollectionBase
+  /// <summary>
+  /// List of message objects.
+  /// </summary>
+  public class MessageObjectCollection : CollectionBase
+  {
+    public void Add(MessageObject messageObject)
     {
-        public MessageObject this[int index]
-        {
-            get { return (MessageObject)InnerList[index]; }
-        }
-
-        public int Add(MessageObject messageObject)
-        {
-            return InnerList.Add(messageObject);
-        }
+      InnerList.Add(messageObject);
     }
+
+    public MessageObject this[int index]
+    {
+      get { return (MessageObject)InnerList[index]; }
+    }
+  }
 }
