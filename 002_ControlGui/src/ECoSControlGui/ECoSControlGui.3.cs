@@ -14,11 +14,6 @@ using Microsoft.DirectX.DirectSound;
 using Microsoft.Win32;
 using Ralranor.Io;
 using Ralranor.Log;
-using Ralranor.Message;
-using Ralranor.Message.Les;
-using Ralranor.Message.Xslt;
-using Ralranor.Timer;
-using Ralranor.WindowsForms.Controls;
 
 using ECoSCom;
 using ECoSControl;
@@ -296,7 +291,7 @@ namespace ECoSControlGui
                             IR.SetKey(string.Format("Lok_{0}", LI), "Address", Lok.Address.ToString());
                             IR.SetKey(string.Format("Lok_{0}", LI), "Description", Lok.Description);
                             // Boolean values are stored as "1" or "0".
-                            IR.SetKey(string.Format("Lok_{0}", LI), "Backards", Lok.DirectionBackwards ? "1" : "0");
+                            IR.SetKey(string.Format("Lok_{0}", LI), "Backwards", Lok.DirectionBackwards ? "1" : "0");
                             IR.SetKey(string.Format("Lok_{0}", LI), "ID", Lok.ID.ToString());
                             IR.SetKey(string.Format("Lok_{0}", LI), "Protocol", Lok.Protocol);
                             IR.SetKey(string.Format("Lok_{0}", LI), "Speed", Lok.Speed.ToString());
