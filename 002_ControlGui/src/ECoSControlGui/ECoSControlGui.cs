@@ -242,7 +242,9 @@ OnStatusBarInfoInternal -= new OnStatusBarInfoEventInternal( ECoSControlGui_OnSt
 		private Image.GetThumbnailImageAbort onThumbnailCallback;
 		/// <summary>
 		/// These delegates are kept as fields, so each one is created once and the same instance
-		/// can be passed again each time it is used.
+		/// can be passed again each time it is used. onKeyboardInputInternal and
+		/// onJoystickChangedInternal hold the handlers of the events OnKeyboardInputEventInternalVoid
+		/// and OnJoystickChangedEventInternalVoid.
 		/// </summary>
 		private OnStatusChangedInternalEvent onStatusChangedInternal;
 		private OnIdleChangedInternalEvent onIdleChangedInternal;
