@@ -214,8 +214,9 @@ namespace ECoSControlGui
 
 		private void SetButtonStats()
 			{
-			// When an invoker is set, the update is marshalled onto the UI thread with Invoke;
-			// otherwise it runs directly on the calling thread.
+			// While OnButtonStateChangedInternal holds its handler (from ECOS_Init until ECOS_Deinit),
+			// the update is marshalled onto the UI thread with Invoke; otherwise it runs directly on
+			// the calling thread.
 			if (OnButtonStateChangedInternal != null)
 				{
 				Invoke(OnButtonStateChangedInternal, null);
