@@ -161,6 +161,26 @@ namespace ControlGui.Tests
 		}
 
 		[Fact]
+		public void DeInit_StopsLoksAndReleasesThemBeforeTheConnectionCloses()
+		{
+			using (LocalServer server = new LocalServer(StationFixture.Ini))
+			{
+				CGControl control = new CGControl(Path.GetTempPath(), new LogNull(), "127.0.0.1", server.Port, true, false);
+				string errorText;
+				Assert.True(control.Init(out errorText, false, 0, 0, 0, 200), errorText);
+				Assert.True(LocalServer.WaitFor(() => control.ECoSLokList != null && control.ECoSLokList[0].Description != null));
+				ECoSLok lok = control.ECoSLokList[0];
+				lok.Speed = 30;
+				Assert.True(LocalServer.WaitFor(() => lok.Speed == 30 && lok.HasControl));
+
+				control.DeInit(false);
+
+				Assert.False(control.CGCom.Started);
+				Assert.True(LocalServer.WaitFor(() => server.HasReceived("release(1000,control)") && server.HasReceived("set(1000,speed[0])")));
+			}
+		}
+
+		[Fact]
 		public void Init_StationWithoutObjects_GivesEmptyListsNotNull()
 		{
 			// The window waits until all three lists are set, so an empty answer must give an

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -41,6 +42,14 @@ namespace ControlGui.Tests
 
 		public int Port { get; private set; }
 
+		/// <summary>Everything the client sent, as received.</summary>
+		public readonly ConcurrentQueue<string> Received = new ConcurrentQueue<string>();
+
+		public bool HasReceived(string request)
+		{
+			return string.Concat(Received).Contains(request);
+		}
+
 		/// <summary>CGServer's station status: false after set(1,stop).</summary>
 		public bool Online
 		{
@@ -61,6 +70,7 @@ namespace ControlGui.Tests
 					int received = socket.Receive(buffer, buffer.Length, SocketFlags.None);
 					if (received == 0)
 						break;
+					Received.Enqueue(System.Text.Encoding.UTF8.GetString(buffer, 0, received));
 					Call("ParsingRequest", buffer, received);
 				}
 			}
