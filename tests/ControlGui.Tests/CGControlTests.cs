@@ -161,7 +161,7 @@ namespace ControlGui.Tests
 		}
 
 		[Fact]
-		public void DeInit_StopsLoksAndReleasesThemBeforeTheConnectionCloses()
+		public void DeInit_StopsTheLoksThenClosesTheConnection()
 		{
 			using (LocalServer server = new LocalServer(StationFixture.Ini))
 			{
@@ -171,12 +171,13 @@ namespace ControlGui.Tests
 				Assert.True(LocalServer.WaitFor(() => control.ECoSLokList != null && control.ECoSLokList[0].Description != null));
 				ECoSLok lok = control.ECoSLokList[0];
 				lok.Speed = 30;
-				Assert.True(LocalServer.WaitFor(() => lok.Speed == 30 && lok.HasControl));
+				Assert.True(LocalServer.WaitFor(() => lok.Speed == 30));
 
 				control.DeInit(false);
 
+				// stopOnExit: the lok is stopped (under control, released again) before CGCom stops
 				Assert.False(control.CGCom.Started);
-				Assert.True(LocalServer.WaitFor(() => server.HasReceived("release(1000,control)") && server.HasReceived("set(1000,speed[0])")));
+				Assert.True(LocalServer.WaitFor(() => server.HasReceived("set(1000,speed[0])release(1000,control)")), string.Concat(server.Received));
 			}
 		}
 
