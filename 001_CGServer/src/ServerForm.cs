@@ -101,7 +101,7 @@ namespace CGServer
     public ServerForm(bool autoStart)
 		{
       // Reading DataDirectoryLog creates the application and log folders on first use.
-      m_Logger = new LogRollingFile(Path.Combine(DataDirectoryLog, "CGServer.log"), LogLevel.All, 10);
+      m_Logger = new LogRollingFile(Path.Combine(DataDirectoryLog, "CGServer.log"), LogLevel.Debug, 10);
       m_AutoStart = autoStart;
 
       // Only a German system culture is kept; every other language, English included, runs as

@@ -1224,7 +1224,7 @@ namespace ControlGui
 								}
 								catch(Exception ex)
 								{
-									m_Logger.AddException(LogLevel.ERROR,ex);
+									m_Logger.AddException(LogLevel.Error,ex);
 								}
   
 								// ------------------------------------------
@@ -1249,13 +1249,13 @@ namespace ControlGui
 					}
 					catch(Exception ex)
 					{
-						m_Logger.AddException(LogLevel.ERROR,ex);
+						m_Logger.AddException(LogLevel.Error,ex);
 					}
 				}
 			}
 			catch(Exception ex)
 			{
-				m_Logger.AddException(LogLevel.ERROR,ex);
+				m_Logger.AddException(LogLevel.Error,ex);
 			}
 			finally
 			{
@@ -1531,7 +1531,7 @@ namespace ControlGui
 							}
 							catch(Exception ex)
 							{
-								m_Logger.AddException(LogLevel.ERROR,ex);
+								m_Logger.AddException(LogLevel.Error,ex);
 							}
 					
 							bool lockTaken2=false;
@@ -1572,13 +1572,13 @@ namespace ControlGui
 					}
 					catch(Exception ex)
 					{
-						m_Logger.AddException(LogLevel.ERROR,ex);
+						m_Logger.AddException(LogLevel.Error,ex);
 					}
 				}
 			}
 			catch(Exception ex)
 			{
-				m_Logger.AddException(LogLevel.ERROR,ex);
+				m_Logger.AddException(LogLevel.Error,ex);
 			}
 			finally
 			{

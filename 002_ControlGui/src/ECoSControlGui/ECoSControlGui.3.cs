@@ -213,11 +213,11 @@ namespace ECoSControlGui
 
             // Matching ignores case. Unknown values fall back to WARNING.
             A = Konfiguration.GetValueString("LogLevel", "WARNING").ToUpper();
-            R = LogLevel.WARNING;
-            if (A == "ERROR") R = LogLevel.ERROR;
-            if (A == "WARNING") R = LogLevel.WARNING;
-            if (A == "INFO") R = LogLevel.INFO;
-            if (A == "DEBUG") R = LogLevel.DEBUG;
+            R = LogLevel.Warning;
+            if (A == "ERROR") R = LogLevel.Error;
+            if (A == "WARNING") R = LogLevel.Warning;
+            if (A == "INFO") R = LogLevel.Info;
+            if (A == "DEBUG") R = LogLevel.Debug;
             return R;
         }
         //................................................................................
@@ -495,7 +495,7 @@ namespace ECoSControlGui
                 // The logger is created first because the catch block below writes to it. Any
                 // exception before this line would also fail inside the catch.
                 m_Logger = new LogRollingFile(Path.Combine(this.DataDirectoryLog, "Controlgui.log"), this.GetLogLevel(), 10);
-                m_Logger.AddFormat(LogLevel.INFO, "Initialisierung wird gestartet", "ECOS_Init");
+                m_Logger.AddFormat(LogLevel.Info, "Initialisierung wird gestartet", "ECOS_Init");
 
                 Cursor.Current = Cursors.WaitCursor;
                 m_Button_Init.Enabled = false;
@@ -723,12 +723,12 @@ namespace ECoSControlGui
                     if (Konfiguration.KonfigWindows.GetValueBoolean("Gleisplan_4_Show")) Init_Gleisplan(4);
                 }
 
-                m_Logger.AddFormat(LogLevel.INFO, "Initialisierung erfolgreich", "ECOS_Init");
+                m_Logger.AddFormat(LogLevel.Info, "Initialisierung erfolgreich", "ECOS_Init");
                 return true;
             }
             catch (Exception Exc)
             {
-                m_Logger.AddException(LogLevel.ERROR, Exc);
+                m_Logger.AddException(LogLevel.Error, Exc);
                 MessageBox.Show(Exc.Message, Localization.GetString("Kommunikationsfehler"));
                 return false;
             }

@@ -140,7 +140,7 @@ namespace ECoSControlGui
 			}
 			catch (Exception ex)
 			{
-				this.m_Logger.AddException(LogLevel.Exception, ex);
+				this.m_Logger.AddException(LogLevel.Error, ex);
 				return false;
 			}
 			finally
@@ -169,7 +169,7 @@ namespace ECoSControlGui
 			}
 			catch (Exception ex)
 			{
-				this.m_Logger.AddException(LogLevel.Exception, ex);
+				this.m_Logger.AddException(LogLevel.Error, ex);
 			}
 			finally
 			{
@@ -242,7 +242,7 @@ namespace ECoSControlGui
 			}
 			catch (Exception ex)
 			{
-				this.m_Logger.AddException(LogLevel.Exception, ex);
+				this.m_Logger.AddException(LogLevel.Error, ex);
 			}
 			finally
 			{
@@ -329,7 +329,7 @@ namespace ECoSControlGui
 			}
 			catch (Exception ex)
 			{
-				this.m_Logger.AddException(LogLevel.Exception, ex);
+				this.m_Logger.AddException(LogLevel.Error, ex);
 			}
 			finally
 			{
@@ -405,7 +405,7 @@ namespace ECoSControlGui
 			}
 			catch (Exception ex)
 			{
-				this.m_Logger.AddException(LogLevel.Exception, ex);
+				this.m_Logger.AddException(LogLevel.Error, ex);
 			}
 			finally
 			{
@@ -454,7 +454,7 @@ namespace ECoSControlGui
 			}
 			catch (Exception ex)
 			{
-				this.m_Logger.AddException(LogLevel.Exception, ex);
+				this.m_Logger.AddException(LogLevel.Error, ex);
 			}
 			finally
 			{
@@ -532,7 +532,7 @@ namespace ECoSControlGui
 			}
 			catch (Exception ex)
 			{
-				this.m_Logger.AddException(LogLevel.Exception, ex);
+				this.m_Logger.AddException(LogLevel.Error, ex);
 			}
 			finally
 			{
@@ -598,7 +598,7 @@ namespace ECoSControlGui
 			}
 			catch (Exception ex)
 			{
-				this.m_Logger.AddException(LogLevel.Exception, ex);
+				this.m_Logger.AddException(LogLevel.Error, ex);
 			}
 			finally
 			{

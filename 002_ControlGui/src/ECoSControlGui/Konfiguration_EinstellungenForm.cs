@@ -968,7 +968,7 @@ namespace ECoSControlGui
                 // The exception is logged at DEBUG level and swallowed. The dialog still opens
                 // with whatever was loaded before the failure, and Initialize returns true either
                 // way.
-                m_Logger.AddException(Ralranor.Log.LogLevel.DEBUG, exc);
+                m_Logger.AddException(Ralranor.Log.LogLevel.Debug, exc);
             }
 			finally
 			{

@@ -324,14 +324,14 @@ namespace ECoSControlGui
 						{
 							// A bad entry is logged and skipped, and the remaining entries are
 							// still added.
-							m_Logger.AddException(LogLevel.EXCEPTION, ex);
+							m_Logger.AddException(LogLevel.Error, ex);
 						}
 					}
 				}
 			}
 			catch (Exception ex)
 			{
-				m_Logger.AddException(LogLevel.EXCEPTION, ex);
+				m_Logger.AddException(LogLevel.Error, ex);
 			}
 			finally
 			{

@@ -169,7 +169,7 @@ namespace ECoSControlGui
 			catch (Exception ex)
 			{
 				// An exception ends the loop. Modules added before it stay in the list.
-				m_Logger.AddException(LogLevel.EXCEPTION, ex);
+				m_Logger.AddException(LogLevel.Error, ex);
 			}
 			finally
 			{

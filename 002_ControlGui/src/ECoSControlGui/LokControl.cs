@@ -414,7 +414,7 @@ namespace ECoSControlGui
                 Application.DoEvents();
             }
             catch (System.Exception exception) {
-                m_Logger.AddException(Ralranor.Log.LogLevel.ERROR, exception);
+                m_Logger.AddException(Ralranor.Log.LogLevel.Error, exception);
             }
         }
 
@@ -437,7 +437,7 @@ namespace ECoSControlGui
             }
             catch (Exception exception)
             {
-                m_Logger.AddException(Ralranor.Log.LogLevel.ERROR, exception);
+                m_Logger.AddException(Ralranor.Log.LogLevel.Error, exception);
             }
         }
 
@@ -657,7 +657,7 @@ namespace ECoSControlGui
             }
             catch (Exception exception)
             {
-                m_Logger.AddException(Ralranor.Log.LogLevel.ERROR, exception);
+                m_Logger.AddException(Ralranor.Log.LogLevel.Error, exception);
             }
         }
 
@@ -1009,7 +1009,7 @@ namespace ECoSControlGui
                 } 
             } 
             catch (Exception exception) { 
-                m_Logger.AddException(Ralranor.Log.LogLevel.ERROR, exception); 
+                m_Logger.AddException(Ralranor.Log.LogLevel.Error, exception); 
             } 
         } 
        
@@ -1020,7 +1020,7 @@ namespace ECoSControlGui
                 } 
             } 
             catch (Exception exception) { 
-                m_Logger.AddException(Ralranor.Log.LogLevel.ERROR, exception); 
+                m_Logger.AddException(Ralranor.Log.LogLevel.Error, exception); 
             } 
         } 
        
@@ -1031,7 +1031,7 @@ namespace ECoSControlGui
                 } 
             } 
             catch (Exception exception) { 
-                m_Logger.AddException(Ralranor.Log.LogLevel.ERROR, exception); 
+                m_Logger.AddException(Ralranor.Log.LogLevel.Error, exception); 
             } 
         } 
 

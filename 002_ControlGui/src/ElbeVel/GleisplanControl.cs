@@ -281,7 +281,7 @@ namespace ElbeVel
 					}
 					catch (Exception ex)
 					{
-						m_Logger.AddException(LogLevel.ERROR, ex);
+						m_Logger.AddException(LogLevel.Error, ex);
 					}
 
 				}
@@ -295,7 +295,7 @@ namespace ElbeVel
 				}
 				catch (Exception ex)
 				{
-					m_Logger.AddException(LogLevel.ERROR, ex);
+					m_Logger.AddException(LogLevel.Error, ex);
 				}
 			}
 			finally
@@ -474,7 +474,7 @@ namespace ElbeVel
 			}
 			catch(Exception ex)
 			{
-				m_Logger.AddException(LogLevel.ERROR, ex);
+				m_Logger.AddException(LogLevel.Error, ex);
 				image = null;
 			}
 			return image;

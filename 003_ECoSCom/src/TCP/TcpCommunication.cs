@@ -542,7 +542,7 @@ namespace ECoSCom.TCP
 						if (!request.Send)
 						{
 							//Nachricht konnte nicht gesendet werden
-							this.m_Logger.AddFormat(LogLevel.Warn, "Nachricht konnte nicht innerhalb der Frist gesendet werden.", "ThreadMethod", new object[0]);
+							this.m_Logger.AddFormat(LogLevel.Warning, "Nachricht konnte nicht innerhalb der Frist gesendet werden.", "ThreadMethod", new object[0]);
 						}
 					}
 					

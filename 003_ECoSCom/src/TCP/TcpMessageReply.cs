@@ -83,7 +83,7 @@ namespace ECoSCom.TCP
 			// A non-zero error number raises the log level to Warn.
 			if (this.ErrorNr != 0)
 			{
-				return LogLevel.Warn;
+				return LogLevel.Warning;
 			}
 
 			return LogLevel.Info;

@@ -2,7 +2,7 @@ namespace Ralranor.Log
 {
 	/// <summary>
 	/// Stufe einer Logmeldung. Debug ist die niedrigste, Error die höchste Stufe (LogMessage
-	/// prüft diesen Bereich). Die weiteren Namen sind Schreibweisen älterer Aufrufer.
+	/// prüft diesen Bereich).
 	/// </summary>
 	public enum LogLevel
 	{
@@ -10,15 +10,5 @@ namespace Ralranor.Log
 		Info = 1,
 		Warning = 2,
 		Error = 3,
-
-		All = Debug,
-		Information = Info,
-		Warn = Warning,
-		Exception = Error,
-		DEBUG = Debug,
-		INFO = Info,
-		WARNING = Warning,
-		ERROR = Error,
-		EXCEPTION = Error,
 	}
 }

@@ -108,7 +108,7 @@ namespace Ralranor.PowerManagement
                     }
                 }
 
-                Logger.AddFormat(res ? LogLevel.Information : LogLevel.Error, "Anmeldung an den PowerManager {0}", "PowerManagedComponent.BindPowerManagement", res ? "erfolgreich beendet" : "gescheitert");
+                Logger.AddFormat(res ? LogLevel.Info : LogLevel.Error, "Anmeldung an den PowerManager {0}", "PowerManagedComponent.BindPowerManagement", res ? "erfolgreich beendet" : "gescheitert");
             }
 
             return res;

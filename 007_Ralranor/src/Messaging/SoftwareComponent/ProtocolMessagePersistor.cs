@@ -83,29 +83,25 @@ namespace Ralranor.Messaging.SoftwareComponent
             if (n.ChildNodes.Count == 0) continue;
 
             // An unrecognised level text keeps the level of the previous entry, or Error for the
-            // first. LogLevel's other spellings share the values, so Serialize may write any of them.
+            // first.
             switch (n.ChildNodes[0].InnerText.ToUpper())
             {
               case "DEBUG":
-              case "ALL":
                 {
                   logLevel = LogLevel.Debug;
                   break;
                 }
               case "ERROR":
-              case "EXCEPTION":
                 {
                   logLevel = LogLevel.Error;
                   break;
                 }
               case "INFO":
-              case "INFORMATION":
                 {
                   logLevel = LogLevel.Info;
                   break;
                 }
               case "WARNING":
-              case "WARN":
                 {
                   logLevel = LogLevel.Warning;
                   break;
