@@ -1,0 +1,167 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using ECoSControlGui;
+using ECoSObj;
+using ElbeVel;
+using Microsoft.DirectX.DirectInput;
+using Xunit;
+
+namespace ControlGui.Tests
+{
+	public sealed class Jobs9bFixture : IDisposable
+	{
+		public Jobs9bFixture()
+		{
+			Main = new Jobs9bMainWindow();
+			LocalServer.WaitFor(() => Main.Control != null && Main.Control.ECoSLokList != null
+				&& Main.Control.ECoSSchaltartikelList != null && Main.Control.ECoSS88List != null);
+		}
+
+		public Jobs9bMainWindow Main { get; private set; }
+
+		public void Dispose()
+		{
+			Main.Dispose();
+		}
+	}
+
+	/// <summary>
+	/// Switching conditions, turntable, crane, help and the TCP load test, each started from the
+	/// main window's menu against CGServer's request handling.
+	/// </summary>
+	[Collection("ControlGui main window")]
+	public class Jobs9bTests : IClassFixture<Jobs9bFixture>
+	{
+		private readonly Jobs9bMainWindow m_Main;
+
+		public Jobs9bTests(Jobs9bFixture fixture)
+		{
+			m_Main = fixture.Main;
+		}
+
+		private static T Get<T>(object target, string field)
+		{
+			return (T)Jobs9bMainWindow.Get(target, field);
+		}
+
+		private bool Received(string request)
+		{
+			return LocalServer.WaitFor(() => m_Main.Server.HasReceived(request));
+		}
+
+		[Fact]
+		public void Schaltbedingung_SavedToSchaltbedIni_SwitchesTheActionWhenTheWatchedAccessoryChanges()
+		{
+			ECoSSchaltartikel weiche = m_Main.Control.ECoSSchaltartikelList[0];
+			ECoSSchaltartikel signal = m_Main.Control.ECoSSchaltartikelList[1];
+			SchaltbedingungenForm form = m_Main.ClickFor<SchaltbedingungenForm>("m_MenuItem_Konfiguration_Schaltbedingungen");
+			m_Main.OnUi(() =>
+			{
+				Get<ComboBox>(form, "m_ComboBox_Name").Text = "Weiche folgt Signal";
+				Get<ComboBox>(form, "m_ComboBox_Wenn_Objekt1").SelectedItem = signal;
+				Get<ComboBox>(form, "m_ComboBox_Wenn_Zustand1").SelectedItem = 1;
+				Get<ComboBox>(form, "m_ComboBox_Dann_Objekt1").SelectedItem = weiche;
+				Get<ComboBox>(form, "m_ComboBox_Dann_Zustand1").SelectedItem = 1;
+			});
+			// OK saves and confirms in a message box.
+			Button ok = Get<Button>(form, "m_Button_Ok");
+			m_Main.Window.BeginInvoke(new Action(() => ok.PerformClick()));
+			Form confirmation = m_Main.WaitForForm<Form>(f => f.GetType().Name == "MessageBoxForm");
+			Assert.NotNull(confirmation);
+			m_Main.OnUi(() => confirmation.Close());
+			m_Main.OnUi(() => form.Close());
+
+			string ini = File.ReadAllText(Path.Combine(m_Main.DataDirectory, "Konfiguration", "schaltbed.ini"));
+			Assert.Contains("wenn1ID=20001", ini);
+			Assert.Contains("dann1ID=20000", ini);
+			Assert.Contains("Anzahl=1", ini);
+
+			// The user switches the signal; the condition switches the turnout.
+			signal.State = 1;
+			Assert.True(Received("set(20000,state[1])"));
+		}
+
+		[Fact]
+		public void Drehscheibe_SettingsDialogAddresses_TurningToATrackSendsItsCommands()
+		{
+			DrehscheibeEinstellungForm settings = m_Main.ClickFor<DrehscheibeEinstellungForm>("m_MenuItem_Konfiguration_Drehscheibe");
+			m_Main.OnUi(() =>
+			{
+				Get<TextBox>(settings, "m_TextBox_Turn").Text = "12";
+				Get<TextBox[]>(settings, "m_TextBox_Gleis")[11].Text = "DCC22g";
+				Get<Button>(settings, "m_Button_OK").PerformClick();
+			});
+			Assert.True(LocalServer.WaitFor(() => !(bool)m_Main.OnUi(() => settings.Visible)));
+
+			m_Main.Click("m_MenuItem_Anzeigen_Drehscheibe");
+			DrehscheibeControlForm turntable = Get<DrehscheibeControlForm>(m_Main.Window, "m_DrehscheibeControlForm");
+			m_Main.OnUi(() =>
+			{
+				// The mouse over track 12 (near the top of the ring), then a click, then "Drehen".
+				MouseEventArgs mouse = new MouseEventArgs(MouseButtons.Left, 1, 82, 8, 0);
+				Jobs9bMainWindow.Call(turntable, "m_PictureBox_MouseMove", null, mouse);
+				Jobs9bMainWindow.Call(turntable, "m_PictureBox_MouseDown", null, mouse);
+				Jobs9bMainWindow.Call(turntable, "m_Button_Turn_Click", null, EventArgs.Empty);
+			});
+			Assert.True(Received("set(11,switch[DCC22g])"));
+			Assert.True(Received("set(11,switch[DCC12r])"));
+		}
+
+		[Fact]
+		public void Kran_SettingsDialogLocomotives_MoveFromTheSlidersAndTheJoystick()
+		{
+			KranEinstellungForm settings = m_Main.ClickFor<KranEinstellungForm>("m_MenuItem_Konfiguration_KranEinstellung_Kran1");
+			m_Main.OnUi(() =>
+			{
+				Get<ComboBox>(settings, "m_ComboBox_LokBruecke").SelectedIndex = 2;	// V 100 (1001)
+				Get<ComboBox>(settings, "m_ComboBox_LokHaus").SelectedIndex = 1;		// BR 218 (1000), with F0 and F1
+				Get<ComboBox[]>(settings, "m_ComboBox_Joystick")[0].SelectedIndex = 1;	// X axis moves the bridge
+				Get<ComboBox[]>(settings, "m_ComboBox_Function")[1].SelectedItem = "F1";	// movement 2 switches F1
+				Get<ComboBox>(settings, "m_ComboBox_F0Joystick").SelectedItem = "Button1";
+				Get<Button>(settings, "m_Button_OK").PerformClick();
+			});
+			Assert.True(LocalServer.WaitFor(() => !(bool)m_Main.OnUi(() => settings.Visible)));
+
+			m_Main.Click("m_MenuItem_Anzeigen_Kransteuerung_Kran1");
+			KranControlForm crane = Get<KranControlForm[]>(m_Main.Window, "m_KranControlForm")[0];
+			m_Main.OnUi(() => Get<ScrollBar>(crane, "m_ScrollbarMove2").Value = 30);
+			Assert.True(Received("set(1000,func[1,1])"));
+			Assert.True(Received("set(1000,speed[30])"));
+
+			// The joystick button hands the stick to the crane; X at 100 is 60 past the dead zone.
+			m_Main.OnUi(() => Jobs9bMainWindow.Call(crane, "Button_Joystick_Click", null, EventArgs.Empty));
+			try
+			{
+				Manager.SetSimulatedState(100, 0, 0, 0, 0, 0, 0, 0, 0);
+				Assert.True(Received("set(1001,speed[60])"));
+				Assert.True(Received("set(1000,func[0,1])"));
+			}
+			finally
+			{
+				Manager.ResetSimulatedState();
+			}
+		}
+
+		[Fact]
+		public void Hilfe_ShowsTheVersion()
+		{
+			HelpForm help = m_Main.ClickFor<HelpForm>("m_MenuItem_Hilfe");
+			Assert.NotNull(help);
+			Assert.StartsWith("Version ", (string)m_Main.OnUi(() => Get<Label>(help, "m_Label_Version").Text));
+			m_Main.OnUi(() => Get<Button>(help, "m_Button_Close").PerformClick());
+		}
+
+		[Fact]
+		public void Lasttest_QueriesEveryObjectTenTimesAndReportsTheAnswers()
+		{
+			m_Main.Click("menuItem3");
+			// Ten rounds of: the station's status, two locomotives, two accessories, one S88 module.
+			Form report = m_Main.WaitForForm<Form>(f => f.GetType().Name == "MessageBoxForm" && f.Text == "Lasttest");
+			Assert.NotNull(report);
+			Assert.StartsWith("60 Anfragen gesendet, 60 Antworten", Get<string>(report, "msgbox_text"));
+			report.Invoke(new Action(() => report.Close()));
+		}
+	}
+}
