@@ -1,6 +1,7 @@
 namespace ECoSControl
 {
     using System;
+    using System.Threading;
     using System.Collections.Generic;
     using ECoSCom;
     using ECoSCom.TCP;
@@ -286,7 +287,13 @@ namespace ECoSControl
                 }
             }
 
-            // Stop waits until the release and stop requests queued by the objects are sent.
+            // The release and stop requests queued by the objects are answered by the station
+            // before the connection closes (Stop alone may drop a request still being sent).
+            DateTime upto = DateTime.Now.AddSeconds(5);
+            while (m_CGCom.Started && m_CGCom.RequestsRunning.Count > 0 && DateTime.Now < upto)
+            {
+                Thread.Sleep(10);
+            }
             m_CGCom.Stop();
         }
 
