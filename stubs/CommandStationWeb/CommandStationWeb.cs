@@ -1,6 +1,6 @@
 // Stand-in for the web interface of the command station (a device that can't be had here). It
-// listens on this machine and answers the requests ControlGui sends: /cgi-bin/screen (a picture it
-// draws), /cgi-bin/stconfig (the configuration it holds), /cgi-bin/rsconfig (a multipart upload that
+// listens on this machine and answers the requests ControlGui sends: /cgi-bin/screen (a bitmap it
+// draws, as image/bmp: the screen window takes no other type), /cgi-bin/stconfig (the configuration it holds), /cgi-bin/rsconfig (a multipart upload that
 // replaces that configuration), /cgi-bin/reset and /cgi-bin/upload (firmware; the upload is checked
 // for arriving whole). Start: mono CommandStationWeb.exe [port] (default 80, address 127.0.0.1).
 using System;
@@ -74,7 +74,7 @@ namespace CommandStationWeb
 			switch (path)
 			{
 				case "/cgi-bin/screen":
-					Reply(context, 200, "image/png", DrawScreen());
+					Reply(context, 200, "image/bmp", DrawScreen());
 					break;
 				case "/cgi-bin/stconfig":
 					Reply(context, 200, "application/octet-stream", Configuration);
@@ -99,6 +99,7 @@ namespace CommandStationWeb
 					{
 						FirmwareUploads++;
 					}
+					Console.WriteLine("{0}: {1} bytes received whole", path, file.Length);
 					Reply(context, 200, "text/plain", Encoding.ASCII.GetBytes(file.Length + " bytes received"));
 					break;
 				default:
@@ -146,7 +147,7 @@ namespace CommandStationWeb
 				g.DrawString("Command station (stand-in)", font, Brushes.White, 12, 12);
 				g.DrawString(DateTime.Now.ToString("HH:mm:ss"), font, Brushes.Yellow, 12, 40);
 				MemoryStream ms = new MemoryStream();
-				bitmap.Save(ms, ImageFormat.Png);
+				bitmap.Save(ms, ImageFormat.Bmp);
 				return ms.ToArray();
 			}
 		}

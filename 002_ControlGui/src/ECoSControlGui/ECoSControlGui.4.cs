@@ -494,8 +494,9 @@ namespace ECoSControlGui
 								stream.Close();
 								}
 
-							// Unlike restore, no response is read here, so webResponse stays null
-							// and the finally block closes nothing.
+							// As in restore, the response is read and closed in finally; an unclosed one
+							// keeps its connection, and later requests to the station wait for it.
+							webResponse = webRequest.GetResponse();
 							MessageBox.Show(string.Format("Die Firmware aus {0} wurde an die {1} übertragen.\r\nBitte warten Sie einen Momont ab, bis das Update startet.\r\nBitte folgen Sie den Anweisungen auf dem Bildschirm.",
 							                              m_OpenFileDialog.FileName,
 							                              m_CentralName));
