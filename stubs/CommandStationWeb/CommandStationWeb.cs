@@ -2,7 +2,8 @@
 // listens on this machine and answers the requests ControlGui sends: /cgi-bin/screen (a bitmap it
 // draws, sent as image/bmp: the screen window shows no other type), /cgi-bin/stconfig (the
 // configuration it holds), /cgi-bin/rsconfig (a multipart upload that replaces that configuration),
-// /cgi-bin/reset and /cgi-bin/upload (firmware; the upload is checked for arriving whole). Start: mono CommandStationWeb.exe [port] (default 80, address 127.0.0.1).
+// /cgi-bin/reset and /cgi-bin/upload (firmware; the upload is checked for arriving whole).
+// Start: mono CommandStationWeb.exe [port] (default 80, address 127.0.0.1).
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
