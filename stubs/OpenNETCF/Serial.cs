@@ -60,7 +60,8 @@ namespace OpenNETCF.IO.Serial
 
 		public Port(string portName, DetailedPortSettings settings, int rxBufferSize, int txBufferSize)
 		{
-			m_Port = new SerialPort(portName.TrimEnd(':'));
+			// "\\.\COM1" and "COM1:" name the same port; the framework's port takes "COM1" (or a device path).
+			m_Port = new SerialPort((portName.StartsWith(@"\\.\") ? portName.Substring(4) : portName).TrimEnd(':'));
 			m_Port.ReadBufferSize = Math.Max(rxBufferSize, 4096);
 			m_Port.WriteBufferSize = Math.Max(txBufferSize, 2048);
 			m_Settings = settings;

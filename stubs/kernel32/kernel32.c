@@ -13,7 +13,9 @@
  *   IniReader, LogFile, LogRollingFile): CreateFile, ReadFile, WriteFile, SetFilePointerEx,
  *   GetFileSize, SetEndOfFile, FlushFileBuffers, SetFileTime, DeleteFile, MoveFile,
  *   GetFileAttributes, SetFileAttributes, GetFileAttributesEx, FindFirstFileEx, FindNextFile,
- *   FindClose, CreateDirectory, RemoveDirectory.
+ *   FindClose, CreateDirectory, RemoveDirectory;
+ * - memory figures (Ralranor.Diagnostics: SystemMemoryObserver, DiscreteSystemMemoryObserver,
+ *   SystemMemoryMonitor): GlobalMemoryStatus, from /proc/meminfo and this process's address space.
  *
  * Strings come in as the C# side declares them: without CharSet, Mono passes UTF-8 (char *).
  * Backslashes in paths are taken as '/'. Share modes are not enforced (POSIX has none).
@@ -33,6 +35,7 @@
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
+#include <sys/resource.h>
 #include <sys/stat.h>
 #include <sys/types.h>
 #include <time.h>
@@ -884,4 +887,74 @@ EXPORT BOOL RemoveDirectory(const char *pathName)
 	else result = fail_errno(path);
 	free(path);
 	return result;
+}
+
+/* ---------------------------------------------------------------------------------------
+ * Memory
+ * ------------------------------------------------------------------------------------- */
+
+/* MEMORYSTATUS as the C# side declares it: eight 32-bit fields. */
+typedef struct
+{
+	DWORD dwLength;
+	DWORD dwMemoryLoad;
+	DWORD dwTotalPhys;
+	DWORD dwAvailPhys;
+	DWORD dwTotalPageFile;
+	DWORD dwAvailPageFile;
+	DWORD dwTotalVirtual;
+	DWORD dwAvailVirtual;
+} MEMORYSTATUS;
+
+/* A value of /proc/meminfo or /proc/self/status in bytes (the files give kB); 0 if missing. */
+static uint64_t proc_kb_value(const char *file, const char *key)
+{
+	char line[256];
+	size_t keyLength = strlen(key);
+	uint64_t value = 0;
+	FILE *f = fopen(file, "r");
+
+	if (f == NULL) return 0;
+	while (fgets(line, sizeof(line), f) != NULL)
+	{
+		if (strncmp(line, key, keyLength) == 0 && line[keyLength] == ':')
+		{
+			value = strtoull(line + keyLength + 1, NULL, 10) * 1024;
+			break;
+		}
+	}
+	fclose(f);
+	return value;
+}
+
+/* Like GlobalMemoryStatus with 32-bit fields: a figure above 4 GB is reported as 0xFFFFFFFF. */
+static DWORD clamp_dword(uint64_t value)
+{
+	return value > 0xFFFFFFFFu ? 0xFFFFFFFFu : (DWORD)value;
+}
+
+/* Physical memory: MemTotal and MemAvailable; the page file is RAM plus swap, as Windows'
+ * commit limit; the virtual figures are this process's address space (its RLIMIT_AS, else
+ * the 47-bit user space of x86-64) and what its VmSize leaves of it. */
+EXPORT void GlobalMemoryStatus(MEMORYSTATUS *status)
+{
+	uint64_t totalPhys = proc_kb_value("/proc/meminfo", "MemTotal");
+	uint64_t availPhys = proc_kb_value("/proc/meminfo", "MemAvailable");
+	uint64_t totalSwap = proc_kb_value("/proc/meminfo", "SwapTotal");
+	uint64_t freeSwap = proc_kb_value("/proc/meminfo", "SwapFree");
+	uint64_t usedVirtual = proc_kb_value("/proc/self/status", "VmSize");
+	uint64_t totalVirtual = (uint64_t)1 << 47;
+	struct rlimit limit;
+
+	if (getrlimit(RLIMIT_AS, &limit) == 0 && limit.rlim_cur != RLIM_INFINITY) totalVirtual = limit.rlim_cur;
+
+	status->dwLength = sizeof(MEMORYSTATUS);
+	status->dwMemoryLoad = totalPhys == 0 ? 0 : (DWORD)((totalPhys - availPhys) * 100 / totalPhys);
+	status->dwTotalPhys = clamp_dword(totalPhys);
+	status->dwAvailPhys = clamp_dword(availPhys);
+	status->dwTotalPageFile = clamp_dword(totalPhys + totalSwap);
+	status->dwAvailPageFile = clamp_dword(availPhys + freeSwap);
+	status->dwTotalVirtual = clamp_dword(totalVirtual);
+	status->dwAvailVirtual = clamp_dword(totalVirtual > usedVirtual ? totalVirtual - usedVirtual : 0);
+	ok();
 }
