@@ -6,16 +6,21 @@
  * (Ralranor.dll.config, ECoSCom.dll.config) send [DllImport("kernel32.dll")] here.
  *
  * Only what the programs' paths call:
- * - events (Ralranor.Threading.NativeEvent, ECoSCom.WinApi): CreateEvent, SetEvent, ResetEvent,
- *   WaitForSingleObject, WaitForMultipleObjects, CloseHandle; really waited on across threads
- *   (one pthread mutex and condition variable for all events);
+ * - events (Ralranor.Threading.NativeEvent, ECoSCom.WinApi): CreateEvent, OpenEvent, SetEvent,
+ *   ResetEvent, WaitForSingleObject, WaitForMultipleObjects, CloseHandle; really waited on across
+ *   threads (one pthread mutex and condition variable for all events);
  * - files and directories (Ralranor.Io.FileIo under FileEx, FileStreamEx, DirectoryEx,
  *   IniReader, LogFile, LogRollingFile): CreateFile, ReadFile, WriteFile, SetFilePointerEx,
  *   GetFileSize, SetEndOfFile, FlushFileBuffers, SetFileTime, DeleteFile, MoveFile,
  *   GetFileAttributes, SetFileAttributes, GetFileAttributesEx, FindFirstFileEx, FindNextFile,
  *   FindClose, CreateDirectory, RemoveDirectory;
  * - memory figures (Ralranor.Diagnostics: SystemMemoryObserver, DiscreteSystemMemoryObserver,
- *   SystemMemoryMonitor): GlobalMemoryStatus, from /proc/meminfo and this process's address space.
+ *   SystemMemoryMonitor): GlobalMemoryStatus, from /proc/meminfo and this process's address space;
+ * - Windows CE stream devices (Ralranor.PowerManagement.PowerOffManagerNetCF opens the power
+ *   manager service "PMX0:"): CreateFile of a name "XXXn:" loads the device's driver libXXX.so
+ *   from beside this library, as CE's device manager loads a stream driver, and DeviceIoControl
+ *   and CloseHandle go to its XXX_Init/XXX_Open/XXX_IOControl/XXX_Close. A driver calls this
+ *   library's functions (events) directly.
  *
  * Strings come in as the C# side declares them: without CharSet, Mono passes UTF-8 (char *).
  * Backslashes in paths are taken as '/'. Share modes are not enforced (POSIX has none).
@@ -23,9 +28,12 @@
  * function here leaves the Win32 error code in errno (0 on success).
  * Event handles point at memory that starts with a 32-bit 0 and is never freed: Mono's
  * WaitHandle keeps NativeEvent's handle and leaves such memory alone when it closes it.
+ * As on Windows, a handle fits into 32 bits (callers pass handles on as 32-bit values): events
+ * lie in memory mapped below 2 GB.
  */
 #define _GNU_SOURCE
 #include <dirent.h>
+#include <dlfcn.h>
 #include <errno.h>
 #include <fcntl.h>
 #include <fnmatch.h>
@@ -35,6 +43,7 @@
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
+#include <sys/mman.h>
 #include <sys/resource.h>
 #include <sys/stat.h>
 #include <sys/types.h>
@@ -273,6 +282,30 @@ static int is_event_memory(void *handle)
 	return 0;
 }
 
+/* Called with g_eventLock held: zeroed memory for an event, below 2 GB (MAP_32BIT), so that its
+ * address fits into the 32 bits of a Windows handle. */
+static Event *alloc_event(void)
+{
+	static unsigned char *arena;
+	static size_t used, size;
+	Event *e;
+
+	if (arena == NULL || used + sizeof(Event) > size)
+	{
+		size = 64 * 1024;
+		arena = (unsigned char *)mmap(NULL, size, PROT_READ | PROT_WRITE, MAP_PRIVATE | MAP_ANONYMOUS | MAP_32BIT, -1, 0);
+		used = 0;
+		if (arena == MAP_FAILED)
+		{
+			arena = NULL;
+			return NULL;
+		}
+	}
+	e = (Event *)(arena + used);
+	used += (sizeof(Event) + 15) & ~(size_t)15;
+	return e;
+}
+
 /* The first parameter stands where Windows takes the security attributes; the C# side passes 0. */
 EXPORT void *CreateEvent(int reserved, BOOL manualReset, BOOL initialState, const char *name)
 {
@@ -293,7 +326,7 @@ EXPORT void *CreateEvent(int reserved, BOOL manualReset, BOOL initialState, cons
 			}
 		}
 	}
-	e = (Event *)calloc(1, sizeof(Event));
+	e = alloc_event();
 	if (e == NULL)
 	{
 		pthread_mutex_unlock(&g_eventLock);
@@ -308,6 +341,50 @@ EXPORT void *CreateEvent(int reserved, BOOL manualReset, BOOL initialState, cons
 	pthread_mutex_unlock(&g_eventLock);
 	ok();
 	return e;
+}
+
+/* The name comes as UTF-16 (the C# side declares CharSet.Unicode); events keep UTF-8 names. */
+EXPORT void *OpenEvent(DWORD desiredAccess, BOOL inheritHandle, const uint16_t *name)
+{
+	char utf8[1024];
+	size_t n = 0;
+	Event *e;
+
+	(void)desiredAccess; (void)inheritHandle;
+	if (name == NULL)
+	{
+		fail(ERROR_INVALID_PARAMETER);
+		return NULL;
+	}
+	for (; *name != 0 && n + 4 < sizeof(utf8); name++)
+	{
+		uint32_t c = *name;
+		if (c >= 0xD800 && c < 0xDC00 && name[1] >= 0xDC00 && name[1] < 0xE000)
+		{
+			c = 0x10000 + ((c - 0xD800) << 10) + (name[1] - 0xDC00);
+			name++;
+		}
+		if (c < 0x80) utf8[n++] = (char)c;
+		else if (c < 0x800) { utf8[n++] = (char)(0xC0 | (c >> 6)); utf8[n++] = (char)(0x80 | (c & 0x3F)); }
+		else if (c < 0x10000) { utf8[n++] = (char)(0xE0 | (c >> 12)); utf8[n++] = (char)(0x80 | ((c >> 6) & 0x3F)); utf8[n++] = (char)(0x80 | (c & 0x3F)); }
+		else { utf8[n++] = (char)(0xF0 | (c >> 18)); utf8[n++] = (char)(0x80 | ((c >> 12) & 0x3F)); utf8[n++] = (char)(0x80 | ((c >> 6) & 0x3F)); utf8[n++] = (char)(0x80 | (c & 0x3F)); }
+	}
+	utf8[n] = 0;
+
+	pthread_once(&g_eventOnce, init_events);
+	pthread_mutex_lock(&g_eventLock);
+	for (e = g_events; e != NULL; e = e->next)
+	{
+		if (!e->closed && e->name != NULL && strcmp(e->name, utf8) == 0)
+		{
+			pthread_mutex_unlock(&g_eventLock);
+			ok();
+			return e;
+		}
+	}
+	pthread_mutex_unlock(&g_eventLock);
+	fail(ERROR_FILE_NOT_FOUND);
+	return NULL;
 }
 
 EXPORT BOOL SetEvent(void *handle)
@@ -443,6 +520,8 @@ EXPORT int WaitForMultipleObjects(int count, void **handles, BOOL waitAll, DWORD
 	return wait_events(count, handles, waitAll != 0, milliseconds);
 }
 
+static int close_device_handle(void *handle);
+
 /* Events and files share CloseHandle: an event is known by its address, a file handle is
  * the descriptor that CreateFile returned. */
 EXPORT BOOL CloseHandle(void *handle)
@@ -462,9 +541,181 @@ EXPORT BOOL CloseHandle(void *handle)
 	}
 	pthread_mutex_unlock(&g_eventLock);
 
+	if (close_device_handle(handle)) return ok();
 	if (fd <= 0 || fd > INT_MAX) return fail(ERROR_INVALID_HANDLE);
 	if (close((int)fd) != 0) return fail_errno(NULL);
 	return ok();
+}
+
+/* ---------------------------------------------------------------------------------------
+ * Windows CE stream devices
+ * ------------------------------------------------------------------------------------- */
+
+/* A loaded driver: one per device name ("PMX0:"), initialised once. */
+typedef struct Device
+{
+	char name[8];
+	void *deviceContext;
+	void *(*open)(void *deviceContext, DWORD access, DWORD shareMode);
+	BOOL (*ioControl)(void *openContext, DWORD code, unsigned char *in, DWORD inSize,
+		unsigned char *out, DWORD outSize, DWORD *actualOut);
+	BOOL (*close)(void *openContext);
+	struct Device *next;
+} Device;
+
+/* An open device: the handle is a descriptor of /dev/null, so that it is unique among files. */
+typedef struct DeviceHandle
+{
+	int fd;
+	Device *device;
+	void *openContext;
+	struct DeviceHandle *next;
+} DeviceHandle;
+
+static pthread_mutex_t g_deviceLock = PTHREAD_MUTEX_INITIALIZER;
+static Device *g_devices;
+static DeviceHandle *g_deviceHandles;
+
+/* "XXXn:": three capital letters, a digit, a colon. */
+static int is_device_name(const char *name)
+{
+	return name != NULL && strlen(name) == 5 && name[0] >= 'A' && name[0] <= 'Z' && name[1] >= 'A' && name[1] <= 'Z'
+		&& name[2] >= 'A' && name[2] <= 'Z' && name[3] >= '0' && name[3] <= '9' && name[4] == ':';
+}
+
+/* Called with g_deviceLock held: the device, its driver loaded and initialised on first use. */
+static Device *load_device(const char *name)
+{
+	Dl_info self;
+	char path[PATH_MAX], symbol[32];
+	const char *slash;
+	void *library;
+	void *(*init)(const char *);
+	Device *d;
+
+	for (d = g_devices; d != NULL; d = d->next)
+	{
+		if (strcmp(d->name, name) == 0) return d;
+	}
+	if (dladdr((void *)load_device, &self) == 0 || self.dli_fname == NULL) return NULL;
+	/* The driver calls this library's functions: make them visible to it. */
+	dlopen(self.dli_fname, RTLD_NOW | RTLD_NOLOAD | RTLD_GLOBAL);
+	slash = strrchr(self.dli_fname, '/');
+	snprintf(path, sizeof(path), "%.*slib%.3s.so", slash != NULL ? (int)(slash - self.dli_fname + 1) : 0, self.dli_fname, name);
+	library = dlopen(path, RTLD_NOW);
+	if (library == NULL) return NULL;
+	d = (Device *)calloc(1, sizeof(Device));
+	if (d == NULL) return NULL;
+	snprintf(symbol, sizeof(symbol), "%.3s_Init", name);
+	init = (void *(*)(const char *))dlsym(library, symbol);
+	snprintf(symbol, sizeof(symbol), "%.3s_Open", name);
+	d->open = (void *(*)(void *, DWORD, DWORD))dlsym(library, symbol);
+	snprintf(symbol, sizeof(symbol), "%.3s_IOControl", name);
+	d->ioControl = (BOOL (*)(void *, DWORD, unsigned char *, DWORD, unsigned char *, DWORD, DWORD *))dlsym(library, symbol);
+	snprintf(symbol, sizeof(symbol), "%.3s_Close", name);
+	d->close = (BOOL (*)(void *))dlsym(library, symbol);
+	if (init == NULL || d->open == NULL || d->ioControl == NULL || d->close == NULL
+		|| (d->deviceContext = init(name)) == NULL)
+	{
+		free(d);
+		return NULL;
+	}
+	strcpy(d->name, name);
+	d->next = g_devices;
+	g_devices = d;
+	return d;
+}
+
+static int open_device(const char *name, DWORD desiredAccess, DWORD shareMode)
+{
+	Device *d;
+	DeviceHandle *h;
+	void *openContext;
+	int fd;
+
+	pthread_mutex_lock(&g_deviceLock);
+	d = load_device(name);
+	if (d == NULL)
+	{
+		pthread_mutex_unlock(&g_deviceLock);
+		fail(ERROR_FILE_NOT_FOUND);
+		return -1;
+	}
+	openContext = d->open(d->deviceContext, desiredAccess, shareMode);
+	h = (DeviceHandle *)calloc(1, sizeof(DeviceHandle));
+	fd = (openContext != NULL && h != NULL) ? open("/dev/null", O_RDONLY | O_CLOEXEC) : -1;
+	if (fd < 0)
+	{
+		if (openContext != NULL) d->close(openContext);
+		free(h);
+		pthread_mutex_unlock(&g_deviceLock);
+		fail(ERROR_GEN_FAILURE);
+		return -1;
+	}
+	h->fd = fd;
+	h->device = d;
+	h->openContext = openContext;
+	h->next = g_deviceHandles;
+	g_deviceHandles = h;
+	pthread_mutex_unlock(&g_deviceLock);
+	ok();
+	return fd;
+}
+
+/* Called with g_deviceLock held. */
+static DeviceHandle *find_device_handle(void *handle)
+{
+	DeviceHandle *h;
+	for (h = g_deviceHandles; h != NULL; h = h->next)
+	{
+		if ((intptr_t)h->fd == (intptr_t)handle) return h;
+	}
+	return NULL;
+}
+
+/* Closes an open device (its driver's XXX_Close); 0 if the handle is none. */
+static int close_device_handle(void *handle)
+{
+	DeviceHandle **link, *h;
+
+	pthread_mutex_lock(&g_deviceLock);
+	for (link = &g_deviceHandles; *link != NULL; link = &(*link)->next)
+	{
+		if ((intptr_t)(*link)->fd == (intptr_t)handle)
+		{
+			h = *link;
+			*link = h->next;
+			pthread_mutex_unlock(&g_deviceLock);
+			h->device->close(h->openContext);
+			close(h->fd);
+			free(h);
+			return 1;
+		}
+	}
+	pthread_mutex_unlock(&g_deviceLock);
+	return 0;
+}
+
+/* The driver does the work (and leaves its error in errno); a handle of no device fails. */
+EXPORT int DeviceIoControl(void *handle, int ioControlCode, unsigned char *inBuffer, int inSize,
+	unsigned char *outBuffer, int outSize, int *bytesReturned, void *overlapped)
+{
+	DeviceHandle *h;
+	DWORD actual = 0;
+	BOOL result;
+
+	(void)overlapped;
+	pthread_mutex_lock(&g_deviceLock);
+	h = find_device_handle(handle);
+	pthread_mutex_unlock(&g_deviceLock);
+	if (h == NULL) return fail(ERROR_INVALID_HANDLE);
+	errno = 0;
+	result = h->device->ioControl(h->openContext, (DWORD)ioControlCode, inBuffer, (DWORD)inSize,
+		outBuffer, (DWORD)outSize, &actual);
+	if (bytesReturned != NULL) *bytesReturned = (int)actual;
+	if (result) ok();
+	else if (errno == 0) errno = ERROR_GEN_FAILURE;
+	return result ? 1 : 0;
 }
 
 /* ---------------------------------------------------------------------------------------
@@ -474,11 +725,13 @@ EXPORT BOOL CloseHandle(void *handle)
 EXPORT int CreateFile(const char *fileName, DWORD desiredAccess, DWORD shareMode, void *securityAttributes,
 	DWORD creationDisposition, DWORD flagsAndAttributes, int templateFile)
 {
-	char *path = to_posix_path(fileName);
+	char *path;
 	struct stat st;
 	int flags, fd;
 
-	(void)shareMode; (void)securityAttributes; (void)templateFile;
+	(void)securityAttributes; (void)templateFile;
+	if (is_device_name(fileName)) return open_device(fileName, desiredAccess, shareMode);
+	path = to_posix_path(fileName);
 	if (path == NULL)
 	{
 		fail(ERROR_INVALID_PARAMETER);
