@@ -16,6 +16,7 @@
  *   FindClose, CreateDirectory, RemoveDirectory;
  * - memory figures (Ralranor.Diagnostics: SystemMemoryObserver, DiscreteSystemMemoryObserver,
  *   SystemMemoryMonitor): GlobalMemoryStatus, from /proc/meminfo and this process's address space;
+ * - GetLastError (Ralranor.Native.WinAPIException.CreateWithLastErrorCode);
  * - Windows CE stream devices (Ralranor.PowerManagement.PowerOffManagerNetCF opens the power
  *   manager service "PMX0:"): CreateFile of a name "XXXn:" loads the device's driver libXXX.so
  *   from beside this library, as CE's device manager loads a stream driver, and DeviceIoControl
@@ -1140,6 +1141,17 @@ EXPORT BOOL RemoveDirectory(const char *pathName)
 	else result = fail_errno(path);
 	free(path);
 	return result;
+}
+
+/* ---------------------------------------------------------------------------------------
+ * Last error
+ * ------------------------------------------------------------------------------------- */
+
+/* The calling thread's last error: errno, where every function of this library (and of the
+ * other stand-ins) leaves it. */
+EXPORT DWORD GetLastError(void)
+{
+	return (DWORD)errno;
 }
 
 /* ---------------------------------------------------------------------------------------

@@ -78,5 +78,17 @@ namespace Ralranor.Platform.Tests
             string text = log.LogMessages[0].Text;
             Assert.Matches(@"^Speicherauslastung: [\d.,]+%, [\d.,]+ kByte frei$", text);
         }
+
+        [Fact]
+        public void HeapUsageIsListedForEveryProcessWithThisOneAmongThem()
+        {
+            var self = MemoryUsageInfoCreater.FindAllProcess().Single(p => p.th32ProcessID == (uint)System.Diagnostics.Process.GetCurrentProcess().Id);
+            ProcessMemoryInformation own = MemoryUsageInfoCreater.GetMemoryInfoFromProcess(self);
+            Assert.Equal(self.Name, own.ProcessName);
+            Assert.True(own.HeapMemoryUsage > 0);
+            Assert.Equal(own.HeapInfos.Aggregate(0UL, (sum, h) => sum + h.dwBlockSize), own.HeapMemoryUsage);
+
+            Assert.Contains(MemoryUsageInfoCreater.GetMemoryInfoFromAllProcess(), i => i.ProcessName == self.Name && i.HeapMemoryUsage > 0);
+        }
     }
 }
