@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
-using System.Linq;
 using System.Reflection;
 using JetBrains.Annotations;
+using OpenNETCF;
 using Ralranor.Infrastructure;
 
 
@@ -41,7 +41,7 @@ namespace Ralranor
       // DescriptionAttribute is compared, and the first matching member wins.
       Ensure.ArgumentNotNull(description, "description");
 
-      Enum[] values = Enum.GetValues(typeof (T)).Cast<Enum>().ToArray();
+      Enum[] values = EnumEx.GetValues(typeof (T));
       foreach(Enum @enum in values)
       {
         FieldInfo info = typeof (T).GetField(@enum.ToString());
@@ -62,7 +62,7 @@ namespace Ralranor
     {
       Ensure.ArgumentNotNull(description, "description");
 
-      Enum[] values = Enum.GetValues(typeof(T)).Cast<Enum>().ToArray();
+      Enum[] values = EnumEx.GetValues(typeof(T));
       foreach (Enum value in values)
       {
         FieldInfo info = typeof(T).GetField(value.ToString());
@@ -110,7 +110,7 @@ namespace Ralranor
         throw new InvalidOperationException("Die Enumeration ist nicht mit dem Flags Attribut definiert!");
       }
 
-      Enum[] values = Enum.GetValues(@enum.GetType()).Cast<Enum>().ToArray();
+      Enum[] values = EnumEx.GetValues(@enum.GetType());
       for (int i = 0; i < values.Length; i++)
       {
         Enum value = values[i];
@@ -120,7 +120,7 @@ namespace Ralranor
         // matches, so it is included too.
         if ((longValue & flagValue) == longValue)
         {
-          yield return (T) (object) Enum.ToObject(@enum.GetType(), value);
+          yield return (T) (object) EnumEx.ToObject(@enum.GetType(), value);
         }
       }
     }

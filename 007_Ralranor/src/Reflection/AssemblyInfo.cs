@@ -1,7 +1,7 @@
 using System;
 using System.Reflection;
 
-using System.Diagnostics;
+using OpenNETCF.Diagnostics;
 
 namespace Ralranor.Reflection
 {
