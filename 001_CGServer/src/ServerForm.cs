@@ -27,6 +27,7 @@ namespace CGServer
 		private Socket m_ListenSocket;
 		private Socket m_CommunicationSocket;
 		private byte[] m_ReceiveBuffer;
+		private byte[] m_PendingRequest = new byte[0];
 
     private string DataDirectoryApp
 		{
@@ -680,6 +681,16 @@ namespace CGServer
       {
         if (buffer != null)
         {
+          // A request that the previous receive cut off is completed by this one.
+          if (m_PendingRequest.Length > 0)
+          {
+            byte[] joined = new byte[m_PendingRequest.Length + length];
+            Buffer.BlockCopy(m_PendingRequest, 0, joined, 0, m_PendingRequest.Length);
+            Buffer.BlockCopy(buffer, 0, joined, m_PendingRequest.Length, length);
+            buffer = joined;
+            length = joined.Length;
+            m_PendingRequest = new byte[0];
+          }
           int pos = 0;
           while (pos < length)
           {
@@ -692,8 +703,8 @@ namespace CGServer
             string tmp = System.Text.Encoding.UTF8.GetString(buffer, pos, length - pos);
 
             int i0 = tmp.IndexOf(")");
-            // Text after the last ')' gets no reply, and the next Receive overwrites the buffer.
-            if (i0 <= -1) { break; }
+            // Text after the last ')' is kept until the next receive completes it.
+            if (i0 <= -1) { m_PendingRequest = System.Text.Encoding.UTF8.GetBytes(tmp); break; }
 
             string request = tmp.Substring(0, i0);
             // The header echoes the request as sent, e.g. "get(1,info" becomes "<REPLY

@@ -37,6 +37,29 @@ namespace ECoS.Tests
         }
 
         [Fact]
+        public void ARequestCutOffByAReceiveIsAnsweredWhenItsRestArrives()
+        {
+            using (var host = new CGServerHost(true, false).ListenOnFreePort())
+            using (var client = new TcpClient())
+            {
+                client.Connect(IPAddress.Loopback, host.Port);
+                NetworkStream stream = client.GetStream();
+                stream.ReadTimeout = 5000;
+                byte[] first = System.Text.Encoding.ASCII.GetBytes("get(1001,na");
+                stream.Write(first, 0, first.Length);
+                Thread.Sleep(500);
+                byte[] rest = System.Text.Encoding.ASCII.GetBytes("me)");
+                stream.Write(rest, 0, rest.Length);
+
+                string reply = "";
+                byte[] buffer = new byte[4096];
+                while (!reply.Contains("<END"))
+                    reply += System.Text.Encoding.UTF8.GetString(buffer, 0, stream.Read(buffer, 0, buffer.Length));
+                Assert.Contains("<REPLY get(1001,name)>\r\nname[V 36]", reply);
+            }
+        }
+
+        [Fact]
         public void AutoStartListensOn15471LogsAndStopClosesThePort()
         {
             using (var host = new CGServerHost(true, true))
