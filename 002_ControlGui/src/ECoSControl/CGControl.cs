@@ -286,7 +286,14 @@ namespace ECoSControl
                 }
             }
 
-            // Stop waits until the release and stop requests queued by the objects are sent.
+            // Stop closes the connection once the requests are sent; the answers are awaited first,
+            // because a close with unread answers resets the connection and the station drops the
+            // stop and release requests it has not read yet.
+            DateTime upto = DateTime.Now.AddSeconds(10);
+            while ((m_CGCom.RequestQueue.Count > 0 || m_CGCom.Idle) && DateTime.Now < upto)
+            {
+                System.Threading.Thread.Sleep(1);
+            }
             m_CGCom.Stop();
         }
 

@@ -591,7 +591,15 @@ namespace ECoSControlGui
                     {
                         MessageBox.Show(Errortext, Localization.GetString("Fehler"));
                         // Clearing the control object makes ECOS_Connected return false, so a
-                        // later attempt runs the full connection setup again.
+                        // later attempt runs the full connection setup again; the handlers added
+                        // above are removed, as that setup adds them anew.
+                        OnLokStartStopInternal -= ECoSControlGui_OnLokStartStopInternal;
+                        OnCentralNameRefreshInternal -= OnCentralNameRefreshInternalVoid;
+                        OnStatusChangedInternal -= OnStatusChangedInternalVoid;
+                        OnIdleChangedInternal -= OnIdleChangedInternalVoid;
+                        OnButtonStateChangedInternal -= OnButtonStateChangedInternalVoid;
+                        m_JoystickControl.OnJoystickStateChangedInternal -= m_JoystickControl_OnJoystickStateChangedInternal;
+                        OnJoystickChangedEventInternalVoid -= ECoSControlGui_OnJoystickChangedEventInternalVoid;
                         m_ECoSControl = null;
                         return false;
                     }
