@@ -220,7 +220,8 @@ namespace ControlGui.Tests
 
 				Assert.False(closing.Cancel);
 				Assert.False(window.Connected);
-				// Everything sent before the connection closed has reached the station.
+				// The station has answered everything sent before the connection closed.
+				Assert.Equal(0, window.Control.CGCom.SendBufferLength);
 				Assert.True(window.Server.HasReceived("set(1000,func[0,0])release(1000,control)"), string.Concat(window.Server.Received));
 				Assert.False(window.Server.HasReceived("speed[0]"));
 			}
