@@ -1,6 +1,7 @@
 namespace ECoSControl
 {
     using System;
+    using System.Threading;
     using System.Collections.Generic;
     using ECoSCom;
     using ECoSCom.TCP;
@@ -286,13 +287,12 @@ namespace ECoSControl
                 }
             }
 
-            // Stop closes the connection once the requests are sent; the answers are awaited first,
-            // because a close with unread answers resets the connection and the station drops the
-            // stop and release requests it has not read yet.
-            DateTime upto = DateTime.Now.AddSeconds(10);
-            while ((m_CGCom.RequestQueue.Count > 0 || m_CGCom.Idle) && DateTime.Now < upto)
+            // The release and stop requests queued by the objects are answered by the station
+            // before the connection closes (Stop alone may drop a request still being sent).
+            DateTime upto = DateTime.Now.AddSeconds(5);
+            while (m_CGCom.Started && m_CGCom.RequestsRunning.Count > 0 && DateTime.Now < upto)
             {
-                System.Threading.Thread.Sleep(1);
+                Thread.Sleep(10);
             }
             m_CGCom.Stop();
         }
