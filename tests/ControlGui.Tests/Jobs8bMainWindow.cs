@@ -123,10 +123,10 @@ namespace ControlGui.Tests
 			LocalServer.WaitFor(() => m_ModalClickDone);
 		}
 
-		/// <summary>The locomotive control of group window 0 that shows locomotive id.</summary>
-		public LokControl LokControl(int id)
+		/// <summary>The locomotive control of a group window (default 0) that shows locomotive id.</summary>
+		public LokControl LokControl(int id, int group = 0)
 		{
-			return (LokControl)OnUi(() => ((LokControl[][])Get("m_LokControls"))[0].First(c => ((ECoSObj.ECoSLok)GetOf(c, "m_ECoSLok")).ID == id));
+			return (LokControl)OnUi(() => ((LokControl[][])Get("m_LokControls"))[group].First(c => ((ECoSObj.ECoSLok)GetOf(c, "m_ECoSLok")).ID == id));
 		}
 
 		/// <summary>Hands the joystick and keyboard to the control, as its joystick button does.</summary>

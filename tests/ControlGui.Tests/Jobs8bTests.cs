@@ -14,13 +14,14 @@ using Xunit;
 namespace ControlGui.Tests
 {
 	/// <summary>
-	/// The main window connected to the station: locomotive 1000 ("BR 218") in group window 0, a sound
+	/// The main window connected to the station: locomotive 1000 ("BR 218") in group window 0, 1001 in
+	/// group window 5 (the sixth), a sound
 	/// profile for it and one for the central (Sounds.ini), both on a 2 s sample.
 	/// </summary>
 	public sealed class Jobs8bFixture : IDisposable
 	{
 		private const string Config =
-			"[Root.Windows]\r\nLok_0_Show=true\r\n[Root.Lok.1000]\r\nVisible_0=true\r\n";
+			"[Root.Windows]\r\nLok_0_Show=true\r\nLok_5_Show=true\r\n[Root.Lok.1000]\r\nVisible_0=true\r\n[Root.Lok.1001]\r\nVisible_5=true\r\n";
 
 		public Jobs8bFixture()
 		{
@@ -106,6 +107,16 @@ namespace ControlGui.Tests
 		}
 
 		[Fact]
+		public void Hotkeys_ReachALocomotiveInTheSixthGroupWindow()
+		{
+			m_Main.GiveJoystick(m_Main.LokControl(1001, 5));
+			ECoSLok lok = m_Main.Control.ECoSLokList.First(l => l.ID == 1001);
+			string dir = string.Format("set(1001,dir[{0}])", lok.DirectionBackwards ? 0 : 1);
+			m_Main.Click("m_MenuItemHotkey_CtrlR");
+			Assert.True(Sent(dir), string.Concat(m_Main.Server.Received));
+		}
+
+		[Fact]
 		public void Joystick_DrivesTheLocomotiveHoldingIt()
 		{
 			m_Main.GiveJoystick(m_Main.LokControl(1000));
@@ -133,6 +144,7 @@ namespace ControlGui.Tests
 			});
 			// The locomotive's sound button, then a speed and a function change reported by the station.
 			LokControl control = m_Main.LokControl(1000);
+			m_Main.GiveJoystick(m_Main.LokControl(1001, 5));	// the centred stick would hold 1000 at 0
 			m_Main.OnUi(() => Jobs8bMainWindow.CallOn(control, "m_Button_Sound_Click", control, EventArgs.Empty));
 			Lok.Speed = 30;
 			Assert.True(playing(1, 0), "motor sample");
@@ -184,6 +196,7 @@ namespace ControlGui.Tests
 			// The window keeps speed x seconds and seconds per locomotive in config.ini while it drives.
 			Konfiguration stats = new Konfiguration("Root.Lok", "1000");
 			int sum = stats.GetValueInt("SpeedSum", 0), steps = stats.GetValueInt("SpeedSteps", 0);
+			m_Main.GiveJoystick(m_Main.LokControl(1001, 5));	// the centred stick would hold 1000 at 0
 			Lok.Speed = 20;
 			Assert.True(LocalServer.WaitFor(() => Lok.Speed == 20));
 			System.Threading.Thread.Sleep(1100);

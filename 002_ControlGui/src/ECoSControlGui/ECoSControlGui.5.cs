@@ -691,7 +691,7 @@ namespace ECoSControlGui
 
 		/// <summary>
 		/// Sends the hotkey to the first locomotive control that has joystick control, and only
-		/// while connected to the central. Grouped controls are searched first, in slots 0 to 4.
+		/// while connected to the central. Grouped controls are searched first, in slots 0 to 5.
 		/// Inside each slot the search stops at the first match, but the outer loop goes on, so a
 		/// match in each slot receives the hotkey. Single controls are searched only when no
 		/// grouped control matched.
@@ -701,7 +701,7 @@ namespace ECoSControlGui
 			if (this.ECOS_Connected())
 			{
 				bool foundlok = false;
-				for (int i=0;i<5;i++)
+				for (int i=0;i<6;i++)
 				{
 					if (this.m_LokControls[i] != null)
 					{

@@ -113,7 +113,9 @@ namespace ECoSControlGui
 					int i = 0;
 					foreach (LokControl lokControl in m_LokControls[j])
 					{
-						if (lokControl.HasJoystickControl)
+						// A group window still being built (LokControl runs DoEvents, so the joystick
+						// timer ticks in) holds null entries for its controls to come.
+						if (lokControl != null && lokControl.HasJoystickControl)
 						{
 							lokControl.UpdateJoystickValue(state);
 							joysticktaken = true;
