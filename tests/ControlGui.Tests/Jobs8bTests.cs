@@ -195,10 +195,10 @@ namespace ControlGui.Tests
 		{
 			// The window keeps speed x seconds and seconds per locomotive in config.ini while it drives.
 			Konfiguration stats = new Konfiguration("Root.Lok", "1000");
-			int sum = stats.GetValueInt("SpeedSum", 0), steps = stats.GetValueInt("SpeedSteps", 0);
 			m_Main.GiveJoystick(m_Main.LokControl(1001, 5));	// the centred stick would hold 1000 at 0
 			Lok.Speed = 20;
 			Assert.True(LocalServer.WaitFor(() => Lok.Speed == 20));
+			int sum = stats.GetValueInt("SpeedSum", 0), steps = stats.GetValueInt("SpeedSteps", 0);
 			System.Threading.Thread.Sleep(1100);
 			Lok.Speed = 0;
 			Assert.True(LocalServer.WaitFor(() => stats.GetValueInt("SpeedSteps", 0) > steps));
