@@ -71,9 +71,16 @@ namespace ControlGui.Tests
 			get { return m_Main.Control.ECoSLokList.First(l => l.ID == 1000); }
 		}
 
-		private bool Sent(string request)
+		/// <summary>How much the station has received so far.</summary>
+		private int Mark()
 		{
-			return LocalServer.WaitFor(() => m_Main.Server.HasReceived(request));
+			return string.Concat(m_Main.Server.Received).Length;
+		}
+
+		/// <summary>Waits until the station receives the request after the mark.</summary>
+		private bool Sent(string request, int mark)
+		{
+			return LocalServer.WaitFor(() => string.Concat(m_Main.Server.Received).IndexOf(request, mark, StringComparison.Ordinal) >= 0);
 		}
 
 		[Fact]
@@ -84,9 +91,9 @@ namespace ControlGui.Tests
 			{
 				KeyboardInputForm keyboard = (KeyboardInputForm)m_Main.Get("m_KeyboardInputForm");
 				m_Main.GiveJoystick(m_Main.LokControl(1000));
-				int expected = Lok.Speed + 10;
+				int expected = Lok.Speed + 10, mark = Mark();
 				m_Main.OnUi(() => Jobs8bMainWindow.CallOn(keyboard, "m_TextBox_Input_KeyDown", keyboard, new KeyEventArgs(Keys.PageUp)));
-				Assert.True(Sent(string.Format("set(1000,speed[{0}])", expected)), string.Concat(m_Main.Server.Received));
+				Assert.True(Sent(string.Format("set(1000,speed[{0}])", expected), mark), string.Concat(m_Main.Server.Received));
 			}
 			finally
 			{
@@ -100,10 +107,12 @@ namespace ControlGui.Tests
 		{
 			m_Main.GiveJoystick(m_Main.LokControl(1000));
 			string func = string.Format("set(1000,func[1,{0}])", Lok.Functions[1].Setting ? 0 : 1);
+			int mark = Mark();
 			m_Main.Click("m_MenuItemHotkey_F2");
-			Assert.True(Sent(func), string.Concat(m_Main.Server.Received));
+			Assert.True(Sent(func, mark), string.Concat(m_Main.Server.Received));
+			mark = Mark();
 			m_Main.Click("m_MenuItemHotkey_CtrlS");
-			Assert.True(Sent("set(1000,stop)"));
+			Assert.True(Sent("set(1000,stop)", mark));
 		}
 
 		[Fact]
@@ -112,8 +121,9 @@ namespace ControlGui.Tests
 			m_Main.GiveJoystick(m_Main.LokControl(1001, 5));
 			ECoSLok lok = m_Main.Control.ECoSLokList.First(l => l.ID == 1001);
 			string dir = string.Format("set(1001,dir[{0}])", lok.DirectionBackwards ? 0 : 1);
+			int mark = Mark();
 			m_Main.Click("m_MenuItemHotkey_CtrlR");
-			Assert.True(Sent(dir), string.Concat(m_Main.Server.Received));
+			Assert.True(Sent(dir, mark), string.Concat(m_Main.Server.Received));
 		}
 
 		[Fact]
@@ -123,8 +133,9 @@ namespace ControlGui.Tests
 			try
 			{
 				// Stick pushed forward to -100 of -166..166: beyond the dead zone of 40, forwards.
+				int mark = Mark();
 				Manager.SetSimulatedState(0, -100, 0, 0, 0, 0, 0, 0);
-				Assert.True(Sent("set(1000,speed[60])"), string.Concat(m_Main.Server.Received));
+				Assert.True(Sent("set(1000,speed[60])", mark), string.Concat(m_Main.Server.Received));
 			}
 			finally
 			{
