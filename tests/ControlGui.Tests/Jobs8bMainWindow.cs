@@ -7,10 +7,6 @@ using System.Threading;
 using System.Windows.Forms;
 using ECoSControlGui;
 
-// Main windows on two UI threads at once crash Mono's WinForms (seen: the test host died with a
-// native crash), and the window's settings reader (Konfiguration) is static: one test at a time.
-[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
-
 namespace ControlGui.Tests
 {
 	/// <summary>
