@@ -211,12 +211,15 @@ namespace ControlGui
             // image.
             Image image = null;
 
-            if (File.Exists(Path.Combine("D:\\Private\\ControlGui\\ControlGui\\GPObjectEx\\", file)))
+            // The images lie in GPObjectEx under the program data folder; without a file there the
+            // embedded image of the same name is taken.
+            string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "ControlGui", "GPObjectEx");
+            image = File.Exists(Path.Combine(folder, file)) ? Image.FromFile(Path.Combine(folder, file)) : ElbeVel.ResourceHelper.GetResourceImage(file);
+            if (image != null)
             {
                 // Image.FromFile keeps the file open until the image is disposed. Each call loads
                 // a fresh image, so the in-place rotation and marking never alter a shared
                 // instance.
-                image = Image.FromFile(Path.Combine("D:\\Private\\ControlGui\\ControlGui\\GPObjectEx\\", file));
 
                 if (rotateFlipType != RotateFlipType.RotateNoneFlipNone)
                 {

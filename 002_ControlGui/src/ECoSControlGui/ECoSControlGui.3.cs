@@ -392,7 +392,7 @@ namespace ECoSControlGui
                 if (File.Exists(IniFilename))
                 {
                     Buffer = new byte[LeseBuffergroesse];
-                    ConfigFilename = Path.Combine(DataDirectoryKonfig, string.Format("gleisp_{0}.ini", Gleisplan + 1));
+                    ConfigFilename = Path.Combine(DataDirectoryGleisplan, string.Format("gleisp_{0}.ini", Gleisplan + 1));
                     IR = new IniReader(ConfigFilename);
 
                     int Lauf;

@@ -279,7 +279,7 @@ namespace ECoSControlGui
 			ControlGui.GleisplanExEditorForm gleisplanForm = null;
 			try
 			{
-				gleisplanForm = new ControlGui.GleisplanExEditorForm(m_Logger, CGControl, @"c:\track.ini");
+				gleisplanForm = new ControlGui.GleisplanExEditorForm(m_Logger, CGControl, System.IO.Path.Combine(DataDirectoryGleisplan, "track.ini"));
 				gleisplanForm.ShowDialog();
 			}
 			catch(Exception ex)
@@ -295,7 +295,7 @@ namespace ECoSControlGui
 
 		private void menuItem2_Click(object sender, System.EventArgs e)
 		{
-			gleisplanExForm = new ControlGui.GleisplanExForm(m_Logger, CGControl, @"c:\track.ini");
+			gleisplanExForm = new ControlGui.GleisplanExForm(m_Logger, CGControl, System.IO.Path.Combine(DataDirectoryGleisplan, "track.ini"));
 			// This window is modeless; the Closed handler disposes it and clears the field.
 			gleisplanExForm.Closed += new EventHandler(gleisplanExForm_Closed);
 			gleisplanExForm.Show();
