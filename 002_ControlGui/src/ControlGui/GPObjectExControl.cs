@@ -85,13 +85,14 @@ namespace ControlGui
             // Attach to objects
             if (GPObject.S88_A != null)
             {
-                // Takes bit Port of the module state. For example, Port 5 with State 0x20 gives 1.
-                S88State |= (GPObject.S88_A.S88.State >> GPObject.S88_A.Port) & 1;
+                // Ports count from 1, so bit Port - 1 of the module state is taken. For example, Port 6
+                // with State 0x20 gives 1.
+                S88State |= (GPObject.S88_A.S88.State >> (GPObject.S88_A.Port - 1)) & 1;
             }
 
             if (GPObject.S88_B != null)
             {
-                S88State |= ((GPObject.S88_B.S88.State >> GPObject.S88_B.Port) & 1) << 1;
+                S88State |= ((GPObject.S88_B.S88.State >> (GPObject.S88_B.Port - 1)) & 1) << 1;
             }
 
             if (GPObject.Schaltartikel != null)
@@ -195,7 +196,11 @@ namespace ControlGui
 
         private void S88_A_OnStateChangedEx(int id, int port, bool state)
         {
-            // Keeps bit 1 (contact B) and replaces bit 0. The port argument is not checked.
+            // The event reports every port of the module, 0-based; only the linked one counts.
+            if (port != GPObject.S88_A.Port - 1)
+                return;
+
+            // Keeps bit 1 (contact B) and replaces bit 0.
             S88State = (S88State & 2) + (state ? 1 : 0);
 
             RefreshImage();
@@ -203,6 +208,9 @@ namespace ControlGui
 
         private void S88_B_OnStateChangedEx(int id, int port, bool state)
         {
+            if (port != GPObject.S88_B.Port - 1)
+                return;
+
             // Keeps bit 0 (contact A) and replaces bit 1.
             S88State = (S88State & 1) + (state ? 2 : 0);
 

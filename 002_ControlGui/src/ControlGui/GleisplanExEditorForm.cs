@@ -166,7 +166,7 @@ namespace ControlGui
         }
 
         /// <summary>
-        /// Matches Left and Top exactly against the arguments and returns the first hit, or null
+        /// Matches Left and Top (pixels) against the cell col/row and returns the first hit, or null
         /// when nothing matches.
         /// </summary>
         private GPObjectEx GetObjectFromPosition(int col, int row)
@@ -175,7 +175,7 @@ namespace ControlGui
 
             foreach (GPObjectExControl gpObjectExControl in GPObjectExControls)
             {
-                if (gpObjectExControl.GPObject.Left == col && gpObjectExControl.GPObject.Top == row)
+                if (gpObjectExControl.GPObject.Left == col * m_ObjectSize && gpObjectExControl.GPObject.Top == row * m_ObjectSize)
                 {
                     resultObject = gpObjectExControl.GPObject;
                     break;
