@@ -220,7 +220,6 @@ namespace ControlGui
                 // Image.FromFile keeps the file open until the image is disposed. Each call loads
                 // a fresh image, so the in-place rotation and marking never alter a shared
                 // instance.
-
                 if (rotateFlipType != RotateFlipType.RotateNoneFlipNone)
                 {
                     image.RotateFlip(rotateFlipType);
