@@ -298,7 +298,7 @@ namespace ECoSControlGui
                                 }
                                 if (schaltartikel.Address == adr && schaltartikel.IsMultiTraktion == ismt)
                                 {
-                                    Konfiguration tmpkonfig = new Konfiguration(m_Konfiguration.KonfigLok.RootKey, schaltartikel.ID.ToString());
+                                    Konfiguration tmpkonfig = new Konfiguration(m_Konfiguration.KonfigSchaltartikel.RootKey, schaltartikel.ID.ToString());
                                     m_CheckedListBox_Schaltartikel.Items.Add(schaltartikel, tmpkonfig.GetValueBoolean("Visible"));
                                     break;
                                 }
