@@ -18,8 +18,9 @@ namespace Ralranor.Infrastructure.Tests
     private class RecordingJob : Scheduler.Job
     {
       public readonly ManualResetEvent Ran = new ManualResetEvent(false);
+      public int Runs;
       public RecordingJob(string name, DateTime time) : base(name, time) { }
-      protected override void OnRun() { Ran.Set(); }
+      protected override void OnRun() { Runs++; Ran.Set(); }
     }
 
     [Fact]
@@ -41,6 +42,30 @@ namespace Ralranor.Infrastructure.Tests
       Assert.Equal(later.StartUpTime, scheduler.NextStartUp);
       // A daily job moves on to the next day once it has run.
       Assert.Equal(new DateTime(2026, 3, 3, 8, 0, 0), due.StartUpTime);
+      Assert.True(scheduler.Stop());
+    }
+
+    [Fact]
+    public void AMonthlyJobBeyondTheTimersLongestWaitRunsOnceWhenItsStartIsReached()
+    {
+      var clock = new FixedTime { Now = new DateTime(2025, 6, 15, 6, 30, 0) };
+      var monthly = new RecordingJob("monthly", clock.Now.AddDays(30));
+      monthly.JobInfo.Interval = Scheduler.IntervalTypes.Monthly;
+      var scheduler = new Scheduler.Scheduler(new LogNull(), new PowerOffManagerDummy());
+      scheduler.TimeProvider = clock;
+      scheduler.AddJob(monthly);
+
+      Assert.True(scheduler.Start());
+      Thread.Sleep(200);
+      // The timer fires after its longest wait, before the job is due: it waits again.
+      clock.Now = clock.Now.AddDays(25);
+      Assert.True(scheduler.RunJob(clock.Now));
+      Assert.Equal(0, monthly.Runs);
+
+      clock.Now = new DateTime(2025, 7, 15, 6, 30, 0);
+      Assert.True(scheduler.RunJob(clock.Now));
+      Assert.Equal(1, monthly.Runs);
+      Assert.Equal(new DateTime(2025, 8, 15, 6, 30, 0), monthly.StartUpTime);
       Assert.True(scheduler.Stop());
     }
   }

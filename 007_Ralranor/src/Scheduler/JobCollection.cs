@@ -124,7 +124,8 @@ namespace Ralranor.Scheduler
 
         /// <summary>
         /// Delay in milliseconds until start, or 0 when start is not in the future. Example: a
-        /// start 90 seconds ahead gives 90000.
+        /// start 90 seconds ahead gives 90000. A start further ahead than a timer can wait gives
+        /// Int32.MaxValue (about 24.8 days): the scheduler looks again when the timer fires.
         /// </summary>
         public int GetStartUp(DateTime start, DateTime current)
         {
@@ -133,7 +134,7 @@ namespace Ralranor.Scheduler
             {
                 return 0;
             }
-            return (int)timeSpan.TotalMilliseconds;
+            return (int)Math.Min(timeSpan.TotalMilliseconds, Int32.MaxValue);
         }
 
         /// <summary>
