@@ -461,7 +461,8 @@ namespace CGServer
           // Die Verbindung wird angenommen.
           m_CommunicationSocket = socket.EndAccept(state);
           // A new connection replaces the previous socket reference; the worker only reads from
-          // the latest client.
+          // the latest client, which starts with nothing pending.
+          m_PendingRequest = new byte[0];
           if(m_CommunicationSocket != null)
           {
             Log_Add(string.Format(ECosMisc.Localization.GetString("Verbindungsanfrage von {0} angenommen"), m_CommunicationSocket.RemoteEndPoint.ToString()));

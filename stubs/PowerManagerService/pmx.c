@@ -16,13 +16,15 @@
  *   "POWER_WATCHER_EVENT_INACTIVITY" and each application's inactivity event, once per idle
  *   period;
  * - power off (POWER_OFF), refused while an application forbids it (SET_PERMIT_POWER_OFF;
- *   FORCE_PERMIT_POWER_OFF lifts every ban): signals "POWER_WATCHER_EVENT_POWER_DOWN" once per
- *   registered power-off notification and waits, up to the longest timeout the notifications
- *   gave, for the notifications' handled events (named by the service at registration). This
- *   machine is not switched off: the sequence ends as a resume does, with
+ *   FORCE_PERMIT_POWER_OFF lifts every ban): once the worker of every registered power-off
+ *   notification waits on "POWER_WATCHER_EVENT_POWER_DOWN", pulses it once, so that each
+ *   notification is handled once, and waits, up to the longest timeout the notifications gave,
+ *   until the notifications' handled events (named by the service at registration) have all
+ *   answered. This machine is not switched off: the sequence ends as a resume does, with
  *   "POWER_WATCHER_EVENT_POWER_ON" and each application's power-on event signalled.
- * The global events are auto-reset (one signal wakes one waiter). Configuration, device lock
- * and auto power off are not served (ERROR_NOT_SUPPORTED).
+ * The power-down event is manual-reset (a pulse wakes every waiter), the other global events are
+ * auto-reset (one signal wakes one waiter). Configuration, device lock and auto power off are not
+ * served (ERROR_NOT_SUPPORTED).
  */
 #define _GNU_SOURCE
 #include <errno.h>
@@ -42,6 +44,8 @@ typedef uint32_t DWORD;
 /* The kernel32 stand-in's events. */
 extern void *CreateEvent(int reserved, BOOL manualReset, BOOL initialState, const char *name);
 extern BOOL SetEvent(void *handle);
+extern BOOL PulseEvent(void *handle);
+extern int EventWaiters(void *handle);
 extern int WaitForMultipleObjects(int count, void **handles, BOOL waitAll, DWORD milliseconds);
 
 #define ERROR_INVALID_HANDLE    6
@@ -170,11 +174,13 @@ static void *power_off(void *unused)
 	pthread_mutex_unlock(&g_lock);
 
 	clock_gettime(CLOCK_MONOTONIC, &start);
+	while (count > 0 && EventWaiters(g_powerDownEvent) < count && seconds_since(&start) < longest / 1000.0)
+		usleep(5 * 1000);
+	if (count > 0) PulseEvent(g_powerDownEvent);
 	while (count > 0)
 	{
 		double left = longest / 1000.0 - seconds_since(&start);
 		if (left <= 0) break;
-		SetEvent(g_powerDownEvent);
 		index = WaitForMultipleObjects(count, handled, 0, (DWORD)(left * 1000));
 		if (index < 0 || index >= count) break;
 		for (i = index; i + 1 < count; i++) handled[i] = handled[i + 1];
@@ -330,7 +336,7 @@ EXPORT void *PMX_Init(const char *name)
 	{
 		g_inactivityEvent = CreateEvent(0, 0, 0, "POWER_WATCHER_EVENT_INACTIVITY");
 		g_powerOnEvent = CreateEvent(0, 0, 0, "POWER_WATCHER_EVENT_POWER_ON");
-		g_powerDownEvent = CreateEvent(0, 0, 0, "POWER_WATCHER_EVENT_POWER_DOWN");
+		g_powerDownEvent = CreateEvent(0, 1, 0, "POWER_WATCHER_EVENT_POWER_DOWN");
 		clock_gettime(CLOCK_MONOTONIC, &g_idleSince);
 		if (pthread_create(&thread, NULL, watch_idle, NULL) != 0) return NULL;
 		pthread_detach(thread);

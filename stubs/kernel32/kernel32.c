@@ -7,11 +7,12 @@
  *
  * Only what the programs' paths call:
  * - events (Ralranor.Threading.NativeEvent, ECoSCom.WinApi): CreateEvent, OpenEvent, SetEvent,
- *   ResetEvent, WaitForSingleObject, WaitForMultipleObjects, CloseHandle; really waited on across
- *   threads (one pthread mutex and condition variable for all events);
+ *   ResetEvent, PulseEvent, WaitForSingleObject, WaitForMultipleObjects, CloseHandle; really waited
+ *   on across threads (one pthread mutex and condition variable for all events);
  * - files and directories (Ralranor.Io.FileIo under FileEx, FileStreamEx, DirectoryEx,
  *   IniReader, LogFile, LogRollingFile): CreateFile, ReadFile, WriteFile, SetFilePointerEx,
- *   GetFileSize, SetEndOfFile, FlushFileBuffers, SetFileTime, DeleteFile, MoveFile,
+ *   GetFileSize, SetEndOfFile, FlushFileBuffers, SetFileTime, LockFile, UnlockFile (byte ranges
+ *   locked per handle, as open file description locks), DeleteFile, MoveFile,
  *   GetFileAttributes, SetFileAttributes, GetFileAttributesEx, FindFirstFileEx, FindNextFile,
  *   FindClose, CreateDirectory, RemoveDirectory;
  * - memory figures (Ralranor.Diagnostics: SystemMemoryObserver, DiscreteSystemMemoryObserver,
@@ -68,6 +69,7 @@ typedef uint32_t DWORD;
 #define ERROR_NO_MORE_FILES         18
 #define ERROR_WRITE_PROTECT         19
 #define ERROR_GEN_FAILURE           31
+#define ERROR_LOCK_VIOLATION        33
 #define ERROR_FILE_EXISTS           80
 #define ERROR_INVALID_PARAMETER     87
 #define ERROR_DISK_FULL             112
@@ -243,6 +245,9 @@ typedef struct Event
 	int32_t manualReset;
 	int32_t signaled;
 	int32_t closed;
+	int32_t waiters;        /* threads waiting on it now */
+	uint32_t pulses;        /* PulseEvent calls that found waiters */
+	int32_t pulseWakes;     /* auto-reset: waiters a pulse may still wake */
 	char *name;
 	struct Event *next;
 } Event;
@@ -423,9 +428,49 @@ EXPORT BOOL ResetEvent(void *handle)
 	return ok();
 }
 
+EXPORT BOOL PulseEvent(void *handle)
+{
+	Event *e;
+
+	pthread_once(&g_eventOnce, init_events);
+	pthread_mutex_lock(&g_eventLock);
+	e = find_event(handle);
+	if (e == NULL)
+	{
+		pthread_mutex_unlock(&g_eventLock);
+		return fail(ERROR_INVALID_HANDLE);
+	}
+	if (e->waiters > 0)
+	{
+		e->pulses++;
+		if (!e->manualReset && e->pulseWakes < e->waiters) e->pulseWakes++;
+		pthread_cond_broadcast(&g_eventChanged);
+	}
+	e->signaled = 0;
+	pthread_mutex_unlock(&g_eventLock);
+	return ok();
+}
+
+/* Not a Windows function: the number of threads waiting on an event now, for the stand-in drivers
+ * (the power manager waits until every power-off notification waits before it pulses). */
+EXPORT int EventWaiters(void *handle)
+{
+	Event *e;
+	int waiters;
+
+	pthread_once(&g_eventOnce, init_events);
+	pthread_mutex_lock(&g_eventLock);
+	e = find_event(handle);
+	waiters = (e != NULL) ? e->waiters : 0;
+	pthread_mutex_unlock(&g_eventLock);
+	return waiters;
+}
+
 /* Called with g_eventLock held: the index of the satisfied wait, consuming auto-reset
- * signals, or -1 while the condition does not hold. */
-static int try_satisfy(Event **events, int count, int waitAll)
+ * signals, or -1 while the condition does not hold. A pulse since the wait began (entered)
+ * satisfies a wait for any one event: every waiter of a manual-reset event, one of an
+ * auto-reset event. */
+static int try_satisfy(Event **events, const uint32_t *entered, int count, int waitAll)
 {
 	int i;
 
@@ -448,6 +493,15 @@ static int try_satisfy(Event **events, int count, int waitAll)
 			if (!events[i]->manualReset) events[i]->signaled = 0;
 			return i;
 		}
+		if (events[i]->pulses != entered[i])
+		{
+			if (events[i]->manualReset) return i;
+			if (events[i]->pulseWakes > 0)
+			{
+				events[i]->pulseWakes--;
+				return i;
+			}
+		}
 	}
 	return -1;
 }
@@ -455,6 +509,7 @@ static int try_satisfy(Event **events, int count, int waitAll)
 static int wait_events(int count, void **handles, int waitAll, DWORD milliseconds)
 {
 	Event *events[MAXIMUM_WAIT_OBJECTS];
+	uint32_t entered[MAXIMUM_WAIT_OBJECTS];
 	struct timespec deadline;
 	int i, index;
 
@@ -486,9 +541,14 @@ static int wait_events(int count, void **handles, int waitAll, DWORD millisecond
 			return WAIT_FAILED;
 		}
 	}
+	for (i = 0; i < count; i++)
+	{
+		entered[i] = events[i]->pulses;
+		events[i]->waiters++;
+	}
 	for (;;)
 	{
-		index = try_satisfy(events, count, waitAll);
+		index = try_satisfy(events, entered, count, waitAll);
 		if (index >= 0) break;
 		if (milliseconds == 0)
 		{
@@ -501,10 +561,15 @@ static int wait_events(int count, void **handles, int waitAll, DWORD millisecond
 		}
 		else if (pthread_cond_timedwait(&g_eventChanged, &g_eventLock, &deadline) == ETIMEDOUT)
 		{
-			index = try_satisfy(events, count, waitAll);
+			index = try_satisfy(events, entered, count, waitAll);
 			if (index < 0) index = WAIT_TIMEOUT;
 			break;
 		}
+	}
+	for (i = 0; i < count; i++)
+	{
+		events[i]->waiters--;
+		if (events[i]->pulseWakes > events[i]->waiters) events[i]->pulseWakes = events[i]->waiters;
 	}
 	pthread_mutex_unlock(&g_eventLock);
 	errno = ERROR_SUCCESS;
@@ -871,6 +936,37 @@ EXPORT BOOL FlushFileBuffers(void *handle)
 {
 	if (fsync((int)(intptr_t)handle) != 0) return fail_errno(NULL);
 	return ok();
+}
+
+/* A byte range locked through one handle refuses an overlapping lock through any other handle
+ * (open file description locks: per handle, as on Windows) until it is unlocked. */
+static BOOL lock_range(void *handle, short type, DWORD offsetLow, DWORD offsetHigh, DWORD lengthLow, DWORD lengthHigh)
+{
+	struct flock range;
+
+	memset(&range, 0, sizeof(range));
+	range.l_type = type;
+	range.l_whence = SEEK_SET;
+	range.l_start = (off_t)(((uint64_t)offsetHigh << 32) | offsetLow);
+	range.l_len = (off_t)(((uint64_t)lengthHigh << 32) | lengthLow);
+	if (range.l_len == 0) return ok();  /* no byte locked, as on Windows */
+	if (fcntl((int)(intptr_t)handle, F_OFD_SETLK, &range) == 0) return ok();
+	return (errno == EACCES || errno == EAGAIN) ? fail(ERROR_LOCK_VIOLATION) : fail_errno(NULL);
+}
+
+/* A handle opened for reading only takes a read lock (POSIX writes no lock through it): a write
+ * lock refuses it and it refuses a write lock, but two such handles don't refuse each other. */
+EXPORT BOOL LockFile(void *handle, DWORD offsetLow, DWORD offsetHigh, DWORD lengthLow, DWORD lengthHigh)
+{
+	int mode = fcntl((int)(intptr_t)handle, F_GETFL);
+
+	if (mode < 0) return fail(ERROR_INVALID_HANDLE);
+	return lock_range(handle, (mode & O_ACCMODE) == O_RDONLY ? F_RDLCK : F_WRLCK, offsetLow, offsetHigh, lengthLow, lengthHigh);
+}
+
+EXPORT BOOL UnlockFile(void *handle, DWORD offsetLow, DWORD offsetHigh, DWORD lengthLow, DWORD lengthHigh)
+{
+	return lock_range(handle, F_UNLCK, offsetLow, offsetHigh, lengthLow, lengthHigh);
 }
 
 /* Each time may be NULL: that one stays as it is. The creation time has no POSIX match. */

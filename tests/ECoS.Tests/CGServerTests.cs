@@ -60,6 +60,22 @@ namespace ECoS.Tests
         }
 
         [Fact]
+        public void AnUnfinishedRequestOfAClosedConnectionIsNotPutBeforeTheNextConnectionsRequest()
+        {
+            using (var host = new CGServerHost(true, false).ListenOnFreePort())
+            {
+                using (var first = new TcpClient())
+                {
+                    first.Connect(IPAddress.Loopback, host.Port);
+                    first.Client.Send(System.Text.Encoding.ASCII.GetBytes("bogus"));
+                    Thread.Sleep(500);
+                }
+                using (var client = new ProtocolClient(host.Port))
+                    Assert.Contains("<REPLY queryObjects(10)>\r\n1000\r\n1001\r\n<END 0 (OK)>", client.Ask("queryObjects(10)", "<END"));
+            }
+        }
+
+        [Fact]
         public void AutoStartListensOn15471LogsAndStopClosesThePort()
         {
             using (var host = new CGServerHost(true, true))

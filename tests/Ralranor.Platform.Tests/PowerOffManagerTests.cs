@@ -14,9 +14,11 @@ namespace Ralranor.Platform.Tests
         private sealed class Notification : IPowerOffNotification
         {
             public readonly ManualResetEvent Handled = new ManualResetEvent(false);
+            public int Count;
 
             public void HandlePowerOff()
             {
+                Interlocked.Increment(ref Count);
                 Handled.Set();
             }
         }
@@ -43,6 +45,36 @@ namespace Ralranor.Platform.Tests
                 Assert.True(notification.Handled.WaitOne(TimeSpan.FromSeconds(5)));
                 Assert.True(poweredOn.WaitOne(TimeSpan.FromSeconds(5)));
                 Assert.True(manager.DeregisterPowerOffNotification(notification));
+            }
+        }
+
+        [Fact]
+        public void SeveralNotificationsAreEachHandledOnceAndPowerOnFollowsTheirAnswers()
+        {
+            foreach (int count in new[] { 2, 3 })
+            {
+                using (var manager = CreateInitialized())
+                {
+                    var notifications = new Notification[count];
+                    var poweredOn = new ManualResetEvent(false);
+                    manager.PowerOn += (sender, args) => poweredOn.Set();
+                    for (int i = 0; i < count; i++)
+                    {
+                        notifications[i] = new Notification();
+                        Assert.True(manager.RegisterPowerOffNotification(notifications[i], TimeSpan.FromSeconds(10)));
+                    }
+
+                    manager.PowerOff();
+
+                    // well before the 10 s timeout: the sequence ends once all have answered
+                    Assert.True(poweredOn.WaitOne(TimeSpan.FromSeconds(5)));
+                    Thread.Sleep(200);
+                    foreach (Notification notification in notifications)
+                    {
+                        Assert.Equal(1, notification.Count);
+                        Assert.True(manager.DeregisterPowerOffNotification(notification));
+                    }
+                }
             }
         }
 

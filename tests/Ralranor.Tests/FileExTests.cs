@@ -27,5 +27,26 @@ namespace Ralranor.Tests
                 Directory.Delete(directory, true);
             }
         }
+
+        [Fact]
+        public void ALockedRangeRefusesAnotherStreamsLockUntilItIsUnlocked()
+        {
+            string file = Path.GetTempFileName();
+            try
+            {
+                using (var first = new FileStreamEx(file, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite))
+                using (var second = new FileStreamEx(file, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite))
+                {
+                    first.Lock(0, 100);
+                    Assert.ThrowsAny<IOException>(() => second.Lock(50, 10));
+                    first.Unlock(0, 100);
+                    second.Lock(50, 10);
+                }
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
     }
 }

@@ -43,5 +43,29 @@ namespace Ralranor.Tests
             first.Close();
             manual.Close();
         }
+
+        [Fact]
+        public void PulseWakesEveryWaiterOfAManualResetEventButOneOfAnAutoResetEventAndLeavesItReset()
+        {
+            foreach (bool manualReset in new[] { true, false })
+            {
+                var pulsed = new NativeEvent(manualReset, false);
+                int woken = 0;
+                var waiters = new Thread[3];
+                for (int i = 0; i < waiters.Length; i++)
+                {
+                    waiters[i] = new Thread(() => { if (pulsed.WaitOne(TimeSpan.FromSeconds(1))) Interlocked.Increment(ref woken); });
+                    waiters[i].Start();
+                }
+                Thread.Sleep(200);
+
+                Assert.True(pulsed.Pulse());
+                foreach (Thread waiter in waiters)
+                    waiter.Join();
+                Assert.Equal(manualReset ? 3 : 1, woken);
+                Assert.False(pulsed.WaitOne(TimeSpan.Zero));
+                pulsed.Close();
+            }
+        }
     }
 }
