@@ -1,10 +1,10 @@
 namespace Ralranor.Licensing.Attributes
 {
-	/// <summary>
-	/// Options of a sub-module; None is stored as no Options attribute at all.
-	/// </summary>
-	public enum SubModuleOptions
-	{
-		None
-	}
+    /// <summary>
+    /// Options of a sub-module; None is stored as no Options attribute at all.
+    /// </summary>
+    public enum SubModuleOptions
+    {
+        None
+    }
 }
