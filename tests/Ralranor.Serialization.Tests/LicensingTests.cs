@@ -88,9 +88,9 @@ namespace Ralranor.Serialization.Tests
         }
 
         [Fact]
-        public void TamperedLicenceIsRefused()
+        public void LicenceWhoseSignatureKeyInformationHoldsNoCertificateIsRefused()
         {
-            // Signed with a key of our own (not the embedded certificate), then the licensee changed.
+            // Signed with a key of our own; the key information holds its RSA key value, no X509 data.
             var document = CreateSerializer().Serialize(CreateLicense(), null);
             using (var key = new RSACryptoServiceProvider(1024))
             {
@@ -102,10 +102,9 @@ namespace Ralranor.Serialization.Tests
                 signedXml.ComputeSignature();
                 document.DocumentElement.AppendChild(document.ImportNode(signedXml.GetXml(), true));
             }
-            document.GetElementsByTagName("Name", "http://systemtechnik/license")[0].InnerText = "Jemand anderes";
 
             var ex = Assert.Throws<SecurityException>(() => Validator.GetVerified(document, c => { }));
-            Assert.Contains("Schlüsselinformationen", ex.Message);
+            Assert.Contains("Schlüsselinformationen stimmen nicht", ex.Message);
         }
     }
 }
