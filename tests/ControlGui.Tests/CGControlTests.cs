@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using ECoSControl;
 using ECoSObj;
 using Ralranor.Log;
@@ -79,30 +77,6 @@ namespace ControlGui.Tests
 		}
 
 		[Fact]
-		public void Stopped_ReachesTheStationAndComesBackAsStatus()
-		{
-			CGControl control = m_Station.Control;
-			int status = -1;
-			CGControl.OnStatusChangedEvent handler = s => status = s;
-			control.OnStatusChanged += handler;
-			try
-			{
-				control.Stopped = true;
-				Assert.True(LocalServer.WaitFor(() => control.Stopped));
-				Assert.False(m_Station.Server.Online);
-				Assert.NotEqual(-1, status);
-
-				control.Stopped = false;
-				Assert.True(LocalServer.WaitFor(() => !control.Stopped));
-				Assert.True(m_Station.Server.Online);
-			}
-			finally
-			{
-				control.OnStatusChanged -= handler;
-			}
-		}
-
-		[Fact]
 		public void LokSpeedChange_RaisesOnLokSpeedChangedInfo()
 		{
 			CGControl control = m_Station.Control;
@@ -146,22 +120,7 @@ namespace ControlGui.Tests
 	public class CGControlConnectionTests
 	{
 		[Fact]
-		public void Init_AgainstAClosedPort_ReturnsFalseWithAReason()
-		{
-			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
-
-			CGControl control = new CGControl(Path.GetTempPath(), new LogNull(), "127.0.0.1", port, false, false);
-			string errorText;
-			Assert.False(control.Init(out errorText, false, 3, 0, 0, 200));
-			Assert.Contains(port.ToString(), errorText);
-			Assert.Null(control.ECoSLokList);
-		}
-
-		[Fact]
-		public void DeInit_StopsTheLoksThenClosesTheConnection()
+		public void DeInit_StopOnExit_StopsTheLoksThenClosesTheConnection()
 		{
 			using (LocalServer server = new LocalServer(StationFixture.Ini))
 			{

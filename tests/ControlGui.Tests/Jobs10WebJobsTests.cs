@@ -1,7 +1,11 @@
+using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Windows.Forms;
+using CommandStationWeb;
 using ECosMisc;
 using Xunit;
 
@@ -9,15 +13,38 @@ namespace ControlGui.Tests
 {
 	/// <summary>
 	/// The command station's web jobs as the menus run them (Zentrale_* behind the Zentrale menu
-	/// items, ECoSScreenForm as the Anzeigen menu opens it), against the web stand-in.
+	/// items, ECoSScreenForm as the Anzeigen menu opens it), against the web stand-in on a free port,
+	/// started by the tests that need it running. The main window is not connected (the jobs refuse
+	/// to run then); its station address is "127.0.0.1:port", as the code builds its URLs as
+	/// http://{IP}/cgi-bin/..., and it answers the message boxes and file dialogs.
 	/// </summary>
-	public class Jobs10WebJobsTests
+	public sealed class Jobs10WebJobsTests : IDisposable
 	{
-		private static ElbeVel.ECoSScreenForm ShowScreen(ECoSControlGui.ECoSControlGui form)
+		private readonly CommandStationWebServer m_Station;
+		private readonly MainWindow m_Window;
+
+		public Jobs10WebJobsTests()
 		{
-			var konfig = (ECoSControlGui.Konfiguration)typeof(ECoSControlGui.ECoSControlGui)
-				.GetProperty("Konfiguration", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(form);
-			var screen = new ElbeVel.ECoSScreenForm("Zentrale", konfig.KonfigWindows, konfig.KonfigVerbindung.GetValueString("IP", "192.168.0.102"));
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			m_Station = new CommandStationWebServer(port);
+			m_Window = new MainWindow("IP=127.0.0.1:" + port + "\r\n", connect: false);
+			m_Window.AnswerDialogs();
+		}
+
+		public void Dispose()
+		{
+			m_Window.Dispose();
+			m_Station.Dispose();
+		}
+
+		/// <summary>Shows the screen window as the Anzeigen menu does (on the UI thread).</summary>
+		private ElbeVel.ECoSScreenForm ShowScreen()
+		{
+			ECoSControlGui.Konfiguration konfig = m_Window.Get<ECoSControlGui.Konfiguration>("Konfiguration");
+			ElbeVel.ECoSScreenForm screen = new ElbeVel.ECoSScreenForm("Zentrale", konfig.KonfigWindows, konfig.KonfigVerbindung.GetValueString("IP", "192.168.0.102"));
 			screen.Show();
 			return screen;
 		}
@@ -25,116 +52,83 @@ namespace ControlGui.Tests
 		[Fact]
 		public void Screen_ShowsTheStationsPicture()
 		{
-			using (var host = new Jobs10Host(true))
+			m_Station.Start();
+			Color pixel = (Color)m_Window.OnUi(() =>
 			{
-				Color pixel = Color.Empty;
-				host.Run(form =>
+				using (ElbeVel.ECoSScreenForm screen = ShowScreen())
 				{
-					using (var screen = ShowScreen(form))
-					{
-						var picture = (Bitmap)((PictureBox)Jobs10Host.Field(screen, "m_PictureBox")).Image;
-						pixel = picture == null ? Color.Empty : picture.GetPixel(100, 150);
-					}
-				});
-				Assert.Empty(host.Messages);
-				Assert.Equal(Color.DarkSlateGray.ToArgb(), pixel.ToArgb());
-			}
+					Bitmap picture = (Bitmap)MainWindow.Get<PictureBox>(screen, "m_PictureBox").Image;
+					return picture == null ? Color.Empty : picture.GetPixel(100, 150);
+				}
+			});
+			Assert.Empty(m_Window.Messages);
+			Assert.Equal(Color.DarkSlateGray.ToArgb(), pixel.ToArgb());
 		}
 
 		[Fact]
 		public void Screen_StationStopped_ShowsTheErrorAndDoesNotRefresh()
 		{
-			using (var host = new Jobs10Host(false))
+			object refreshTimer = m_Window.OnUi(() =>
 			{
-				string caption = null;
-				object refreshTimer = null;
-				host.Run(form =>
-				{
-					caption = Localization.GetString("Kommunikationsfehler");
-					using (var screen = ShowScreen(form))
-						refreshTimer = Jobs10Host.Field(screen, "m_RefreshTimer");
-				});
-				Assert.StartsWith(caption + "|", Assert.Single(host.Messages));
-				Assert.Null(refreshTimer);
-			}
+				using (ElbeVel.ECoSScreenForm screen = ShowScreen())
+					return MainWindow.Get<object>(screen, "m_RefreshTimer");
+			});
+			Assert.StartsWith(m_Window.OnUi(() => Localization.GetString("Kommunikationsfehler")) + "|", Assert.Single(m_Window.Messages));
+			Assert.Null(refreshTimer);
 		}
 
 		[Fact]
 		public void Backup_WritesTheStationsConfigurationToTheChosenFile()
 		{
-			using (var host = new Jobs10Host(true))
-			{
-				host.FileName = Path.Combine(host.Folder, "backup.cfg");
-				host.Run(form => Jobs10Host.Click(form, "m_MenuItem_Zentrale_Backup"));
-				Assert.Equal(host.Station.Configuration, File.ReadAllBytes(host.FileName));
-				Assert.Contains(host.FileName, Assert.Single(host.Messages));
-			}
+			m_Station.Start();
+			m_Window.FileName = Path.Combine(m_Window.DataDirectory, "backup.cfg");
+			m_Window.Click("m_MenuItem_Zentrale_Backup");
+			Assert.Equal(m_Station.Configuration, File.ReadAllBytes(m_Window.FileName));
+			Assert.Contains(m_Window.FileName, Assert.Single(m_Window.Messages));
 		}
 
 		[Fact]
 		public void Backup_StationStopped_ShowsTheErrorBeforeAnyDialog()
 		{
-			using (var host = new Jobs10Host(false))
-			{
-				string caption = null;
-				host.FileName = Path.Combine(host.Folder, "backup.cfg");
-				host.Run(form =>
-				{
-					caption = Localization.GetString("Kommunikationsfehler");
-					Jobs10Host.Click(form, "m_MenuItem_Zentrale_Backup");
-				});
-				Assert.StartsWith(caption + "|", Assert.Single(host.Messages));
-				Assert.False(File.Exists(host.FileName));
-			}
+			m_Window.FileName = Path.Combine(m_Window.DataDirectory, "backup.cfg");
+			m_Window.Click("m_MenuItem_Zentrale_Backup");
+			Assert.StartsWith(m_Window.OnUi(() => Localization.GetString("Kommunikationsfehler")) + "|", Assert.Single(m_Window.Messages));
+			Assert.False(File.Exists(m_Window.FileName));
 		}
 
 		[Fact]
 		public void Restore_SendsTheChosenFileToTheStation()
 		{
-			using (var host = new Jobs10Host(true))
-			{
-				host.FileName = Path.Combine(host.Folder, "backup.cfg");
-				byte[] backup = new byte[] { (byte)'[', (byte)'A', (byte)']', 13, 10, 0, 255, 128, 45, 45 };
-				File.WriteAllBytes(host.FileName, backup);
-				host.Run(form => Jobs10Host.Click(form, "m_MenuItem_Zentrale_Restore"));
-				Assert.Equal(backup, host.Station.Configuration);
-				Assert.Contains(host.FileName, Assert.Single(host.Messages));
-			}
+			m_Station.Start();
+			m_Window.FileName = Path.Combine(m_Window.DataDirectory, "backup.cfg");
+			byte[] backup = new byte[] { (byte)'[', (byte)'A', (byte)']', 13, 10, 0, 255, 128, 45, 45 };
+			File.WriteAllBytes(m_Window.FileName, backup);
+			m_Window.Click("m_MenuItem_Zentrale_Restore");
+			Assert.Equal(backup, m_Station.Configuration);
+			Assert.Contains(m_Window.FileName, Assert.Single(m_Window.Messages));
 		}
 
 		[Fact]
 		public void Reset_AnsweredYes_IsSentAndReported()
 		{
-			using (var host = new Jobs10Host(true))
-			{
-				string caption = null;
-				host.Run(form =>
-				{
-					caption = Localization.GetString("Kommunikationsfehler");
-					Jobs10Host.Click(form, "m_MenuItem_Zentrale_Reset");
-				});
-				Assert.Equal(1, host.Station.Resets);
-				Assert.Equal(2, host.Messages.Count); // the question, then the report
-				Assert.False(host.Messages[1].StartsWith(caption + "|"), host.Messages[1]);
-			}
+			m_Station.Start();
+			m_Window.Click("m_MenuItem_Zentrale_Reset");
+			Assert.Equal(1, m_Station.Resets);
+			Assert.Equal(2, m_Window.Messages.Count); // the question, then the report
+			Assert.False(m_Window.Messages[1].StartsWith(m_Window.OnUi(() => Localization.GetString("Kommunikationsfehler")) + "|"), m_Window.Messages[1]);
 		}
 
 		[Fact]
 		public void Update_UploadsTheFirmwareWhole_AndLeavesNoConnectionBusy()
 		{
-			using (var host = new Jobs10Host(true))
-			{
-				host.FileName = Path.Combine(host.Folder, "firmware.bin");
-				File.WriteAllBytes(host.FileName, Enumerable.Range(0, 100000).Select(i => (byte)(i * 7)).ToArray());
-				// Each upload whose response stays open holds one of the two connections to the station.
-				host.Run(form =>
-				{
-					for (int i = 0; i < 3; i++)
-						Jobs10Host.Click(form, "m_MenuItem_Zentrale_Update");
-				});
-				Assert.Equal(3, host.Station.FirmwareUploads);
-				Assert.All(host.Messages, m => Assert.Contains(host.FileName, m));
-			}
+			m_Station.Start();
+			m_Window.FileName = Path.Combine(m_Window.DataDirectory, "firmware.bin");
+			File.WriteAllBytes(m_Window.FileName, Enumerable.Range(0, 100000).Select(i => (byte)(i * 7)).ToArray());
+			// Each upload whose response stays open holds one of the two connections to the station.
+			for (int i = 0; i < 3; i++)
+				m_Window.Click("m_MenuItem_Zentrale_Update");
+			Assert.Equal(3, m_Station.FirmwareUploads);
+			Assert.All(m_Window.Messages, m => Assert.Contains(m_Window.FileName, m));
 		}
 	}
 }

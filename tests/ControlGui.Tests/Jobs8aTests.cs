@@ -38,13 +38,13 @@ namespace ControlGui.Tests
 			File.WriteAllText(ini, "[Root.Verbindung]\r\nPort=15471\r\n");
 			using (VerbindungsoptionenForm form = new VerbindungsoptionenForm(new Konfiguration(ini, null, "Software")))
 			{
-				Jobs8aMainWindow.Run(form, "Verbindungsoptionen_Load", null, EventArgs.Empty);
-				Assert.Equal("15471", Jobs8aMainWindow.Get<TextBox>(form, "m_TextBox_Port").Text);
-				Jobs8aMainWindow.Get<TextBox>(form, "m_TextBox_IP").Text = "127.0.0.1";
-				Jobs8aMainWindow.Get<TextBox>(form, "m_TextBox_Port").Text = "15999";
-				Jobs8aMainWindow.Get<CheckBox>(form, "m_CheckBox_Local").Checked = true;
-				Jobs8aMainWindow.Get<CheckBox>(form, "m_CheckBox_StopOnExit").Checked = false;
-				Jobs8aMainWindow.Run(form, "m_Button_OK_Click", null, EventArgs.Empty);
+				MainWindow.Call(form, "Verbindungsoptionen_Load", null, EventArgs.Empty);
+				Assert.Equal("15471", MainWindow.Get<TextBox>(form, "m_TextBox_Port").Text);
+				MainWindow.Get<TextBox>(form, "m_TextBox_IP").Text = "127.0.0.1";
+				MainWindow.Get<TextBox>(form, "m_TextBox_Port").Text = "15999";
+				MainWindow.Get<CheckBox>(form, "m_CheckBox_Local").Checked = true;
+				MainWindow.Get<CheckBox>(form, "m_CheckBox_StopOnExit").Checked = false;
+				MainWindow.Call(form, "m_Button_OK_Click", null, EventArgs.Empty);
 			}
 
 			Ralranor.Io.IniReader saved = new Ralranor.Io.IniReader(ini, false);
@@ -56,16 +56,14 @@ namespace ControlGui.Tests
 		[Fact]
 		public void InitButton_ConnectsAndTheMenuItemDisconnects()
 		{
-			using (Jobs8aMainWindow window = new Jobs8aMainWindow(""))
+			using (MainWindow window = new MainWindow())	// connects by the init button
 			{
-				window.Click("m_Button_Init_Click");
-
 				Assert.True(window.Connected);
 				Assert.True(window.Get<Button>("m_Button_Stop").Enabled);
 				Assert.True(window.Get<Label>("m_Label_LocalConnection").Visible);
-				Assert.True(window.WaitFor(() => window.Get<MenuItem>("m_MenuItem_Zentrale").Text == "CGServer"));
+				Assert.True(LocalServer.WaitFor(() => window.Get<MenuItem>("m_MenuItem_Zentrale").Text == "CGServer"));
 
-				window.Click("m_MenuItem_Aktion_Init_Click");
+				window.Click("m_MenuItem_Aktion_Init");
 
 				Assert.False(window.Connected);
 				Assert.False(window.Get<Button>("m_Button_Stop").Enabled);
@@ -77,13 +75,16 @@ namespace ControlGui.Tests
 		[Fact]
 		public void InitButton_ToAPortWhereNothingListens_ShowsTheErrorAndKeepsNoHandler()
 		{
-			using (Jobs8aMainWindow window = new Jobs8aMainWindow("", serverRunning: false))
+			using (MainWindow window = new MainWindow("localConnection=true\r\n", connect: false))
 			{
-				window.AnswerDialogs(dialog => dialog.DialogResult = DialogResult.OK);
+				window.Server.Dispose();
+				window.AnswerDialogs();
 
-				window.Click("m_Button_Init_Click");
+				window.Click("m_Button_Init");
 
-				Assert.Equal(new[] { Localization.GetString("Fehler") }, window.Dialogs);
+				string message = Assert.Single(window.Messages);
+				Assert.StartsWith(window.OnUi(() => Localization.GetString("Fehler")) + "|", message);
+				Assert.Contains(window.Server.Port.ToString(), message);
 				Assert.False(window.Connected);
 				// A later connect adds these again; a leftover one would still be called after
 				// disconnecting and block the closing connection.
@@ -95,93 +96,93 @@ namespace ControlGui.Tests
 		[Fact]
 		public void StopButtonAndMenu_StopAndGoTheStationAndTheButtonFollows()
 		{
-			using (Jobs8aMainWindow window = new Jobs8aMainWindow(""))
+			using (MainWindow window = new MainWindow())
 			{
-				window.Click("m_Button_Init_Click");
 				Button stop = window.Get<Button>("m_Button_Stop");
 
-				window.Click("m_Button_Stop_Click");
-				Assert.True(window.WaitFor(() => !window.Server.Online && window.Control.Stopped && stop.FlatStyle == FlatStyle.Flat));
+				window.Click("m_Button_Stop");
+				Assert.True(LocalServer.WaitFor(() => !window.Server.Online && window.Control.Stopped && stop.FlatStyle == FlatStyle.Flat));
 
-				window.Click("m_MenuItem_Stop_Click");
-				Assert.True(window.WaitFor(() => window.Server.Online && !window.Control.Stopped && stop.FlatStyle == FlatStyle.Standard));
+				window.Click("m_MenuItem_Aktion_Stop");
+				Assert.True(LocalServer.WaitFor(() => window.Server.Online && !window.Control.Stopped && stop.FlatStyle == FlatStyle.Standard));
 			}
 		}
 
 		[Fact]
 		public void LokGroupWindow_WheelDirectionFunctionAndStopReachTheStation_ActiveListStops()
 		{
-			using (Jobs8aMainWindow window = new Jobs8aMainWindow("[Root]\r\nLokSpeedMausrad=true\r\n[Root.Lok.1000]\r\nVisible_0=true\r\n"))
+			using (MainWindow window = new MainWindow("[Root]\r\nLokSpeedMausrad=true\r\n[Root.Lok.1000]\r\nVisible_0=true\r\n"))
 			{
-				window.Click("m_Button_Init_Click");
-				window.Click("m_MenuItem_Anzeigen_Loks1_Click");
+				window.Click("m_MenuItem_Anzeigen_Loks1");
 				LokControl lok = window.Get<LokControl[][]>("m_LokControls")[0].Single();
 
-				Jobs8aMainWindow.Run(lok, "LokControl_MouseWheel", null, new MouseEventArgs(MouseButtons.None, 0, 0, 0, 120));
-				Jobs8aMainWindow.Run(lok, "m_Button_DirLeft_Click", null, EventArgs.Empty);
-				Jobs8aMainWindow.Run(lok, "OnFuncButtonMouseDown", Jobs8aMainWindow.Get<object[]>(lok, "m_FuncButtons")[0], null);
-				Assert.True(window.WaitFor(() => window.Server.HasReceived("set(1000,speed[6])")
+				window.OnUi(() => MainWindow.Call(lok, "LokControl_MouseWheel", null, new MouseEventArgs(MouseButtons.None, 0, 0, 0, 120)));
+				// The started lok enters the active list. The direction change after it sends the lok's
+				// speed again, as the station has confirmed it (before that, 0 would stop the lok).
+				ComboBox active = window.Get<ComboBox>("m_ComboBox_ActiveLocomotives");
+				Assert.True(LocalServer.WaitFor(() => active.SelectedItem is ECoSLok && ((ECoSLok)active.SelectedItem).ID == 1000 && window.Control.ECoSLokList[0].Speed == 6));
+				window.OnUi(() =>
+				{
+					MainWindow.Call(lok, "m_Button_DirLeft_Click", null, EventArgs.Empty);
+					MainWindow.Call(lok, "OnFuncButtonMouseDown", MainWindow.Get<object[]>(lok, "m_FuncButtons")[0], null);
+				});
+				Assert.True(LocalServer.WaitFor(() => window.Server.HasReceived("set(1000,speed[6])")
 					&& window.Server.HasReceived("set(1000,dir[1])") && window.Server.HasReceived("set(1000,func[0,1])")), string.Concat(window.Server.Received));
 
-				// The started lok enters the active list, whose button stops it; so does the lok's own.
-				ComboBox active = window.Get<ComboBox>("m_ComboBox_ActiveLocomotives");
-				Assert.True(window.WaitFor(() => active.SelectedItem is ECoSLok && ((ECoSLok)active.SelectedItem).ID == 1000));
-				window.Click("m_Button_ActiveLocStop_Click");
-				Jobs8aMainWindow.Run(lok, "m_Button_Stop_Click", null, EventArgs.Empty);
-				Assert.True(window.WaitFor(() => string.Concat(window.Server.Received).Split(new[] { "set(1000,stop)" }, StringSplitOptions.None).Length == 3));
+				// The active list's button stops it; so does the lok's own.
+				window.Click("m_Button_ActiveLocStop");
+				window.OnUi(() => MainWindow.Call(lok, "m_Button_Stop_Click", null, EventArgs.Empty));
+				Assert.True(LocalServer.WaitFor(() => string.Concat(window.Server.Received).Split(new[] { "set(1000,stop)" }, StringSplitOptions.None).Length == 3));
 			}
 		}
 
 		[Fact]
 		public void LokSelectionDialog_OpensASingleWindowWhoseGaugeSetsTheSpeed()
 		{
-			using (Jobs8aMainWindow window = new Jobs8aMainWindow(""))
+			using (MainWindow window = new MainWindow())
 			{
-				window.Click("m_Button_Init_Click");
-				window.AnswerDialogs(dialog => Jobs8aMainWindow.Get<ListBox>(dialog, "m_ListBox").SelectedIndex = 1);
+				window.AnswerDialogs(dialog => MainWindow.Get<ListBox>(dialog, "m_ListBox").SelectedIndex = 1);
 
-				window.Click("m_MenuItem_Anzeigen_LoksAuswahl_Click");
+				window.Click("m_MenuItem_Anzeigen_LoksAuswahl");
 
-				Assert.Equal(1001, ((ECoSLok)window.Get<ArrayList>("m_SingleLoks").Cast<ECoSLok>().Single()).ID);
+				Assert.Equal(1001, window.Get<ArrayList>("m_SingleLoks").Cast<ECoSLok>().Single().ID);
 				LokControl lok = (LokControl)window.Get<ArrayList>("m_SingleLokControls")[0];
 				// A click right of the needle's pivot (59,67), up at y 30: forwards at speed 67.
-				Jobs8aMainWindow.Run(lok, "m_PictureBox_Gauge_MouseClick", null, new MouseEventArgs(MouseButtons.Left, 1, 100, 30, 0));
-				Assert.True(window.WaitFor(() => window.Server.HasReceived("set(1001,speed[67])")));
+				window.OnUi(() => MainWindow.Call(lok, "m_PictureBox_Gauge_MouseClick", null, new MouseEventArgs(MouseButtons.Left, 1, 100, 30, 0)));
+				Assert.True(LocalServer.WaitFor(() => window.Server.HasReceived("set(1001,speed[67])")));
 			}
 		}
 
 		[Fact]
 		public void AccessoryWindow_SwitchesTheAccessoryAndShowsItsState()
 		{
-			using (Jobs8aMainWindow window = new Jobs8aMainWindow("[Root.Schaltartikel.20001]\r\nVisible=true\r\n"))
+			using (MainWindow window = new MainWindow("[Root.Schaltartikel.20001]\r\nVisible=true\r\n"))
 			{
-				window.Click("m_Button_Init_Click");
-				window.Click("m_MenuItem_Anzeigen_Schaltartikel_Click");
+				window.Click("m_MenuItem_Anzeigen_Schaltartikel");
 				SchaltartikelControl control = window.Get<SchaltartikelControl[]>("m_SchaltartikelControls").Single();
 
-				Jobs8aMainWindow.Run(control, "m_Button_Func1_MouseDown", null, null);
+				window.OnUi(() => MainWindow.Call(control, "m_Button_Func1_MouseDown", null, null));
 
-				Assert.True(window.WaitFor(() => Jobs8aMainWindow.Get<Button>(control, "m_Button_Func1").BackColor == Color.Red));
+				Assert.True(LocalServer.WaitFor(() => MainWindow.Get<Button>(control, "m_Button_Func1").BackColor == Color.Red));
 				Assert.True(window.Server.HasReceived("set(20001,state[1])"));
-				Assert.Equal(Color.LightGray, Jobs8aMainWindow.Get<Button>(control, "m_Button_Func0").BackColor);
+				Assert.Equal(Color.LightGray, MainWindow.Get<Button>(control, "m_Button_Func0").BackColor);
 			}
 		}
 
 		[Fact]
 		public void S88Window_ShowsTheModulesPortsAndFollowsAStateEvent()
 		{
-			using (Jobs8aMainWindow window = new Jobs8aMainWindow("[Root.S88.100]\r\nVisible=true\r\n"))
+			using (MainWindow window = new MainWindow("[Root.S88.100]\r\nVisible=true\r\n"))
 			{
-				window.Click("m_Button_Init_Click");
-				window.Click("m_MenuItem_Anzeigen_S88_Click");
+				window.Click("m_MenuItem_Anzeigen_S88");
 				S88Control control = window.Get<S88Control[]>("m_S88Controls").Single();
 
 				// The station reports ports 1 and 3 occupied.
-				Socket station = Jobs8aMainWindow.Get<Socket>(Jobs8aMainWindow.Get<object>(window.Server, "m_Form"), "m_CommunicationSocket");
+				Socket station = MainWindow.Get<Socket>(MainWindow.Get<object>(window.Server, "m_Form"), "m_CommunicationSocket");
 				station.Send(Encoding.UTF8.GetBytes("<EVENT 100>\r\nstate[0x0005]\r\n<END 0 (OK)>\r\n"));
 
-				Func<int, Color> port = n => Jobs8aMainWindow.Get<Button>(control, "m_Button_Func" + n).BackColor;
-				Assert.True(window.WaitFor(() => port(1) == Color.LightGreen && port(3) == Color.LightGreen));
+				Func<int, Color> port = n => MainWindow.Get<Button>(control, "m_Button_Func" + n).BackColor;
+				Assert.True(LocalServer.WaitFor(() => port(1) == Color.LightGreen && port(3) == Color.LightGreen));
 				Assert.Equal(Color.LightGray, port(2));
 				Assert.Equal(16, window.Control.ECoSS88List.Single().Ports);
 			}
@@ -190,33 +191,34 @@ namespace ControlGui.Tests
 		[Fact]
 		public void SwitchesWindow_ShowsTheVirtualSwitchStates()
 		{
-			using (Jobs8aMainWindow window = new Jobs8aMainWindow(""))
+			using (MainWindow window = new MainWindow())
 			{
-				window.Click("m_Button_Init_Click");
-				window.Click("m_MenuItem_Anzeigen_Schalter_Click");
+				window.Click("m_MenuItem_Anzeigen_Schalter");
 				SchalterControl control = window.Get<SchalterControl[]>("m_SchalterControls")[0];
 
-				window.Control.ECoSSchalterList[1].State = 1;
+				window.OnUi(() => window.Control.ECoSSchalterList[1].State = 1);
 
-				Assert.Equal(Color.LightGray, Jobs8aMainWindow.Get<Button>(control, "m_Button_Func1").BackColor);
-				Assert.Equal(Color.LightGreen, Jobs8aMainWindow.Get<Button>(control, "m_Button_Func2").BackColor);
+				Assert.Equal(Color.LightGray, MainWindow.Get<Button>(control, "m_Button_Func1").BackColor);
+				Assert.Equal(Color.LightGreen, MainWindow.Get<Button>(control, "m_Button_Func2").BackColor);
 			}
 		}
 
 		[Fact]
 		public void Exit_SwitchesTheFunctionsOffButLeavesTheSpeedAsConfigured()
 		{
-			using (Jobs8aMainWindow window = new Jobs8aMainWindow("", "StopOnExit=false\r\nDeactivateFunctionsOnExit=true\r\n"))
+			using (MainWindow window = new MainWindow("StopOnExit=false\r\nDeactivateFunctionsOnExit=true\r\n"))
 			{
-				window.Click("m_Button_Init_Click");
 				ECoSLok lok = window.Control.ECoSLokList[0];
-				lok.Speed = 30;
-				lok.Functions[0].Setting = true;
-				Assert.True(window.WaitFor(() => window.Server.HasReceived("set(1000,func[0,1])") && lok.Speed == 30));
-				window.AnswerDialogs(dialog => dialog.DialogResult = DialogResult.Yes);
+				window.OnUi(() =>
+				{
+					lok.Speed = 30;
+					lok.Functions[0].Setting = true;
+				});
+				Assert.True(LocalServer.WaitFor(() => window.Server.HasReceived("set(1000,func[0,1])") && lok.Speed == 30));
+				window.AnswerDialogs();
 
 				CancelEventArgs closing = new CancelEventArgs();
-				window.Call("ElbeVel_Closing", null, closing);
+				window.OnUi(() => MainWindow.Call(window.Window, "ElbeVel_Closing", null, closing));
 
 				Assert.False(closing.Cancel);
 				Assert.False(window.Connected);

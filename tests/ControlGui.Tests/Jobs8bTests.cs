@@ -25,8 +25,9 @@ namespace ControlGui.Tests
 
 		public Jobs8bFixture()
 		{
-			Main = new Jobs8bMainWindow(Config, dir =>
+			Main = new MainWindow(Config, dir =>
 			{
+				Directory.CreateDirectory(Path.Combine(dir, "Lokomotiven"));
 				WriteWav(Path.Combine(dir, "horn.wav"));
 				string general = "[Allgemein]\r\nVerzeichnis=" + dir + "\r\n";
 				File.WriteAllText(Path.Combine(dir, "Konfiguration", "Sounds.ini"), general +
@@ -37,7 +38,7 @@ namespace ControlGui.Tests
 			});
 		}
 
-		public Jobs8bMainWindow Main { get; private set; }
+		public MainWindow Main { get; private set; }
 
 		/// <summary>A 2 s PCM WAV file (8 kHz, mono, 8 bit).</summary>
 		private static void WriteWav(string file)
@@ -59,7 +60,7 @@ namespace ControlGui.Tests
 	[Collection("ControlGui main window")]
 	public class Jobs8bTests : IClassFixture<Jobs8bFixture>
 	{
-		private readonly Jobs8bMainWindow m_Main;
+		private readonly MainWindow m_Main;
 
 		public Jobs8bTests(Jobs8bFixture fixture)
 		{
@@ -89,17 +90,17 @@ namespace ControlGui.Tests
 			m_Main.Click("m_MenuItem_Anzeigen_KeyboardInput");
 			try
 			{
-				KeyboardInputForm keyboard = (KeyboardInputForm)m_Main.Get("m_KeyboardInputForm");
+				KeyboardInputForm keyboard = m_Main.Get<KeyboardInputForm>("m_KeyboardInputForm");
 				m_Main.GiveJoystick(m_Main.LokControl(1000));
 				int expected = Lok.Speed + 10, mark = Mark();
-				m_Main.OnUi(() => Jobs8bMainWindow.CallOn(keyboard, "m_TextBox_Input_KeyDown", keyboard, new KeyEventArgs(Keys.PageUp)));
+				m_Main.OnUi(() => MainWindow.Call(keyboard, "m_TextBox_Input_KeyDown", keyboard, new KeyEventArgs(Keys.PageUp)));
 				Assert.True(Sent(string.Format("set(1000,speed[{0}])", expected), mark), string.Concat(m_Main.Server.Received));
 			}
 			finally
 			{
 				m_Main.Click("m_MenuItem_Anzeigen_KeyboardInput");
 			}
-			Assert.Null(m_Main.Get("m_KeyboardInputForm"));
+			Assert.Null(m_Main.Get<KeyboardInputForm>("m_KeyboardInputForm"));
 		}
 
 		[Fact]
@@ -147,16 +148,16 @@ namespace ControlGui.Tests
 		[Fact]
 		public void SoundProfiles_PlayOnSpeedFunctionAndSwitchChanges()
 		{
-			ControlGui.SoundProfile[] profiles = (ControlGui.SoundProfile[])m_Main.Get("m_SoundProfiles");
+			ControlGui.SoundProfile[] profiles = m_Main.Get<ControlGui.SoundProfile[]>("m_SoundProfiles");
 			Func<int, int, bool> playing = (profile, stream) => LocalServer.WaitFor(() =>
 			{
-				Microsoft.DirectX.DirectSound.SecondaryBuffer buffer = ((Microsoft.DirectX.DirectSound.SecondaryBuffer[])Jobs8bMainWindow.GetOf(profiles[profile], "m_SecondaryBuffer"))[stream];
+				Microsoft.DirectX.DirectSound.SecondaryBuffer buffer = MainWindow.Get<Microsoft.DirectX.DirectSound.SecondaryBuffer[]>(profiles[profile], "m_SecondaryBuffer")[stream];
 				return buffer != null && !buffer.Disposed && buffer.Status.Playing;
 			});
 			// The locomotive's sound button, then a speed and a function change reported by the station.
 			LokControl control = m_Main.LokControl(1000);
 			m_Main.GiveJoystick(m_Main.LokControl(1001, 5));	// the centred stick would hold 1000 at 0
-			m_Main.OnUi(() => Jobs8bMainWindow.CallOn(control, "m_Button_Sound_Click", control, EventArgs.Empty));
+			m_Main.OnUi(() => MainWindow.Call(control, "m_Button_Sound_Click", control, EventArgs.Empty));
 			Lok.Speed = 30;
 			Assert.True(playing(1, 0), "motor sample");
 			Lok.Functions[1].Setting = !Lok.Functions[1].Setting;
@@ -173,11 +174,11 @@ namespace ControlGui.Tests
 			m_Main.Click("m_MenuItem_Anzeigen_Verbindungslog");
 			try
 			{
-				VerbindungslogForm log = (VerbindungslogForm)m_Main.Get("m_VerbindungslogForm");
-				m_Main.OnUi(() => m_Main.Call("m_Button_Stop_Click", null, EventArgs.Empty));
+				VerbindungslogForm log = m_Main.Get<VerbindungslogForm>("m_VerbindungslogForm");
+				m_Main.Click("m_Button_Stop");
 				Assert.True(LocalServer.WaitFor(() => m_Main.Control.Stopped));
-				m_Main.OnUi(() => m_Main.Call("m_Button_Stop_Click", null, EventArgs.Empty));
-				Func<string[]> lines = () => (string[])m_Main.OnUi(() => ((ListBox)Jobs8bMainWindow.GetOf(log, "m_ListBox_Kommunication")).Items.Cast<object>().Select(o => o.ToString()).ToArray());
+				m_Main.Click("m_Button_Stop");
+				Func<string[]> lines = () => (string[])m_Main.OnUi(() => MainWindow.Get<ListBox>(log, "m_ListBox_Kommunication").Items.Cast<object>().Select(o => o.ToString()).ToArray());
 				Assert.True(LocalServer.WaitFor(() => lines().Contains("send: set(1,stop)") && lines().Any(l => l.StartsWith("recv: <REPLY set(1,go)>"))), string.Join("|", lines()));
 			}
 			finally
@@ -189,10 +190,10 @@ namespace ControlGui.Tests
 		[Fact]
 		public void CentralStatus_ShowsTheInfoReply()
 		{
-			Status_ECoSForm status = m_Main.ClickModal<Status_ECoSForm>("m_MenuItem_Zentrale_Status");
+			Status_ECoSForm status = m_Main.ClickFor<Status_ECoSForm>("m_MenuItem_Zentrale_Status");
 			try
 			{
-				Func<string> text = () => (string)m_Main.OnUi(() => ((TextBox)Jobs8bMainWindow.GetOf(status, "m_TextBox_Status")).Text);
+				Func<string> text = () => (string)m_Main.OnUi(() => MainWindow.Get<TextBox>(status, "m_TextBox_Status").Text);
 				Assert.True(LocalServer.WaitFor(() => text().Contains("ProtocolVersion = 0.1")), text());
 			}
 			finally
@@ -215,10 +216,10 @@ namespace ControlGui.Tests
 			Assert.True(LocalServer.WaitFor(() => stats.GetValueInt("SpeedSteps", 0) > steps));
 			Assert.Equal(sum + 20 * (stats.GetValueInt("SpeedSteps", 0) - steps), stats.GetValueInt("SpeedSum", 0));
 
-			Status_LokForm form = m_Main.ClickModal<Status_LokForm>("m_MenuItem_Anzeigen_Status_Lokomotiven");
+			Status_LokForm form = m_Main.ClickFor<Status_LokForm>("m_MenuItem_Anzeigen_Status_Lokomotiven");
 			try
 			{
-				string speed = (string)m_Main.OnUi(() => ((TextBox)Jobs8bMainWindow.GetOf(form, "m_TextBox_Speed")).Text);
+				string speed = (string)m_Main.OnUi(() => MainWindow.Get<TextBox>(form, "m_TextBox_Speed").Text);
 				Assert.Contains(" " + stats.GetValueInt("SpeedSum", 0) / stats.GetValueInt("SpeedSteps", 0) + " ", " " + speed + " ");
 			}
 			finally
@@ -230,10 +231,10 @@ namespace ControlGui.Tests
 		[Fact]
 		public void ShowConfiguration_ListsLocomotivesAccessoriesAndS88()
 		{
-			ShowKonfigurationForm form = m_Main.ClickModal<ShowKonfigurationForm>("m_MenuItem_Anzeigen_Konfiguration");
+			ShowKonfigurationForm form = m_Main.ClickFor<ShowKonfigurationForm>("m_MenuItem_Anzeigen_Konfiguration");
 			try
 			{
-				string text = (string)m_Main.OnUi(() => ((TextBox)Jobs8bMainWindow.GetOf(form, "m_TextBox")).Text);
+				string text = (string)m_Main.OnUi(() => MainWindow.Get<TextBox>(form, "m_TextBox").Text);
 				Assert.Contains("BR 218", text);
 				Assert.Contains("ID: 20001", text);
 				Assert.Contains("Ports: 16", text);
@@ -247,23 +248,23 @@ namespace ControlGui.Tests
 		[Fact]
 		public void SettingsDialog_SavesToConfigIniAndReadsItBack()
 		{
-			Konfiguration_EinstellungenForm form = m_Main.ClickModal<Konfiguration_EinstellungenForm>("m_MenuItem_Konfiguration_Einstellungen");
+			Konfiguration_EinstellungenForm form = m_Main.ClickFor<Konfiguration_EinstellungenForm>("m_MenuItem_Konfiguration_Einstellungen");
 			m_Main.OnUi(() =>
 			{
-				((CheckBox)Jobs8bMainWindow.GetOf(form, "m_CheckBox_LokSpeedMausrad")).Checked = true;
-				((TextBox)Jobs8bMainWindow.GetOf(form, "m_TextBox_LokGruppe1")).Text = "Dampf";
+				MainWindow.Get<CheckBox>(form, "m_CheckBox_LokSpeedMausrad").Checked = true;
+				MainWindow.Get<TextBox>(form, "m_TextBox_LokGruppe1").Text = "Dampf";
 			});
 			m_Main.Close(form);
 			string ini = File.ReadAllText(m_Main.ConfigFile);
 			Assert.Contains("LokSpeedMausrad=1", ini);
 			Assert.Contains("Lok_Gruppe_0_Name=Dampf", ini);
-			Assert.Equal("Dampf", m_Main.OnUi(() => ((MenuItem)m_Main.Get("m_MenuItem_Anzeigen_Loks1")).Text));
+			Assert.Equal("Dampf", m_Main.OnUi(() => m_Main.Get<MenuItem>("m_MenuItem_Anzeigen_Loks1").Text));
 
-			form = m_Main.ClickModal<Konfiguration_EinstellungenForm>("m_MenuItem_Konfiguration_Einstellungen");
+			form = m_Main.ClickFor<Konfiguration_EinstellungenForm>("m_MenuItem_Konfiguration_Einstellungen");
 			try
 			{
-				Assert.True((bool)m_Main.OnUi(() => ((CheckBox)Jobs8bMainWindow.GetOf(form, "m_CheckBox_LokSpeedMausrad")).Checked));
-				Assert.Equal("Dampf", m_Main.OnUi(() => ((TextBox)Jobs8bMainWindow.GetOf(form, "m_TextBox_LokGruppe1")).Text));
+				Assert.True((bool)m_Main.OnUi(() => MainWindow.Get<CheckBox>(form, "m_CheckBox_LokSpeedMausrad").Checked));
+				Assert.Equal("Dampf", m_Main.OnUi(() => MainWindow.Get<TextBox>(form, "m_TextBox_LokGruppe1").Text));
 			}
 			finally
 			{
@@ -274,8 +275,8 @@ namespace ControlGui.Tests
 		[Fact]
 		public void AccessorySelection_SavesTheChoiceThatTheAccessoryWindowShows()
 		{
-			Konfiguration_SchaltartikelAuswahlForm form = m_Main.ClickModal<Konfiguration_SchaltartikelAuswahlForm>("m_MenuItem_Konfiguration_SchaltartikelAuswahl");
-			Func<CheckedListBox> list = () => (CheckedListBox)Jobs8bMainWindow.GetOf(form, "m_CheckedListBox_Schaltartikel");
+			Konfiguration_SchaltartikelAuswahlForm form = m_Main.ClickFor<Konfiguration_SchaltartikelAuswahlForm>("m_MenuItem_Konfiguration_SchaltartikelAuswahl");
+			Func<CheckedListBox> list = () => MainWindow.Get<CheckedListBox>(form, "m_CheckedListBox_Schaltartikel");
 			m_Main.OnUi(() => list().SetItemChecked(list().Items.Cast<ECoSSchaltartikel>().ToList().FindIndex(s => s.ID == 20001), true));
 			m_Main.Close(form);
 			Assert.Contains("[Root.Schaltartikel.20001]\nVisible=true", File.ReadAllText(m_Main.ConfigFile).Replace("\r", ""));
@@ -283,15 +284,15 @@ namespace ControlGui.Tests
 			m_Main.Click("m_MenuItem_Anzeigen_Schaltartikel");
 			try
 			{
-				SchaltartikelControl[] controls = (SchaltartikelControl[])m_Main.Get("m_SchaltartikelControls");
-				Assert.Equal(new[] { 20001 }, controls.Select(c => ((ECoSSchaltartikel)Jobs8bMainWindow.GetOf(c, "m_ECoSSchaltartikel")).ID));
+				SchaltartikelControl[] controls = m_Main.Get<SchaltartikelControl[]>("m_SchaltartikelControls");
+				Assert.Equal(new[] { 20001 }, controls.Select(c => MainWindow.Get<ECoSSchaltartikel>(c, "m_ECoSSchaltartikel").ID));
 			}
 			finally
 			{
 				m_Main.Click("m_MenuItem_Anzeigen_Schaltartikel");
 			}
 
-			form = m_Main.ClickModal<Konfiguration_SchaltartikelAuswahlForm>("m_MenuItem_Konfiguration_SchaltartikelAuswahl");
+			form = m_Main.ClickFor<Konfiguration_SchaltartikelAuswahlForm>("m_MenuItem_Konfiguration_SchaltartikelAuswahl");
 			try
 			{
 				Assert.Equal(new[] { 20001 }, m_Main.OnUi(() => list().CheckedItems.Cast<ECoSSchaltartikel>().Select(s => s.ID).ToArray()));
@@ -305,15 +306,15 @@ namespace ControlGui.Tests
 		[Fact]
 		public void S88Selection_SavesTheChoiceThatTheS88WindowShows()
 		{
-			Konfiguration_S88AuswahlForm form = m_Main.ClickModal<Konfiguration_S88AuswahlForm>("m_MenuItem_Konfiguration_S88Auswahl");
-			m_Main.OnUi(() => ((CheckedListBox)Jobs8bMainWindow.GetOf(form, "m_CheckedListBox_S88")).SetItemChecked(0, true));
+			Konfiguration_S88AuswahlForm form = m_Main.ClickFor<Konfiguration_S88AuswahlForm>("m_MenuItem_Konfiguration_S88Auswahl");
+			m_Main.OnUi(() => MainWindow.Get<CheckedListBox>(form, "m_CheckedListBox_S88").SetItemChecked(0, true));
 			m_Main.Close(form);
 			Assert.Contains("[Root.S88.100]\nVisible=true", File.ReadAllText(m_Main.ConfigFile).Replace("\r", ""));
 
 			m_Main.Click("m_MenuItem_Anzeigen_S88");
 			try
 			{
-				Assert.Single((S88Control[])m_Main.Get("m_S88Controls"));
+				Assert.Single(m_Main.Get<S88Control[]>("m_S88Controls"));
 			}
 			finally
 			{
@@ -324,7 +325,7 @@ namespace ControlGui.Tests
 		[Fact]
 		public void ProvideDataForTheLocalServer_WritesLocalServerIniThatCGServerServes()
 		{
-			Form message = m_Main.ClickModal<Form>("m_MenuItem_Zentrale_DatenBereitstellen", f => f.GetType().Name == "MessageBoxForm");
+			Form message = m_Main.ClickFor<Form>("m_MenuItem_Zentrale_DatenBereitstellen", f => f.GetType().Name == "MessageBoxForm");
 			m_Main.Close(message);
 
 			using (LocalServer server = new LocalServer(File.ReadAllText(Path.Combine(m_Main.DataDirectory, "Konfiguration", "localServer.ini"))))

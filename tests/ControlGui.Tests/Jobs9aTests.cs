@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -23,23 +24,25 @@ namespace ControlGui.Tests
 
 		public Jobs9aFixture()
 		{
-			string data = Path.Combine(Path.GetTempPath(), "j9a-" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(Path.Combine(data, "Konfiguration"));
-			Directory.CreateDirectory(Path.Combine(data, "Gleisplan"));
-			File.WriteAllText(Path.Combine(data, "Gleisplan", "gleisp_1.ini"),
-				"[Allgemein]\r\nAnzahl=2\r\n" +
-				"[Object_0]\r\nID=0\r\nType=3\r\nX=50\r\nY=50\r\nSchaltartikelID=20000\r\nS88ID=100\r\nS88Port=1\r\n" +
-				"[Object_1]\r\nID=1\r\nType=0\r\nX=18\r\nY=50\r\nS88ID=100\r\nS88Port=2\r\n");
-			// Records of ten ints: ID, Type, X, Y, RotateFlip, accessory (or switch) ID, Invers, direct address, S88 ID, S88 port.
-			using (BinaryWriter writer = new BinaryWriter(File.Create(Path.Combine(data, "Konfiguration", "gleisplan_4.ini"))))
-				foreach (int value in new[] { 0, 3, 20, 40, 0, 20000, 0, -1, 100, 1, 1, 7, 52, 40, 0, 100000, 0, -1, -1, 0 })
-					writer.Write(value);
-			Main = new Jobs9aMainWindow(data, "GP1BackColor=" + Background.ToArgb() + "\r\n");
+			Main = new MainWindow("[Root.Windows]\r\nGP1BackColor=" + Background.ToArgb() + "\r\n", data =>
+			{
+				Directory.CreateDirectory(Path.Combine(data, "Gleisplan"));
+				File.WriteAllText(Path.Combine(data, "Gleisplan", "gleisp_1.ini"),
+					"[Allgemein]\r\nAnzahl=2\r\n" +
+					"[Object_0]\r\nID=0\r\nType=3\r\nX=50\r\nY=50\r\nSchaltartikelID=20000\r\nS88ID=100\r\nS88Port=1\r\n" +
+					"[Object_1]\r\nID=1\r\nType=0\r\nX=18\r\nY=50\r\nS88ID=100\r\nS88Port=2\r\n");
+				// Records of ten ints: ID, Type, X, Y, RotateFlip, accessory (or switch) ID, Invers, direct address, S88 ID, S88 port.
+				using (BinaryWriter writer = new BinaryWriter(File.Create(Path.Combine(data, "Konfiguration", "gleisplan_4.ini"))))
+					foreach (int value in new[] { 0, 3, 20, 40, 0, 20000, 0, -1, 100, 1, 1, 7, 52, 40, 0, 100000, 0, -1, -1, 0 })
+						writer.Write(value);
+			});
 			LocalServer.WaitFor(() => Main.Control != null && Main.Control.ECoSSchaltartikelList != null && Main.Control.ECoSS88List != null
 				&& Main.Control.ECoSSchaltartikelList.All(s => s.Name1 != null) && Main.Control.ECoSS88List.All(s => s.Ports == 16));
+			// The track plan editors ask whether to save on closing.
+			Main.AnswerDialogs();
 		}
 
-		public Jobs9aMainWindow Main { get; private set; }
+		public MainWindow Main { get; private set; }
 
 		public void Dispose()
 		{
@@ -50,7 +53,7 @@ namespace ControlGui.Tests
 	[Collection("ControlGui main window")]
 	public class Jobs9aTests : IClassFixture<Jobs9aFixture>
 	{
-		private readonly Jobs9aMainWindow m_Main;
+		private readonly MainWindow m_Main;
 
 		public Jobs9aTests(Jobs9aFixture fixture)
 		{
@@ -64,15 +67,14 @@ namespace ControlGui.Tests
 
 		private void Press(Control picture)
 		{
-			m_Main.OnUi(() => Jobs9aMainWindow.Call(picture, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0)));
+			m_Main.OnUi(() => MainWindow.Call(picture, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0)));
 		}
 
 		[Fact]
 		public void TrackPlan_ClickSwitchesTheAccessoryAndTheSymbolFollows_S88Shows()
 		{
-			m_Main.Click("m_MenuItem_Anzeigen_Gleisplan1");
-			GleisplanForm form = m_Main.WaitForForm<GleisplanForm>(f => (int)Jobs9aMainWindow.Get(f, "m_FormIndex") == 0);
-			Panel panel = (Panel)Jobs9aMainWindow.Get(form, "m_Panel1");
+			GleisplanForm form = m_Main.ClickFor<GleisplanForm>("m_MenuItem_Anzeigen_Gleisplan1", f => MainWindow.Get<int>(f, "m_FormIndex") == 0);
+			Panel panel = MainWindow.Get<Panel>(form, "m_Panel1");
 			GleisplanControl turnout = (GleisplanControl)m_Main.OnUi(() => panel.Controls.OfType<GleisplanControl>().Single(c => c.Type == 3));
 			Assert.Equal(Jobs9aFixture.Background.ToArgb(), panel.BackColor.ToArgb());
 			Assert.True(panel.DisplayRectangle.Contains(turnout.Bounds));
@@ -93,57 +95,52 @@ namespace ControlGui.Tests
 		[Fact]
 		public void TrackPlan_KeepsTheScaleChosenForTheLevel()
 		{
-			m_Main.Click("m_MenuItem_Anzeigen_Gleisplan2");
-			GleisplanForm form = m_Main.WaitForForm<GleisplanForm>(f => (int)Jobs9aMainWindow.Get(f, "m_FormIndex") == 1);
-			m_Main.OnUi(() => ((ComboBox)Jobs9aMainWindow.Get(form, "m_ComboBox_Scale")).SelectedItem = "150");
+			GleisplanForm form = m_Main.ClickFor<GleisplanForm>("m_MenuItem_Anzeigen_Gleisplan2", f => MainWindow.Get<int>(f, "m_FormIndex") == 1);
+			m_Main.OnUi(() => MainWindow.Get<ComboBox>(form, "m_ComboBox_Scale").SelectedItem = "150");
 			m_Main.Click("m_MenuItem_Anzeigen_Gleisplan2");
 			Assert.True(LocalServer.WaitFor(() => (bool)m_Main.OnUi(() => form.IsDisposed)));
 
-			m_Main.Click("m_MenuItem_Anzeigen_Gleisplan2");
-			form = m_Main.WaitForForm<GleisplanForm>(f => (int)Jobs9aMainWindow.Get(f, "m_FormIndex") == 1);
-			Panel panel = (Panel)Jobs9aMainWindow.Get(form, "m_Panel1");
-			Assert.Equal("150", m_Main.OnUi(() => ((ComboBox)Jobs9aMainWindow.Get(form, "m_ComboBox_Scale")).Text));
+			form = m_Main.ClickFor<GleisplanForm>("m_MenuItem_Anzeigen_Gleisplan2", f => MainWindow.Get<int>(f, "m_FormIndex") == 1);
+			Panel panel = MainWindow.Get<Panel>(form, "m_Panel1");
+			Assert.Equal("150", m_Main.OnUi(() => MainWindow.Get<ComboBox>(form, "m_ComboBox_Scale").Text));
 			Assert.Equal(75, m_Main.OnUi(() => panel.Controls.OfType<GleisplanControl>().Single(c => c.Type == 3).X));
 		}
 
 		[Fact]
 		public void TrackPlanEditor_PlacesConfiguresRemovesAndSavesWhatTheViewShows()
 		{
-			m_Main.Click("m_MenuItem_GP_Editor_3");
-			GleisplanEditorForm editor = m_Main.WaitForForm<GleisplanEditorForm>(null);
-			Panel toolbar = (Panel)Jobs9aMainWindow.Get(editor, "m_Toolbar_Panel");
+			GleisplanEditorForm editor = m_Main.ClickFor<GleisplanEditorForm>("m_MenuItem_GP_Editor_3");
+			Panel toolbar = MainWindow.Get<Panel>(editor, "m_Toolbar_Panel");
 			GleisplanControl tool = (GleisplanControl)m_Main.OnUi(() => toolbar.Controls.OfType<GleisplanControl>().Single(c => c.Type == 3));
 			Press(tool.Picture);
 			Press(tool.Picture);
-			ArrayList objects = (ArrayList)Jobs9aMainWindow.Get(editor, "m_Objects");
+			ArrayList objects = MainWindow.Get<ArrayList>(editor, "m_Objects");
 			GleisplanControl kept = (GleisplanControl)objects[0], removed = (GleisplanControl)objects[1];
 
 			Press(kept.Picture);
-			m_Main.OnUiLater(() => ((MenuItem)Jobs9aMainWindow.Get(editor, "m_MenuItem_Konfiguration")).PerformClick());
-			GleisplanControlKonfigurationForm dialog = m_Main.WaitForForm<GleisplanControlKonfigurationForm>(null);
+			m_Main.OnUiLater(() => MainWindow.Get<MenuItem>(editor, "m_MenuItem_Konfiguration").PerformClick());
+			GleisplanControlKonfigurationForm dialog = m_Main.WaitForForm<GleisplanControlKonfigurationForm>();
 			m_Main.OnUi(() =>
 			{
-				ComboBox accessories = (ComboBox)Jobs9aMainWindow.Get(dialog, "m_ComboBox_Schaltartikel");
+				ComboBox accessories = MainWindow.Get<ComboBox>(dialog, "m_ComboBox_Schaltartikel");
 				accessories.SelectedItem = accessories.Items.Cast<ECoSSchaltartikel>().Single(s => s.ID == 20001);
-				((ComboBox)Jobs9aMainWindow.Get(dialog, "m_ComboBox_S88")).SelectedIndex = 0;
+				MainWindow.Get<ComboBox>(dialog, "m_ComboBox_S88").SelectedIndex = 0;
 				dialog.Close();
 			});
 			Assert.True(LocalServer.WaitFor(() => (bool)m_Main.OnUi(() => dialog.IsDisposed)));
-			m_Main.OnUi(() => Jobs9aMainWindow.Call(editor, "m_Panel_MouseUp", null, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)));
+			m_Main.OnUi(() => MainWindow.Call(editor, "m_Panel_MouseUp", null, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)));
 			Press(removed.Picture);
-			m_Main.OnUi(() => ((MenuItem)Jobs9aMainWindow.Get(editor, "m_MenuItem_Loeschen")).PerformClick());
+			m_Main.OnUi(() => MainWindow.Get<MenuItem>(editor, "m_MenuItem_Loeschen").PerformClick());
 			m_Main.OnUiLater(() => editor.Close());
-			m_Main.AnswerMessageBox("Yes", "Ja");
-			Assert.True(LocalServer.WaitFor(() => (bool)m_Main.OnUi(() => editor.IsDisposed)), m_Main.OpenMessages());
+			Assert.True(LocalServer.WaitFor(() => (bool)m_Main.OnUi(() => editor.IsDisposed)), string.Join(" | ", m_Main.Messages));
 
 			IniReader plan = new IniReader(Path.Combine(m_Main.DataDirectory, "Gleisplan", "gleisp_3.ini"), false);
 			Assert.Equal("1", plan.GetKey("Allgemein", "Anzahl", ""));
 			Assert.Equal(new[] { "3", "20001", "100" }, new[] { "Type", "SchaltartikelID", "S88ID" }.Select(k => plan.GetKey("Object_0", k, "")));
 
-			m_Main.Click("m_MenuItem_Anzeigen_Gleisplan3");
-			GleisplanForm form = m_Main.WaitForForm<GleisplanForm>(f => (int)Jobs9aMainWindow.Get(f, "m_FormIndex") == 2);
-			m_Main.OnUi(() => ((Button)Jobs9aMainWindow.Get(form, "m_Button_Plan3")).PerformClick());
-			Panel panel = (Panel)Jobs9aMainWindow.Get(form, "m_Panel3");
+			GleisplanForm form = m_Main.ClickFor<GleisplanForm>("m_MenuItem_Anzeigen_Gleisplan3", f => MainWindow.Get<int>(f, "m_FormIndex") == 2);
+			m_Main.OnUi(() => MainWindow.Get<Button>(form, "m_Button_Plan3").PerformClick());
+			Panel panel = MainWindow.Get<Panel>(form, "m_Panel3");
 			Assert.Equal(new[] { 20001 }, m_Main.OnUi(() => panel.Controls.OfType<GleisplanControl>().Select(c => c.SchaltArtikel.ID).ToArray()));
 		}
 
@@ -160,54 +157,49 @@ namespace ControlGui.Tests
 		[Fact]
 		public void NewTrackPlan_ObjectsAddedConnectedConfiguredSavedLoadedAndSwitched()
 		{
-			m_Main.Click("menuItem1");
-			GleisplanExEditorForm editor = m_Main.WaitForForm<GleisplanExEditorForm>(null);
-			PictureBox plan = (PictureBox)Jobs9aMainWindow.Get(editor, "m_PictureBox_Plan");
+			GleisplanExEditorForm editor = m_Main.ClickFor<GleisplanExEditorForm>("menuItem1");
+			PictureBox plan = MainWindow.Get<PictureBox>(editor, "m_PictureBox_Plan");
 			Action<int, int, MouseButtons> click = (col, row, button) => m_Main.OnUiLater(() =>
 			{
 				MouseEventArgs at = new MouseEventArgs(button, 1, col * 25 + 5, row * 25 + 5, 0);
-				Jobs9aMainWindow.Call(editor, "m_PictureBox_Plan_MouseMove", plan, at);
-				Jobs9aMainWindow.Call(editor, "m_PictureBox_Plan_MouseClick", plan, at);
+				MainWindow.Call(editor, "m_PictureBox_Plan_MouseMove", plan, at);
+				MainWindow.Call(editor, "m_PictureBox_Plan_MouseClick", plan, at);
 			});
 
 			// A turnout from the catalogue at cell 2/2, then a piece that connects to its right side.
 			click(2, 2, MouseButtons.Left);
-			GPObjectExCatalogForm catalog = m_Main.WaitForForm<GPObjectExCatalogForm>(null);
-			m_Main.OnUi(() => Jobs9aMainWindow.Call(catalog, "con_OnClickEvent", catalog.Controls.Cast<Control>().SelectMany(c => c.Controls.OfType<GPObjectExControl>())
+			GPObjectExCatalogForm catalog = m_Main.WaitForForm<GPObjectExCatalogForm>();
+			m_Main.OnUi(() => MainWindow.Call(catalog, "con_OnClickEvent", catalog.Controls.Cast<Control>().SelectMany(c => c.Controls.OfType<GPObjectExControl>())
 				.First(c => c.GPObject.Type.Identifier == "weiche2" && c.GPObject.Type.RotateFlip == RotateFlipType.RotateNoneFlipNone), EventArgs.Empty));
 			Assert.True(LocalServer.WaitFor(() => (bool)m_Main.OnUi(() => catalog.IsDisposed)));
 			Assert.NotNull(m_Main.OnUi(() => catalog.SelectedObject.GetImage()));
 			click(3, 2, MouseButtons.Right);
 			// Runs after the queued click: the context menu offers only pieces whose left side fits.
-			var offered = (System.Collections.Generic.List<GPObjectExTypes>)m_Main.OnUi(() => new System.Collections.Generic.List<GPObjectExTypes>(
-				(System.Collections.Generic.List<GPObjectExTypes>)Jobs9aMainWindow.Get(editor, "ListGPObjExTypes")));
+			var offered = (List<GPObjectExTypes>)m_Main.OnUi(() => new List<GPObjectExTypes>(MainWindow.Get<List<GPObjectExTypes>>(editor, "ListGPObjExTypes")));
 			Assert.InRange(offered.Count, 1, GPObjectExTypes.GPObjects.Count - 1);
 			Assert.All(offered, t => Assert.Equal(1, t.Connections.RotateFlipConnections(t.RotateFlip).Connection1));
-			m_Main.OnUi(() => ((System.Collections.Generic.List<ToolStripItem>)Jobs9aMainWindow.Get(editor, "ListToolStripItem"))
-				.First(i => i.Text == "gerade normal").PerformClick());
+			m_Main.OnUi(() => MainWindow.Get<List<ToolStripItem>>(editor, "ListToolStripItem").First(i => i.Text == "gerade normal").PerformClick());
 
 			// Properties: the turnout gets accessory 20000 and S88 port 1.
-			System.Collections.Generic.List<GPObjectExControl> controls = (System.Collections.Generic.List<GPObjectExControl>)Jobs9aMainWindow.Get(editor, "GPObjectExControls");
+			List<GPObjectExControl> controls = MainWindow.Get<List<GPObjectExControl>>(editor, "GPObjectExControls");
 			Assert.Equal(2, controls.Count);
-			m_Main.OnUi(() => ((ToolStripButton)Jobs9aMainWindow.Get(editor, "m_ToolStripButton_Properties")).PerformClick());
-			m_Main.OnUiLater(() => Jobs9aMainWindow.Call(editor, "gpObjectExControl_OnClickEvent", controls[0], EventArgs.Empty));
-			GPObjectExConfigurationForm properties = m_Main.WaitForForm<GPObjectExConfigurationForm>(null);
+			m_Main.OnUi(() => MainWindow.Get<ToolStripButton>(editor, "m_ToolStripButton_Properties").PerformClick());
+			m_Main.OnUiLater(() => MainWindow.Call(editor, "gpObjectExControl_OnClickEvent", controls[0], EventArgs.Empty));
+			GPObjectExConfigurationForm properties = m_Main.WaitForForm<GPObjectExConfigurationForm>();
 			m_Main.OnUi(() =>
 			{
-				ComboBox switching = (ComboBox)Jobs9aMainWindow.Get(properties, "m_ComboBox_Schaltung");
+				ComboBox switching = MainWindow.Get<ComboBox>(properties, "m_ComboBox_Schaltung");
 				switching.SelectedItem = switching.Items.OfType<ECoSSchaltartikel>().Single(s => s.ID == 20000);
-				ComboBox s88 = (ComboBox)Jobs9aMainWindow.Get(properties, "m_ComboBox_S88_A");
+				ComboBox s88 = MainWindow.Get<ComboBox>(properties, "m_ComboBox_S88_A");
 				s88.SelectedItem = s88.Items.OfType<ECoSS88>().Single();
-				((Button)Jobs9aMainWindow.Get(properties, "m_Button_OK")).PerformClick();
+				MainWindow.Get<Button>(properties, "m_Button_OK").PerformClick();
 			});
 			Assert.True(LocalServer.WaitFor(() => (bool)m_Main.OnUi(() => properties.IsDisposed)));
 			m_Main.OnUiLater(() => editor.Close());
-			m_Main.AnswerMessageBox("Yes", "Ja");
-			Assert.True(LocalServer.WaitFor(() => (bool)m_Main.OnUi(() => editor.IsDisposed)), m_Main.OpenMessages());
+			Assert.True(LocalServer.WaitFor(() => (bool)m_Main.OnUi(() => editor.IsDisposed)), string.Join(" | ", m_Main.Messages));
 
-			m_Main.Click("menuItem2");
-			GleisplanExForm view = m_Main.WaitForForm<GleisplanExForm>(null);
-			GPObjectExControl turnout = (GPObjectExControl)m_Main.OnUi(() => ((Panel)Jobs9aMainWindow.Get(view, "m_Panel")).Controls.OfType<GPObjectExControl>().Single(c => c.GPObject.Schaltartikel != null));
+			GleisplanExForm view = m_Main.ClickFor<GleisplanExForm>("menuItem2");
+			GPObjectExControl turnout = (GPObjectExControl)m_Main.OnUi(() => MainWindow.Get<Panel>(view, "m_Panel").Controls.OfType<GPObjectExControl>().Single(c => c.GPObject.Schaltartikel != null));
 			Assert.Equal(new[] { 50, 50, 100 }, new[] { turnout.GPObject.Left, turnout.GPObject.Top, turnout.GPObject.S88_A.S88.ID });
 			ECoSSchaltartikel accessory = turnout.GPObject.Schaltartikel;
 			int before = accessory.State;

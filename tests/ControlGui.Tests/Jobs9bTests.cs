@@ -14,12 +14,10 @@ namespace ControlGui.Tests
 	{
 		public Jobs9bFixture()
 		{
-			Main = new Jobs9bMainWindow();
-			LocalServer.WaitFor(() => Main.Control != null && Main.Control.ECoSLokList != null
-				&& Main.Control.ECoSSchaltartikelList != null && Main.Control.ECoSS88List != null);
+			Main = new MainWindow();
 		}
 
-		public Jobs9bMainWindow Main { get; private set; }
+		public MainWindow Main { get; private set; }
 
 		public void Dispose()
 		{
@@ -34,16 +32,11 @@ namespace ControlGui.Tests
 	[Collection("ControlGui main window")]
 	public class Jobs9bTests : IClassFixture<Jobs9bFixture>
 	{
-		private readonly Jobs9bMainWindow m_Main;
+		private readonly MainWindow m_Main;
 
 		public Jobs9bTests(Jobs9bFixture fixture)
 		{
 			m_Main = fixture.Main;
-		}
-
-		private static T Get<T>(object target, string field)
-		{
-			return (T)Jobs9bMainWindow.Get(target, field);
 		}
 
 		private bool Received(string request)
@@ -59,15 +52,15 @@ namespace ControlGui.Tests
 			SchaltbedingungenForm form = m_Main.ClickFor<SchaltbedingungenForm>("m_MenuItem_Konfiguration_Schaltbedingungen");
 			m_Main.OnUi(() =>
 			{
-				Get<ComboBox>(form, "m_ComboBox_Name").Text = "Weiche folgt Signal";
-				Get<ComboBox>(form, "m_ComboBox_Wenn_Objekt1").SelectedItem = signal;
-				Get<ComboBox>(form, "m_ComboBox_Wenn_Zustand1").SelectedItem = 1;
-				Get<ComboBox>(form, "m_ComboBox_Dann_Objekt1").SelectedItem = weiche;
-				Get<ComboBox>(form, "m_ComboBox_Dann_Zustand1").SelectedItem = 1;
+				MainWindow.Get<ComboBox>(form, "m_ComboBox_Name").Text = "Weiche folgt Signal";
+				MainWindow.Get<ComboBox>(form, "m_ComboBox_Wenn_Objekt1").SelectedItem = signal;
+				MainWindow.Get<ComboBox>(form, "m_ComboBox_Wenn_Zustand1").SelectedItem = 1;
+				MainWindow.Get<ComboBox>(form, "m_ComboBox_Dann_Objekt1").SelectedItem = weiche;
+				MainWindow.Get<ComboBox>(form, "m_ComboBox_Dann_Zustand1").SelectedItem = 1;
 			});
 			// OK saves and confirms in a message box.
-			Button ok = Get<Button>(form, "m_Button_Ok");
-			m_Main.Window.BeginInvoke(new Action(() => ok.PerformClick()));
+			Button ok = MainWindow.Get<Button>(form, "m_Button_Ok");
+			m_Main.OnUiLater(() => ok.PerformClick());
 			Form confirmation = m_Main.WaitForForm<Form>(f => f.GetType().Name == "MessageBoxForm");
 			Assert.NotNull(confirmation);
 			m_Main.OnUi(() => confirmation.Close());
@@ -89,21 +82,21 @@ namespace ControlGui.Tests
 			DrehscheibeEinstellungForm settings = m_Main.ClickFor<DrehscheibeEinstellungForm>("m_MenuItem_Konfiguration_Drehscheibe");
 			m_Main.OnUi(() =>
 			{
-				Get<TextBox>(settings, "m_TextBox_Turn").Text = "12";
-				Get<TextBox[]>(settings, "m_TextBox_Gleis")[11].Text = "DCC22g";
-				Get<Button>(settings, "m_Button_OK").PerformClick();
+				MainWindow.Get<TextBox>(settings, "m_TextBox_Turn").Text = "12";
+				MainWindow.Get<TextBox[]>(settings, "m_TextBox_Gleis")[11].Text = "DCC22g";
+				MainWindow.Get<Button>(settings, "m_Button_OK").PerformClick();
 			});
 			Assert.True(LocalServer.WaitFor(() => !(bool)m_Main.OnUi(() => settings.Visible)));
 
 			m_Main.Click("m_MenuItem_Anzeigen_Drehscheibe");
-			DrehscheibeControlForm turntable = Get<DrehscheibeControlForm>(m_Main.Window, "m_DrehscheibeControlForm");
+			DrehscheibeControlForm turntable = m_Main.Get<DrehscheibeControlForm>("m_DrehscheibeControlForm");
 			m_Main.OnUi(() =>
 			{
 				// The mouse over track 12 (near the top of the ring), then a click, then "Drehen".
 				MouseEventArgs mouse = new MouseEventArgs(MouseButtons.Left, 1, 82, 8, 0);
-				Jobs9bMainWindow.Call(turntable, "m_PictureBox_MouseMove", null, mouse);
-				Jobs9bMainWindow.Call(turntable, "m_PictureBox_MouseDown", null, mouse);
-				Jobs9bMainWindow.Call(turntable, "m_Button_Turn_Click", null, EventArgs.Empty);
+				MainWindow.Call(turntable, "m_PictureBox_MouseMove", null, mouse);
+				MainWindow.Call(turntable, "m_PictureBox_MouseDown", null, mouse);
+				MainWindow.Call(turntable, "m_Button_Turn_Click", null, EventArgs.Empty);
 			});
 			Assert.True(Received("set(11,switch[DCC22g])"));
 			Assert.True(Received("set(11,switch[DCC12r])"));
@@ -115,23 +108,23 @@ namespace ControlGui.Tests
 			KranEinstellungForm settings = m_Main.ClickFor<KranEinstellungForm>("m_MenuItem_Konfiguration_KranEinstellung_Kran1");
 			m_Main.OnUi(() =>
 			{
-				Get<ComboBox>(settings, "m_ComboBox_LokBruecke").SelectedIndex = 2;	// V 100 (1001)
-				Get<ComboBox>(settings, "m_ComboBox_LokHaus").SelectedIndex = 1;		// BR 218 (1000), with F0 and F1
-				Get<ComboBox[]>(settings, "m_ComboBox_Joystick")[0].SelectedIndex = 1;	// X axis moves the bridge
-				Get<ComboBox[]>(settings, "m_ComboBox_Function")[1].SelectedItem = "F1";	// movement 2 switches F1
-				Get<ComboBox>(settings, "m_ComboBox_F0Joystick").SelectedItem = "Button1";
-				Get<Button>(settings, "m_Button_OK").PerformClick();
+				MainWindow.Get<ComboBox>(settings, "m_ComboBox_LokBruecke").SelectedIndex = 2;	// V 100 (1001)
+				MainWindow.Get<ComboBox>(settings, "m_ComboBox_LokHaus").SelectedIndex = 1;		// BR 218 (1000), with F0 and F1
+				MainWindow.Get<ComboBox[]>(settings, "m_ComboBox_Joystick")[0].SelectedIndex = 1;	// X axis moves the bridge
+				MainWindow.Get<ComboBox[]>(settings, "m_ComboBox_Function")[1].SelectedItem = "F1";	// movement 2 switches F1
+				MainWindow.Get<ComboBox>(settings, "m_ComboBox_F0Joystick").SelectedItem = "Button1";
+				MainWindow.Get<Button>(settings, "m_Button_OK").PerformClick();
 			});
 			Assert.True(LocalServer.WaitFor(() => !(bool)m_Main.OnUi(() => settings.Visible)));
 
 			m_Main.Click("m_MenuItem_Anzeigen_Kransteuerung_Kran1");
-			KranControlForm crane = Get<KranControlForm[]>(m_Main.Window, "m_KranControlForm")[0];
-			m_Main.OnUi(() => Get<ScrollBar>(crane, "m_ScrollbarMove2").Value = 30);
+			KranControlForm crane = m_Main.Get<KranControlForm[]>("m_KranControlForm")[0];
+			m_Main.OnUi(() => MainWindow.Get<ScrollBar>(crane, "m_ScrollbarMove2").Value = 30);
 			Assert.True(Received("set(1000,func[1,1])"));
 			Assert.True(Received("set(1000,speed[30])"));
 
 			// The joystick button hands the stick to the crane; X at 100 is 60 past the dead zone.
-			m_Main.OnUi(() => Jobs9bMainWindow.Call(crane, "Button_Joystick_Click", null, EventArgs.Empty));
+			m_Main.OnUi(() => MainWindow.Call(crane, "Button_Joystick_Click", null, EventArgs.Empty));
 			try
 			{
 				Manager.SetSimulatedState(100, 0, 0, 0, 0, 0, 0, 0, 0);
@@ -149,8 +142,8 @@ namespace ControlGui.Tests
 		{
 			HelpForm help = m_Main.ClickFor<HelpForm>("m_MenuItem_Hilfe");
 			Assert.NotNull(help);
-			Assert.StartsWith("Version ", (string)m_Main.OnUi(() => Get<Label>(help, "m_Label_Version").Text));
-			m_Main.OnUi(() => Get<Button>(help, "m_Button_Close").PerformClick());
+			Assert.StartsWith("Version ", (string)m_Main.OnUi(() => MainWindow.Get<Label>(help, "m_Label_Version").Text));
+			m_Main.OnUi(() => MainWindow.Get<Button>(help, "m_Button_Close").PerformClick());
 		}
 
 		[Fact]
@@ -160,7 +153,7 @@ namespace ControlGui.Tests
 			// Ten rounds of: the station's status, two locomotives, two accessories, one S88 module.
 			Form report = m_Main.WaitForForm<Form>(f => f.GetType().Name == "MessageBoxForm" && f.Text == "Lasttest");
 			Assert.NotNull(report);
-			Assert.StartsWith("60 Anfragen gesendet, 60 Antworten", Get<string>(report, "msgbox_text"));
+			Assert.StartsWith("60 Anfragen gesendet, 60 Antworten", MainWindow.Get<string>(report, "msgbox_text"));
 			report.Invoke(new Action(() => report.Close()));
 		}
 	}
