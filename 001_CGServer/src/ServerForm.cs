@@ -304,10 +304,12 @@ namespace CGServer
         // wait forever.
         ECoSCom.WinApi.SetEvent(WorkerThreadShutdownEvent);
         ECoSCom.WinApi.SetEvent(WorkerThreadResumeEvent);
-        // Blocks until the worker's finally block sets the aborted event; only then are the
-        // handles closed.
-        while (ECoSCom.WinApi.WaitForMultipleObjects(new IntPtr[] { WorkerThreadAbortedEvent }, false, -1) == 1)
+        // Waits until the worker's finally block sets the aborted event, handling messages
+        // meanwhile so that a worker waiting in Invoke can finish; only then are the handles
+        // closed.
+        while (ECoSCom.WinApi.WaitForMultipleObjects(new IntPtr[] { WorkerThreadAbortedEvent }, false, 0) == 258)
         {
+          Application.DoEvents();
           Thread.Sleep(0);
         }
         ECoSCom.WinApi.CloseHandle(WorkerThreadAbortedEvent);
@@ -438,8 +440,9 @@ namespace CGServer
       // The newest line goes on top. Milliseconds are padded to three digits, so 45 ms shows as
       // "[045]".
       m_ListBox_Log.Items.Insert(0, string.Format("{0}[{1}] {2}", dt.ToLongTimeString(), dt.Millisecond.ToString().PadLeft(3, '0'), message));
-      // DoEvents repaints the list at once while the UI thread is busy, e.g. inside StartServer.
-      Application.DoEvents();
+      // Update repaints the list at once while the UI thread is busy, e.g. inside StartServer. It
+      // handles no other message, so Stop is never run inside a worker's Invoke, which it waits for.
+      m_ListBox_Log.Update();
     }
 
     #region Kommunikations-Funktionen
@@ -647,7 +650,7 @@ namespace CGServer
 
       if (data == "")
       {
-        retValue = string.Format("{0}\r\n<END {1} ({2})>\r\n", header, 0, "OK");
+        retValue = string.Format("{0}\r\n<END {1} ({2})>\r\n", header, errorNr, errorText);
       }
       else
       {
@@ -1248,6 +1251,7 @@ namespace CGServer
     {
       // After this, Log_Add no longer writes to the window.
       OnLogInternal -= new OnLogInternalEvent(OnLogInternalVoid);
+      StopServer();
     }
     #endregion
   }
