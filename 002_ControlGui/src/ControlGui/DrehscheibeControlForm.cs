@@ -129,7 +129,9 @@ namespace ControlGui
         graphics.RotateTransform(angle);
         graphics.TranslateTransform(0, 0);
         graphics.DrawImage(m_ImageBuehne, new Point(-m_ImageBuehne.Width / 2, -m_ImageBuehne.Height / 2));
+        Image oldImage = m_PictureBox.Image;
         m_PictureBox.Image = image;
+        if (oldImage != null && oldImage != image) oldImage.Dispose();
       }
       catch { }
       finally
@@ -168,8 +170,8 @@ namespace ControlGui
 
     /// <summary>
     /// Inverse of GetPoint on the same clockwise layout; needs m_ImageBackground to be loaded. A
-    /// point outside the ring from radius - 30 to radius + 15 returns 0, the same value as the
-    /// first track, so a caller cannot tell a miss from track 1.
+    /// point outside the ring from radius - 30 to radius + 15 returns -1, which matches no
+    /// track.
     /// </summary>
     private int GetIndex(Point point)
     {
@@ -223,7 +225,7 @@ namespace ControlGui
         tick = (int)(quadrant * 12 + 12 - 12 * (beta / phi));
       }
       double length = Math.Sqrt(x * x + y * y);
-      if (!(radius + 15 > length && radius - 30 < length)) tick = 0;
+      if (!(radius + 15 > length && radius - 30 < length)) tick = -1;
       // 48 is a full turn and means the same track as 0.
       if (tick >= m_Addresses.Length) tick = 0;
       return tick;
@@ -412,7 +414,7 @@ namespace ControlGui
     {
       int tick = GetIndex(new Point(e.X, e.Y - 15));
       // Over a track without an address the previous mark stays.
-      if (m_Addresses[tick] != "")
+      if (tick >= 0 && m_Addresses[tick] != "")
       {
         m_IndexMarked = tick;
       }
