@@ -162,6 +162,9 @@ namespace ControlGui {
         res = false;
         MessageBox.Show("Es darf nur ein Zustand aktiviert sein.");
       }
+      if (!res) {
+        return res;
+      }
       // Speichern
       GPObjExCon.StateMatrix = new int[4] { (m_RadioButton_01.Checked ? 1 : 0) + (m_RadioButton_02.Checked ? 2 : 0) + (m_RadioButton_03.Checked ? 3 : 0),
                                             (m_RadioButton_11.Checked ? 1 : 0) + (m_RadioButton_12.Checked ? 2 : 0) + (m_RadioButton_13.Checked ? 3 : 0),
