@@ -71,6 +71,10 @@ namespace ControlGui
 
 		private int m_Function5 = -1;
 
+		private bool m_ZeroingSliders;
+
+		private bool m_F0JoystickPressed;
+
 		/// <summary>
 		/// InitializeComponent must run before Init, because Init subscribes to events and touches
 		/// the controls. The default title numbers cranes from 1, while kranID starts at 0.
@@ -240,16 +244,22 @@ namespace ControlGui
 		}
 
 		/// <summary>
-		/// Axes 2 to 5 share m_LokHaus. Zeroing the other sliders raises their ValueChanged and
-		/// runs their MoveN with 0, but only if their value actually changes. This function is then
+		/// Axes 2 to 5 share m_LokHaus. Zeroing the other sliders raises their ValueChanged, but
+		/// their MoveN returns at once while this one is zeroing them. This function is then
 		/// switched on and the other mapped functions off, so the shared speed and direction act on
 		/// this axis alone.
 		/// </summary>
 		private void Move2(int val)
 		{
+			if (m_ZeroingSliders)
+			{
+				return;
+			}
+			m_ZeroingSliders = true;
 			m_ScrollbarMove3.Value = 0;
 			m_ScrollbarMove4.Value = 0;
 			m_ScrollbarMove5.Value = 0;
+			m_ZeroingSliders = false;
 			if (m_LokHaus != null)
 			{
 				if (m_Function2 != -1)
@@ -276,9 +286,15 @@ namespace ControlGui
 
 		private void Move3(int val)
 		{
+			if (m_ZeroingSliders)
+			{
+				return;
+			}
+			m_ZeroingSliders = true;
 			m_ScrollbarMove2.Value = 0;
 			m_ScrollbarMove4.Value = 0;
 			m_ScrollbarMove5.Value = 0;
+			m_ZeroingSliders = false;
 			if (m_LokHaus != null)
 			{
 				if (m_Function2 != -1)
@@ -306,9 +322,15 @@ namespace ControlGui
 
 		private void Move4(int val)
 		{
+			if (m_ZeroingSliders)
+			{
+				return;
+			}
+			m_ZeroingSliders = true;
 			m_ScrollbarMove2.Value = 0;
 			m_ScrollbarMove3.Value = 0;
 			m_ScrollbarMove5.Value = 0;
+			m_ZeroingSliders = false;
 			if (m_LokHaus != null)
 			{
 				if (m_Function2 != -1)
@@ -338,9 +360,15 @@ namespace ControlGui
 
 		private void Move5(int val)
 		{
+			if (m_ZeroingSliders)
+			{
+				return;
+			}
+			m_ZeroingSliders = true;
 			m_ScrollbarMove2.Value = 0;
 			m_ScrollbarMove3.Value = 0;
 			m_ScrollbarMove4.Value = 0;
+			m_ZeroingSliders = false;
 			if (m_LokHaus != null)
 			{
 				if (m_Function2 != -1)
@@ -564,17 +592,19 @@ namespace ControlGui
 				}
 			}
 
-			// This is evaluated on every poll. A PULSE function is only ever set to true here,
-			// while any other type flips on each poll in which the button reads as pressed.
-			if (GetJoystickButton($@"Kran_{m_KranID}_F0_Joystick", state))
+			// This acts only when the button state changes between polls. A PULSE function
+			// follows the button, while any other type flips once per press.
+			var f0Pressed = GetJoystickButton($@"Kran_{m_KranID}_F0_Joystick", state);
+			if (f0Pressed != m_F0JoystickPressed)
 			{
+				m_F0JoystickPressed = f0Pressed;
 				if (m_LokHaus != null)
 				{
 					if (m_LokHaus.Functions[0].Type == @"PULSE")
 					{
-						m_LokHaus.Functions[0].Setting = true;
+						m_LokHaus.Functions[0].Setting = f0Pressed;
 					}
-					else
+					else if (f0Pressed)
 					{
 						m_LokHaus.Functions[0].Setting = !m_LokHaus.Functions[0].Setting;
 					}
@@ -821,6 +851,7 @@ namespace ControlGui
 		/// </summary>
 		private void Button_Stop_Click(object sender, EventArgs e)
 		{
+			m_ScrollbarMove1.Value = 0;
 			Move1(0);
 			Move2(0);
 			Move3(0);
