@@ -48,12 +48,11 @@ namespace ECoSControlGui
 				{
 					foreach (ECoSObj.ECoSSchaltartikel schaltartikel in CGControl.ECoSSchaltartikelList)
 					{
-						// When two articles share a description, both string keys match the first
-						// such article, so that article goes into the list twice and the other one
-						// never does.
+						// When two articles share a description, an article already placed is
+						// skipped, so each of the equal string keys takes a different article.
 						if (obj is string)
 						{
-							if (schaltartikel.Description == (string)obj)
+							if (schaltartikel.Description == (string)obj && Array.IndexOf(tmplist, schaltartikel, 0, cnt) < 0)
 							{
 								// cnt can be at most the list length because each key fills
 								// exactly one slot. Slots with no match stay null, and the Visible
