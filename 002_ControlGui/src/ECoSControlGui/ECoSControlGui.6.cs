@@ -230,9 +230,9 @@ namespace ECoSControlGui
             // Time spent at speed 0 is left out, so standing still does not pull the average down.
             if ( speedOld > 0 )
             {
-                // Without an earlier timestamp the default is DateTime.MinValue, which makes the
-                // interval span centuries.
-                DateTime dtLastSpeedChange = konfigLok.GetValueDateTime("LastSpeedChanged", DateTime.MinValue);
+                // Without an earlier timestamp the default is now, so the interval is about zero
+                // and the sums stay the same.
+                DateTime dtLastSpeedChange = konfigLok.GetValueDateTime("LastSpeedChanged", DateTime.Now);
 
                                         
                 TimeSpan tsDiffZeit = DateTime.Now.Subtract( dtLastSpeedChange );
