@@ -305,8 +305,9 @@ namespace ECoSControlGui
 
 		private void gleisplanExForm_Closed(object sender, EventArgs e)
 		{
-			gleisplanExForm.Dispose();
-			gleisplanExForm = null;
+			((Form)sender).Dispose();
+			if (object.ReferenceEquals(gleisplanExForm, sender))
+				gleisplanExForm = null;
 		}
 
 		private void menuItem3_Click(object sender, System.EventArgs e)
