@@ -63,7 +63,7 @@ namespace ECoSControlGui
             else
             {
                 IniReader = new Ralranor.Io.IniReader(IniFilename, false);
-                Microsoft.Win32.RegistryKey key = baseKey.OpenSubKey(subKeyName, true);
+                Microsoft.Win32.RegistryKey key = baseKey.OpenSubKey(subKeyName, false);
                 // If the registry key is missing, the INI starts empty.
                 if (key != null)
                 {
