@@ -876,12 +876,12 @@ namespace ECoSControlGui
 				// NumericUpDown.Value throws ArgumentOutOfRangeException for a value outside
 				// Minimum..Maximum. Examples are a stored AnzahlSchalter of 1200 against the
 				// maximum of 1000, an S88BlinkDauer above 15, or an S88BlinkFrequenz below 50 or
-				// above 2000. The catch below then skips every later step, so colours, language
-				// and log level keep their designer values.
-				m_NumericUpDown_AnzahlSchalter.Value = m_Konfiguration.GetValueInt("AnzahlSchalter", 100);
-				m_NumericUpDown_S88BlinkDauer.Value = m_Konfiguration.GetValueInt("S88BlinkDauer", 3);
+				// above 2000. Each stored value is therefore clamped into its control's range
+				// before it is assigned.
+				m_NumericUpDown_AnzahlSchalter.Value = Begrenzen(m_NumericUpDown_AnzahlSchalter, m_Konfiguration.GetValueInt("AnzahlSchalter", 100));
+				m_NumericUpDown_S88BlinkDauer.Value = Begrenzen(m_NumericUpDown_S88BlinkDauer, m_Konfiguration.GetValueInt("S88BlinkDauer", 3));
 				// The default of 200 lies within 50..2000 and is a multiple of the 50 increment.
-				m_NumericUpDown_S88BlinkFrequenz.Value = m_Konfiguration.GetValueInt("S88BlinkFrequenz", 200);
+				m_NumericUpDown_S88BlinkFrequenz.Value = Begrenzen(m_NumericUpDown_S88BlinkFrequenz, m_Konfiguration.GetValueInt("S88BlinkFrequenz", 200));
 				m_CheckBox_BlinkS88.Checked = m_Konfiguration.GetValueBoolean("S88Blink", false);
                 m_CheckBox_BlinkSchaltArtikel.Checked = m_Konfiguration.GetValueBoolean("SchaltartikelBlink", false);
 
@@ -977,6 +977,11 @@ namespace ECoSControlGui
 			}
 
 			return true;
+		}
+
+		private static decimal Begrenzen(NumericUpDown nud, decimal wert)
+		{
+			return Math.Max(nud.Minimum, Math.Min(nud.Maximum, wert));
 		}
 
 		private void Konfiguration_EinstellungenForm_Load(object sender, System.EventArgs e)
