@@ -214,10 +214,12 @@ namespace ECoSControlGui
 					theList.Sort();
 					foreach (object x in theList)
 					{
-						// Each sorted key is mapped back to the first locomotive that matches it,
-						// so duplicate names or addresses list that first one again.
+						// Each sorted key is mapped back to the first locomotive that matches it
+						// and is not yet listed, so duplicate names or addresses list each one.
 						foreach (ECoSObj.ECoSLok anECoSLok in m_ECoSControl.ECoSLokList)
 						{
+							if (m_ListBox.Items.Contains(anECoSLok))
+								continue;
 							if (x is int)
 							{
 								int rest;
