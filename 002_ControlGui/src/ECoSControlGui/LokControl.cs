@@ -82,10 +82,13 @@ namespace ECoSControlGui
 
             // Funktionen, erstmal alle aufgelisteten zuweisen
             int index=0;
-            // Only functions with a non-zero symbol get a slot. More than Max_Lok_Function_Buttons
-            // such functions would overrun m_FunctionId.
+            // Only functions with a non-zero symbol get a slot. Only the first
+            // Max_Lok_Function_Buttons such functions are shown.
             foreach (ECoSLokFunction funktion in Lok.Functions) {
                 if(funktion.Symbol != 0) {
+                    if(index >= m_FunctionId.Length) {
+                        break;
+                    }
                     // Slots keep IDs from an earlier call unless overwritten, so a locomotive with
                     // fewer functions than before keeps its stale trailing IDs.
                     m_FunctionId[index] = funktion.ID;
@@ -600,8 +603,11 @@ namespace ECoSControlGui
 
                 if(Lok.InMultiTraktion) {
                     // While in multi-traction the control is enabled only if the configuration
-                    // allows it. It is never re-enabled here once the traction ends.
+                    // allows it. Once the traction ends it is enabled again.
                     Enabled = m_Konfiguration.GetValueBoolean("LokInMultitractionEnabled");
+                }
+                else {
+                    Enabled = true;
                 }
 
                 if(refreshFunctionButtons) {
