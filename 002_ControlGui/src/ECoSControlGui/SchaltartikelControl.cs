@@ -409,11 +409,11 @@ namespace ECoSControlGui
 
 		private void m_Button_Func0_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
-			// Multi-traction items toggle between 0 and 1. Pulse items go to 1 while pressed and
-			// MouseUp returns them to 0. Other items select state 0.
+			// Multi-traction items toggle between 0 and 1. Routes and pulse items go to 1 when
+			// pressed, and MouseUp returns pulse items to 0. Other items select state 0.
 			if (Schaltartikel.IsMultiTraktion)
 				Schaltartikel.State	= Schaltartikel.State != 0 ? 0 : 1;
-			else if (Schaltartikel.Mode == "PULSE")
+			else if (Schaltartikel.Mode == "PULSE" || Schaltartikel.Type == "ROUTE")
 				Schaltartikel.State = 1;
 			else
 				Schaltartikel.State	= 0;
