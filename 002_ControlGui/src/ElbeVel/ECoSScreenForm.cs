@@ -100,6 +100,7 @@ namespace ElbeVel
 						// closed in finally.
 						MemoryStream ms = new MemoryStream();
 						image.Save(ms, System.Drawing.Imaging.ImageFormat.Bmp);
+						ms.Position = 0;
 						// The old picture is disposed before it is replaced, to free its GDI+
 						// resources.
 						if(m_PictureBox.Image != null)
