@@ -617,12 +617,12 @@ namespace ElbeVel
     }
 
     /// <summary>
-    /// Setting SelectedIndex to -1 raises the other combo box's SelectedIndexChanged, so these two
-    /// handlers run each other in turn. The -1 guards end the chain once nothing is selected.
+    /// Setting SelectedIndex to -1 raises the other combo box's SelectedIndexChanged. A handler only
+    /// clears the other box when its own box has a selection, so a cleared box leaves the other alone.
     /// </summary>
     private void m_ComboBox_Schalter_SelectedIndexChanged(object sender, System.EventArgs e)
     {
-      if (m_ComboBox_Schaltartikel.SelectedIndex != -1)
+      if (m_ComboBox_Schalter.SelectedIndex != -1 && m_ComboBox_Schaltartikel.SelectedIndex != -1)
       {
         m_ComboBox_Schaltartikel.SelectedIndex = -1;
         m_ComboBox_Schaltartikel.Text = "";
@@ -631,7 +631,7 @@ namespace ElbeVel
 
     private void m_ComboBox_Schaltartikel_SelectedIndexChanged(object sender, System.EventArgs e)
     {
-      if (m_ComboBox_Schalter.SelectedIndex != -1)
+      if (m_ComboBox_Schaltartikel.SelectedIndex != -1 && m_ComboBox_Schalter.SelectedIndex != -1)
       {
         m_ComboBox_Schalter.SelectedIndex = -1;
         m_ComboBox_Schalter.Text = "";
