@@ -638,11 +638,11 @@ namespace ElbeVel
                   this.m_Panel4.Visible = (index == 3);
                   this.m_Panel5.Visible = (index == 4);
 
-                  this.m_Button_Plan1.FlatStyle = (index == 0 ? System.Windows.Forms.FlatStyle.Flat - 2 : System.Windows.Forms.FlatStyle.Flat) ;
-                  this.m_Button_Plan2.FlatStyle = (index == 1 ? System.Windows.Forms.FlatStyle.Flat - 2 : System.Windows.Forms.FlatStyle.Flat);
-                  this.m_Button_Plan3.FlatStyle = (index == 2 ? System.Windows.Forms.FlatStyle.Flat - 2 : System.Windows.Forms.FlatStyle.Flat);
-                  this.m_Button_Plan4.FlatStyle = (index == 3 ? System.Windows.Forms.FlatStyle.Flat - 2 : System.Windows.Forms.FlatStyle.Flat);
-                  this.m_Button_Plan5.FlatStyle = (index == 4 ? System.Windows.Forms.FlatStyle.Flat - 2 : System.Windows.Forms.FlatStyle.Flat);
+                  this.m_Button_Plan1.FlatStyle = (index == 0 ? System.Windows.Forms.FlatStyle.Standard : System.Windows.Forms.FlatStyle.Flat) ;
+                  this.m_Button_Plan2.FlatStyle = (index == 1 ? System.Windows.Forms.FlatStyle.Standard : System.Windows.Forms.FlatStyle.Flat);
+                  this.m_Button_Plan3.FlatStyle = (index == 2 ? System.Windows.Forms.FlatStyle.Standard : System.Windows.Forms.FlatStyle.Flat);
+                  this.m_Button_Plan4.FlatStyle = (index == 3 ? System.Windows.Forms.FlatStyle.Standard : System.Windows.Forms.FlatStyle.Flat);
+                  this.m_Button_Plan5.FlatStyle = (index == 4 ? System.Windows.Forms.FlatStyle.Standard : System.Windows.Forms.FlatStyle.Flat);
 
                   System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
 
