@@ -18,6 +18,7 @@ namespace ElbeVel
         private int m_RangeTo;
         private System.Windows.Forms.Timer m_Timer;
         private static Microsoft.DirectX.DirectInput.JoystickState m_State = new Microsoft.DirectX.DirectInput.JoystickState();
+        private Microsoft.DirectX.DirectInput.JoystickState m_LastState = new Microsoft.DirectX.DirectInput.JoystickState();
         public event OnJoystickStateChangedInternalEvent OnJoystickStateChangedInternal;
 
         private bool CreateJoystickDevice(Form form, int rangeFrom, int rangeTo)
@@ -110,15 +111,36 @@ namespace ElbeVel
             this.m_RangeTo = rangeTo;
         }
 
+        private static bool ArraysDiffer<T>(T[] a, T[] b)
+        {
+            if ((a == null) || (b == null))
+            {
+                return !ReferenceEquals(a, b);
+            }
+            if (a.Length != b.Length)
+            {
+                return true;
+            }
+            for (int i = 0; i < a.Length; i++)
+            {
+                if (!object.Equals(a[i], b[i]))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
         private void m_Timer_Tick(object sender, EventArgs e)
         {
             if (m_ApplicationDevice != null)
             {
-                // This local copy shadows the static field and holds the state from before the
-                // poll for the comparison.
-                Microsoft.DirectX.DirectInput.JoystickState m_State = JoystickControl.m_State;
+                // This local copy shadows the static field and holds the state this instance saw at
+                // its own last poll, as another instance's timer may have polled the shared state since.
+                Microsoft.DirectX.DirectInput.JoystickState m_State = this.m_LastState;
                 this.GetData();
-                if ((((((((JoystickControl.m_State.X != m_State.X) || (JoystickControl.m_State.Y != m_State.Y)) || ((JoystickControl.m_State.Z != m_State.Z) || (JoystickControl.m_State.Rx != m_State.Rx))) || (((JoystickControl.m_State.Ry != m_State.Ry) || (JoystickControl.m_State.Rz != m_State.Rz)) || (JoystickControl.m_State.GetSlider() != m_State.GetSlider()))) || (JoystickControl.m_State.GetButtons() != m_State.GetButtons())) && (this.OnJoystickStateChangedInternal != null))))
+                this.m_LastState = JoystickControl.m_State;
+                if ((((((((JoystickControl.m_State.X != m_State.X) || (JoystickControl.m_State.Y != m_State.Y)) || ((JoystickControl.m_State.Z != m_State.Z) || (JoystickControl.m_State.Rx != m_State.Rx))) || (((JoystickControl.m_State.Ry != m_State.Ry) || (JoystickControl.m_State.Rz != m_State.Rz)) || ArraysDiffer(JoystickControl.m_State.GetSlider(), m_State.GetSlider()))) || ArraysDiffer(JoystickControl.m_State.GetButtons(), m_State.GetButtons())) && (this.OnJoystickStateChangedInternal != null))))
                 {
                     this.OnJoystickStateChangedInternal(JoystickControl.m_State);
                     Thread.Sleep(1);
