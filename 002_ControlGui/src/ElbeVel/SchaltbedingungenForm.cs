@@ -2554,11 +2554,10 @@ namespace ElbeVel
 				if (m_ComboBox_Name.SelectedIndex > -1)
 				{
 					s = (Schaltbedingung)m_ComboBox_Name.SelectedItem;
-					// The edited rule leaves the list here and is added again at the end, so after
-					// saving it sits in the last INI section. An exception before the Add leaves
-					// it out of m_Schaltbedingungen, together with any rows already written into
-					// it.
-					m_Schaltbedingungen.Remove(m_ComboBox_Name.SelectedItem);
+					// The edited rule leaves the list just before it is added again at the end, so
+					// after saving it sits in the last INI section. An exception while reading the
+					// rows leaves it in m_Schaltbedingungen, together with any rows already written
+					// into it.
 				}
 				else
 				{
@@ -2581,6 +2580,7 @@ namespace ElbeVel
 				s.Aktiv = m_CheckBox_Active.Checked;
 				s.Oder = m_CheckBox_Oder.Checked;
 
+				m_Schaltbedingungen.Remove(s);
 				m_Schaltbedingungen.Add(s);
 				Save();
 				MessageBox.Show(ECosMisc.Localization.GetString("Schaltbedingung wurde gespeichert!"));
@@ -2748,7 +2748,7 @@ namespace ElbeVel
 				m_NUDVerzoegerung[i].Value = 0;
 			}
 			m_CheckBox_Active.Checked = true;
-			m_CheckBox_Oder.Checked = true;
+			m_CheckBox_Oder.Checked = false;
 			m_ComboBox_Name.Focus();
 		}
 
