@@ -436,8 +436,8 @@ namespace ECoSCom
         private void NewReplyReceived(TcpMessageReply reply)
         {
             bool foundRequest = false;
-            // The scan repeats until a sent request with a matching key is found. After an
-            // exception the whole list is scanned again.
+            // The list is scanned for a sent request with a matching key; a completed scan ends
+            // the loop. After an exception the whole list is scanned again.
             while (!foundRequest)
             {
                 try
@@ -474,6 +474,7 @@ namespace ECoSCom
                             }
                         }
                     }
+                    break;
                 }
                 catch (Exception e)
                 {
