@@ -185,15 +185,14 @@ namespace ECoSCom
 				return defaultValue;
 			}
 
-			// A plain equality test against upper-cased input works because names read from a file
-			// are stored in upper case; a section added by SetKey keeps its original case and is
-			// only found here if it was added in upper case.
+			// Names are compared in upper case, so a section added by SetKey in any case is found
+			// as well as one read from a file.
 			section = section.ToUpper();
 
 			int i;
 			for (i = 0; i < Sections.ToArray().Length; i++)
 			{
-				if ((iniSection = (INISection)Sections.ToArray()[i]).Name == section)
+				if ((iniSection = (INISection)Sections.ToArray()[i]).Name.ToUpper() == section)
 				{
 					break;
 				}
@@ -208,7 +207,7 @@ namespace ECoSCom
 				int y;
 				for (y = 0; y < iniSection.Keys.ToArray().Length; y++)
 				{
-					if ((iniKey = (INIKey)iniSection.Keys.ToArray()[y]).Name == key.ToUpper())
+					if ((iniKey = (INIKey)iniSection.Keys.ToArray()[y]).Name.ToUpper() == key.ToUpper())
 					{
 						break;
 					}
@@ -235,8 +234,7 @@ namespace ECoSCom
 			if (sectionName == null)
 				return null;
 			
-			// Names are compared case-insensitively here, unlike the exact upper-case match in
-			// GetKey.
+			// Names are compared case-insensitively here, as in GetKey.
 			sectionName = sectionName.Trim();
 			
 			if(sectionName.Length == 0)
@@ -353,10 +351,9 @@ namespace ECoSCom
 				{
 					line = line.Trim();
 
-					// A header needs at least 4 characters, so a one-letter name like "[A]" is not
-					// taken as a section; its keys then land in the previous section or are
-					// dropped.
-					if (line.Length > 3 && line[0] == '[' && line[line.Length - 1] == ']')
+					// A header needs at least 3 characters, so a one-letter name like "[A]" is
+					// taken as a section while an empty "[]" is not.
+					if (line.Length > 2 && line[0] == '[' && line[line.Length - 1] == ']')
 					{
 						section = new INISection();
 						section.Name = line.Substring(1, line.Length - 2).ToUpper();
