@@ -362,6 +362,12 @@ namespace ECoSCom.TCP
 				{
 					//Empfang beenden und Empfangenen Bereich zuweisen
                     int receivedBytes = stream.EndRead(state);
+                    if (receivedBytes == 0)
+                    {
+                        //Verbindung geschlossen oder Puffer voll, nicht weiter lesen
+                        reload = false;
+                        return;
+                    }
 
                     this.m_Logger.AddFormat(LogLevel.Debug, String.Format("{0} Bytes empfangen", receivedBytes), "TcpReadInternal", new object[0]);
 					if (this.OnDataReceive != null)
