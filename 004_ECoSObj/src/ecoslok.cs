@@ -240,15 +240,15 @@ namespace ECoSObj
 					m_Function = null;
 				}
 
-				// The worker is stopped before the final Speed = 0, so a running ramp cannot
-				// overwrite the stop.
+				// The worker is stopped before the final speed of 0 is sent, so a running ramp
+				// cannot overwrite the stop.
 				StopWorkerThread();
 
 				if (m_StopOnExit)
 				{
-					// With speed calculation active, this assignment only sets SpeedSet, and the
-					// worker has already been stopped, so no stop command is sent in that case.
-					Speed = 0;
+					// SpeedDirect sends the stop command even with speed calculation active,
+					// since the worker has already been stopped.
+					SpeedDirect = 0;
 				}
 
 				m_ECoSCom.OnObjectInfo -= new ECoSCom.CGCom.OnObjectInfoEvent(ECoSLok_OnObjectInfo);
