@@ -185,11 +185,10 @@ namespace ECoSObj
 		/// </summary>
 		private void SuspendWorkerThread()
 		{
-			// Only the resume event is reset here; the worker sees the flag on its next loop and
-			// blocks.
+			// The resume event is left as it is, so a resume that arrived meanwhile is kept; the
+			// worker sees the flag on its next loop and blocks.
 			if (WorkerThreadStarted && !WorkerThreadSuspended)
 			{
-				ECoSCom.WinApi.ResetEvent(WorkerThreadResumeEvent);
 				WorkerThreadSuspended = true;
 			}
 		}
@@ -199,7 +198,7 @@ namespace ECoSObj
 		/// </summary>
 		private void ResumeWorkerThread()
 		{
-			if (WorkerThreadStarted && WorkerThreadSuspended)
+			if (WorkerThreadStarted)
 			{
 				WorkerThreadSuspended = false;
 				ECoSCom.WinApi.SetEvent(WorkerThreadResumeEvent);
