@@ -91,12 +91,14 @@ namespace Ralranor
                 result = result && array1.Rank == array2.Rank;
                 result = result && array1.GetType().GetElementType().Equals(array2.GetType().GetElementType());
 
-                for (int i = 0; result && i < array1.Length; i++)
+                IEnumerator e1 = array1.GetEnumerator();
+                IEnumerator e2 = array2.GetEnumerator();
+                while (result && e1.MoveNext() && e2.MoveNext())
                 {
-                    // GetValue(i) with one index works only on one-dimensional arrays, so a
-                    // multi-dimensional array that reaches this loop throws.
-                    object o1 = array1.GetValue(i);
-                    object o2 = array2.GetValue(i);
+                    // Enumeration walks every element of all dimensions in storage order, so
+                    // multi-dimensional arrays are compared element by element as well.
+                    object o1 = e1.Current;
+                    object o2 = e2.Current;
                     result = (o1 == null) == (o2 == null);
                     result = result && (o1 == null || o1.Equals(o2));
                 }
