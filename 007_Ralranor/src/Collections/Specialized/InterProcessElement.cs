@@ -196,6 +196,10 @@ namespace Ralranor.Collections.Specialized
 		{
 			// Header is four bytes: tag, then content length, each written as a little-endian
 			// Int16.
+			if (rawdata.Length > Int16.MaxValue)
+			{
+				throw new IOException(String.Format("Die Daten des Tags <{0}> sind zu lang", tag));
+			}
 			Byte[] tagByte = BitConverterEx.GetBytes((Int16) tag, BitConverterEndiness.Little);
 			Byte[] length = BitConverterEx.GetBytes((Int16) rawdata.Length, BitConverterEndiness.Little);
 
