@@ -113,7 +113,7 @@ namespace Ralranor.ComponentModel
         { 
           List<F<TConditionArgument, bool>> notAllowedConditions = 
             pool.NegativeConditions.FindAll(
-            t => t.Equals(positiveMatch));
+            t => t(argument));
           if(notAllowedConditions.Find(u => u(argument)) == null)
             return pool.Component ?? pool.ComponentCreator();
         }
@@ -133,9 +133,12 @@ namespace Ralranor.ComponentModel
         {
           List<F<TConditionArgument, bool>> notAllowedConditions =
             pool.NegativeConditions.FindAll(
-            t => t.Equals(positiveMatch));
+            t => t(argument));
           if (notAllowedConditions.Find(u => u(argument)) == null)
+          {
             foundComponents.Add(pool.Component ?? pool.ComponentCreator());
+            break;
+          }
         }
       }
       return (foundComponents.Count > 0) ? foundComponents : null;
