@@ -131,10 +131,8 @@ namespace Ralranor.Data.Reader
         {
             get
             {
-                // An empty path2 is not turned into null here. Path.Combine then yields just the
-                // file name, which the checks elsewhere for Length > 0 do not catch, because the
-                // combined name is not empty.
-                if (m_Path2 != null)
+                // A null or empty path2 turns mirroring off, so no second file name is built.
+                if (m_Path2 != null && m_Path2.Length > 0)
                     return Path.Combine(m_Path2, m_Filename);
                 else
                     return null;
