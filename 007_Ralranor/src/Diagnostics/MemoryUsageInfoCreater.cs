@@ -76,9 +76,15 @@ namespace Ralranor.Diagnostics
 
 			foreach (PROCESSENTRY32 procEntry in procEntryList)
 			{
-				// One failing process stops the whole call, because GetMemoryInfoFromProcess
-				// throws on a bad snapshot.
-				alInfos.Add(GetMemoryInfoFromProcess(procEntry));
+				// A process whose snapshot fails is skipped, so the remaining processes are still
+				// listed.
+				try
+				{
+					alInfos.Add(GetMemoryInfoFromProcess(procEntry));
+				}
+				catch (WinAPIException)
+				{
+				}
 			}
 
 			return (ProcessMemoryInformation[])alInfos.ToArray(typeof(ProcessMemoryInformation));
