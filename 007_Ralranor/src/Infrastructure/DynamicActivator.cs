@@ -106,13 +106,15 @@ namespace Ralranor.Infrastructure
 
 				// einen passenden Konstruktor mit den gleichen Parametern finden
 
+				int candidateCount = Array.FindAll(constructors, c => c.GetParameters().Length == arguments.Count).Length;
+
 				foreach (ConstructorInfo constructorInfo in constructors)
 				{
 					ParameterInfo[] pInfos = constructorInfo.GetParameters();
 
-					// Only the parameter count is compared, so the first public constructor with
-					// that many parameters is chosen even if the types do not fit.
-					if (pInfos.Length == arguments.Count)
+					// The parameter count is compared; if several public constructors share that
+					// count, the first one whose parameter types accept the arguments is chosen.
+					if (pInfos.Length == arguments.Count && (candidateCount == 1 || ArgumentsFit(constructorInfo, arguments)))
 					{
 						m_CachedConstructorInfo = constructorInfo;
 						break;
@@ -127,6 +129,30 @@ namespace Ralranor.Infrastructure
 			}
 
 			return m_CachedConstructorInfo;
+		}
+
+		/// <summary>Prüft, ob die Argumente zu den Parametern des Konstruktors passen.</summary>
+		private bool ArgumentsFit(ConstructorInfo constructorInfo, ICollection<DynamicActivationArgument> arguments)
+		{
+			try
+			{
+				List<object> values = ResolveArguments(ObjectFactory, constructorInfo, new List<DynamicActivationArgument>(arguments));
+				ParameterInfo[] pInfos = constructorInfo.GetParameters();
+
+				for (int i = 0; i < values.Count; ++i)
+				{
+					if (values[i] != null && !pInfos[i].ParameterType.IsInstanceOfType(values[i]))
+					{
+						return false;
+					}
+				}
+
+				return true;
+			}
+			catch (ActivationException)
+			{
+				return false;
+			}
 		}
 
 		/// <summary>Löst die Argumente auf.</summary>
