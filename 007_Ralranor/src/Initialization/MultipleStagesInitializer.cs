@@ -109,14 +109,14 @@ namespace Ralranor.Initialization
                                 ex);
 
                         // A failed stage is kept for Deinit only when it asks for it. Setting the
-                        // flag here stops the same stage being added a second time below.
+                        // flag here stops a failed stage being added below.
                         if (stage.DeinitRequiredAfterInitFailed)
                         {
                             // Insert at 0 keeps the list newest first, so RunDeinit runs in
                             // reverse init order.
                             _initializedStages.Insert(0, stage);
-                            removeStageFromInitializedStages = true;
                         }
+                        removeStageFromInitializedStages = true;
 
                         // A stage that set Cancel is not also reported as failed. It ends the run
                         // through the cancel exception below.
@@ -141,8 +141,7 @@ namespace Ralranor.Initialization
                     if (eventArgs.Cancel)
                         throw new InitializationStageCanceledException(stage.InitDescription);
 
-                    // A non-critical stage that failed without asking for Deinit is still added
-                    // here.
+                    // Only a stage whose Init did not fail is added here.
                     if (!removeStageFromInitializedStages)
                         _initializedStages.Insert(0, stage);
                 });
