@@ -646,11 +646,14 @@ public bool Rename(IDirectory destinationDirectory)
       }
 
       // ansonsten versuche das Ursprungsverzeichnis zu löschen. Im Fehlerfall wird der Quell-
-      // Datei ein Löschfehler mitgeteilt und das Zielverzeichnis entfernt
+      // Datei ein Löschfehler mitgeteilt und das Zielverzeichnis nach Wiederherstellung der Quelle entfernt
       if (!Delete(true))
       {
-        // Aufräumen
-        destinationDirectory.Delete(true);
+        // Aufräumen: Quelle aus dem Ziel wiederherstellen, Ziel nur danach entfernen
+        if (DirectoryHelper.Copy(destinationDirectory, this, true))
+        {
+          destinationDirectory.Delete(true);
+        }
 
         // und anschließend Ausnahme auslösen
         throw new IOException(
