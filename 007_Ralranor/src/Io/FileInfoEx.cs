@@ -517,9 +517,14 @@ namespace Ralranor.Io
       string destinationWithFullyQualifiedName = Path.GetFullPath(destination);
 
       if (overwrite && FileEx.Exists(destination))
+      {
+        string tempFile = Path.Combine(Path.GetDirectoryName(destinationWithFullyQualifiedName), Guid.NewGuid().ToString("N") + ".tmp");
+        FileEx.Copy(FullPath, tempFile);
         FileEx.Delete(destination);
-
-      FileEx.Copy(FullPath, destinationWithFullyQualifiedName);
+        FileEx.Move(tempFile, destinationWithFullyQualifiedName);
+      }
+      else
+        FileEx.Copy(FullPath, destinationWithFullyQualifiedName);
 
       return new FileInfoEx(destinationWithFullyQualifiedName);
     }
