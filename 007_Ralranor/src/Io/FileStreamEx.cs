@@ -509,6 +509,18 @@ namespace Ralranor.Io
 				}
 			}
 
+			// When the caller's position lies inside the buffer, the native file pointer sits at
+			// the end of the valid bytes and is moved back to the caller's position.
+			if (CanSeek && m_BufferOffset != m_BufferLength)
+			{
+				int error;
+				FileIo.Seek(m_Handle, m_BufferStart + m_BufferOffset, out error);
+				if (error != 0)
+				{
+					throw FileIo.GetException(Name, error, "FileStreamEx.FlushBuffer");
+				}
+			}
+
 			// The start advances by the offset, not the length, so Position keeps its value across
 			// the flush.
 			m_BufferStart += m_BufferOffset;
@@ -950,6 +962,7 @@ namespace Ralranor.Io
 							if (m_Owner)
 							{
 								FileIo.Close(m_Handle, out error);
+								m_Handle = (IntPtr)(-1);
 							}
 							// Now propagate the exception, only if disposing is true (if
 							// we're disposing, and not in a finalizer, that is).  If we
@@ -963,7 +976,7 @@ namespace Ralranor.Io
 						// Free the file handle, and if there was an error, throw an exception.
 						// Note that a user should know that an exception was thrown, but they
 						// shouldn't check that the handle is still valid & attempt to use it.
-						if (m_Owner)
+						if (m_Owner && FileIo.IsValidHandle(m_Handle))
 						{
 							FileIo.Close(m_Handle, out error);
 
