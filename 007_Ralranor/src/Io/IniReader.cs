@@ -267,9 +267,9 @@ namespace Ralranor.Io
 			while ((lineTmp = reader.ReadLine()) != null)
 				{
 					lineTmp = lineTmp.Trim();
-					// A header needs more than three characters, so "[ab]" starts a section and
-					// "[a]" does not.
-					if (lineTmp.Length > 3 && lineTmp[0] == '[' && lineTmp[lineTmp.Length-1] == ']')
+					// A header needs more than two characters, so "[a]" starts a section and
+					// "[]" does not.
+					if (lineTmp.Length > 2 && lineTmp[0] == '[' && lineTmp[lineTmp.Length-1] == ']')
 					{
 						s = new IniSection();
 						s.Name = lineTmp.Substring(1,lineTmp.Length-2);
