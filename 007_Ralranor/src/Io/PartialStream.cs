@@ -273,8 +273,8 @@ namespace Ralranor.Io
 		/// </summary>
 		public override int GetHashCode()
 		{
-			// The hash combines the source instance and the window bounds. Equals below relies on
-			// this value alone.
+			// The hash combines the source instance and the window bounds. Equals below compares
+			// the same fields.
 			int hashCode = m_SourceStream.GetHashCode();
 			hashCode ^= m_StartPosition.GetHashCode();
 			hashCode ^= m_EndPosition.GetHashCode();
@@ -288,8 +288,9 @@ namespace Ralranor.Io
 		/// </summary>
 		public override bool Equals(object obj)
 		{
-			// Two PartialStreams count as equal when their hash codes match.
-			return (obj != null && obj is PartialStream && obj.GetHashCode() == GetHashCode());
+			// Two PartialStreams count as equal when source and window bounds match.
+			PartialStream other = obj as PartialStream;
+			return (other != null && object.Equals(m_SourceStream, other.m_SourceStream) && m_StartPosition == other.m_StartPosition && m_EndPosition == other.m_EndPosition && m_Length == other.m_Length);
 		}
 
 		/// <summary>
