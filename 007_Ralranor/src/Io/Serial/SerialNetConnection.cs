@@ -184,6 +184,8 @@ namespace Ralranor.Io.Serial
 
                 // Handlers are attached before opening, so events raised right after Open reach
                 // them; Close detaches them again.
+                SerialPort.DataReceived -= OnSerialPortDataReceived;
+                SerialPort.ErrorReceived -= OnSerialPortErrorReceived;
                 SerialPort.DataReceived += OnSerialPortDataReceived;
                 SerialPort.ErrorReceived += OnSerialPortErrorReceived;
                 SerialPort.Open();
