@@ -226,7 +226,8 @@ namespace Ralranor.Kassenbuch
                     catch { }
 
                     string strWaehrung = m.Groups["waehrung"].Value;
-                    if (waehrung == null || waehrung.ToUpper() == strWaehrung.ToUpper())
+                    if (waehrung == null || waehrung.ToUpper() == strWaehrung.ToUpper() ||
+                        (strWaehrung.Length == 0 && waehrung.ToUpper() == this.Bezugswaehrung.ToUpper()))
                     {
                         ubInfo.Waehrung = strWaehrung.Length == 0 ? this.Bezugswaehrung : strWaehrung;
 
@@ -247,6 +248,14 @@ namespace Ralranor.Kassenbuch
         {
             if (oldUebertraege == null)
             {
+                foreach (KassenbuchInfo newUebertrag in newUebertraege)
+                {
+                    if (newUebertrag.Waehrung != null && newUebertrag.Waehrung.ToUpper() == this.Bezugswaehrung.ToUpper())
+                    {
+                        newUebertrag.Waehrung = "";
+                    }
+                }
+
                 return newUebertraege;
             }
 
