@@ -218,7 +218,8 @@ namespace Ralranor.Kassenbuch
                     catch { }
 
                     string strWaehrung = m.Groups["waehrung"].Value;
-                    if (waehrung == null || waehrung.ToUpper() == strWaehrung.ToUpper())
+                    if (waehrung == null || waehrung.ToUpper() == strWaehrung.ToUpper() ||
+                        (strWaehrung.Length == 0 && waehrung.ToUpper() == this.Bezugswaehrung.ToUpper()))
                     {
                         ubInfo.Waehrung = strWaehrung.Length == 0 ? this.Bezugswaehrung : strWaehrung;
 
@@ -377,7 +378,7 @@ namespace Ralranor.Kassenbuch
                         NumberGroupSeparator, "").Replace(
                         System.Globalization.CultureInfo.CurrentCulture.NumberFormat.
                         NumberDecimalSeparator, ".")),
-                        this.ParseToken(ubInfo.Waehrung));
+                        this.ParseToken(ubInfo.Waehrung != null && ubInfo.Waehrung.ToUpper() == this.Bezugswaehrung.ToUpper() ? "" : ubInfo.Waehrung));
 
                     ret2.Add(strEntry);
                 }
