@@ -97,13 +97,19 @@ namespace Ralranor.Log
                 }
                 m_Control.ScrollToCaret();
             };
-            // The control is updated through Invoke on a background worker, so the calling thread
-            // never waits for the UI thread.
+            // The control is updated through BeginInvoke, so the calling thread never waits for
+            // the UI thread and entries reach the control in the order they were flushed. A control
+            // without a window handle of its own is reached through its parent's; with no handle
+            // anywhere the entries are dropped.
             if (!m_Control.IsDisposed)
             {
-                BackgroundWorker backworker = new BackgroundWorker();
-                backworker.DoWork += (sender, e) => m_Control.Invoke(invoker);
-                backworker.RunWorkerAsync();
+                try
+                {
+                    m_Control.BeginInvoke(invoker);
+                }
+                catch (InvalidOperationException)
+                {
+                }
             }
         }
     }
