@@ -34,7 +34,11 @@ namespace Ralranor
         int integral = (int) (numberToRound * digit * 10);
         return (integral / ((decimal) (digit * 10)));
       }
-      // Zero, negative values and a digit of 0 or less go to Math.Round, which rounds to even by
+      if (numberToRound < 0 && digit > 0)
+      {
+        return -RoundKaufmann(-numberToRound, digit);
+      }
+      // Zero and a digit of 0 or less go to Math.Round, which rounds to even by
       // default.
       return Math.Round(numberToRound, digit);
     }
