@@ -60,9 +60,9 @@ namespace Ralranor.Native
 		[DllImport(CECoreDLL, EntryPoint="MoveToEx", SetLastError=true)]
 		private static extern int CeMoveToEx( IntPtr hDC, int nXEnd, int nYEnd, IntPtr lpPoint);
 		[DllImport(CECoreDLL, EntryPoint="Polygon", SetLastError=true)]
-		private static extern int CePolygon( IntPtr hDC, ref GDI.GdiPoint[] lpPoints, int nCount);
+		private static extern int CePolygon( IntPtr hDC, GDI.GdiPoint[] lpPoints, int nCount);
 		[DllImport(CECoreDLL, EntryPoint="Polyline", SetLastError=true)]
-		private static extern int CePolyline( IntPtr hDC, ref GDI.GdiPoint[] lpPoints, int nCount);
+		private static extern int CePolyline( IntPtr hDC, GDI.GdiPoint[] lpPoints, int nCount);
 		[DllImport(CECoreDLL, EntryPoint="Rectangle", SetLastError=true)]
 		private static extern int CeRectangle(  IntPtr hDC, int  nLeftRect, int nTopRect,int nRightRect,   int nBottomRect);
 		[DllImport(CECoreDLL, EntryPoint="SelectObject", SetLastError=true)]
@@ -94,7 +94,7 @@ namespace Ralranor.Native
 		[DllImport(CECoreDLL, EntryPoint="CreateDIBSection", CharSet=CharSet.Unicode, SetLastError=true)]
 		private static extern IntPtr  CeCreateDIBSection( IntPtr hdc, [In] ref GDI.BITMAPINFOHEADER pbmi,DibColorTableType pila, out IntPtr ppvBits,IntPtr hSection,uint dwOffset);
 		[DllImport (CECoreDLL, EntryPoint="SetBitmapBits", CharSet=CharSet.Unicode, SetLastError=true)]
-		private static extern int CeSetBitmapBits(IntPtr hBitmap, int length, ref byte[] data);
+		private static extern int CeSetBitmapBits(IntPtr hBitmap, int length, byte[] data);
 		[DllImport (CECoreDLL, EntryPoint="Ellipse", SetLastError=true)]
 		private static extern int CeEllipse(IntPtr hdc, int x1, int y1, int x2, int y2);
 		[DllImport(CECoreDLL, EntryPoint="GetPixel", SetLastError=true)]
@@ -106,7 +106,7 @@ namespace Ralranor.Native
 		[DllImport(CECoreDLL, EntryPoint="AlphaBlend", SetLastError=true)]
 		private static extern int CeAlphaBlend(IntPtr hdcDest,  int xDest,  int yDest,  int cxDest,   int cyDest,  IntPtr hdcSrc,  int xSrc,  int ySrc,  int cxSrc,  int cySrc,  GDI.BlendFunction blendFunction);
 		[DllImport(CECoreDLL, EntryPoint="GetDIBColorTable", SetLastError=true)]
-		private static extern uint CeGetDIBColorTable(IntPtr hdc, uint uStartIndex, uint cEntries, out GDI.RGBQUAD[] pColor);
+		private static extern uint CeGetDIBColorTable(IntPtr hdc, uint uStartIndex, uint cEntries, [Out] GDI.RGBQUAD[] pColor);
 		[DllImport(CECoreDLL, EntryPoint="SetDIBColorTable", SetLastError=true)]
 		private static extern uint CeSetDIBColorTable(IntPtr hdc, uint uStartIndex, uint cEntries, GDI.RGBQUAD[] pColor);
 		[DllImport(CECoreDLL, EntryPoint="CreateBitmap", SetLastError=true)]
@@ -115,7 +115,7 @@ namespace Ralranor.Native
 		/// The literal is the same library as CECoreDLL.
 		/// </summary>
 		[DllImport("coredll.dll", EntryPoint="InvertRect", SetLastError=true)]
-		private static extern bool CeInvertRect(	IntPtr hdc,	GDI.GdiRectangle rec );                   
+		private static extern bool CeInvertRect(	IntPtr hdc,	ref GDI.GdiRectangle rec );
 		#endregion
 
 		#region Marshal functions for standard Windows
@@ -166,9 +166,9 @@ namespace Ralranor.Native
 		[DllImport("gdi32.dll", EntryPoint="MoveToEx", SetLastError=true)]
 		private static extern int Win32MoveToEx( IntPtr hDC, int nXEnd, int nYEnd, ref GDI.GdiPoint lpPoint);
 		[DllImport("gdi32.dll", EntryPoint="Polygon", SetLastError=true)]
-		private static extern int Win32Polygon( IntPtr hDC, ref GDI.GdiPoint[] lpPoints, int nCount);
+		private static extern int Win32Polygon( IntPtr hDC, GDI.GdiPoint[] lpPoints, int nCount);
 		[DllImport("gdi32.dll", EntryPoint="Polyline", SetLastError=true)]
-		private static extern int Win32Polyline( IntPtr hDC, ref GDI.GdiPoint[] lpPoints, int nCount);
+		private static extern int Win32Polyline( IntPtr hDC, GDI.GdiPoint[] lpPoints, int nCount);
 		[DllImport("gdi32.dll", EntryPoint="Rectangle", SetLastError=true)]
 		private static extern int Win32Rectangle(  IntPtr hDC, int  nLeftRect, int nTopRect,int nRightRect,   int nBottomRect);
 		[DllImport("gdi32.dll", EntryPoint="SelectObject", SetLastError=true)]
@@ -200,7 +200,7 @@ namespace Ralranor.Native
 		[DllImport("gdi32.dll", EntryPoint="CreateDIBSection", CharSet=CharSet.Unicode, SetLastError=true)]
 		private static extern IntPtr  Win32CreateDIBSection( IntPtr hdc, [In] ref GDI.BITMAPINFOHEADER pbmi,DibColorTableType pila, out IntPtr ppvBits,IntPtr hSection,uint dwOffset);
 		[DllImport ("gdi32.dll", EntryPoint="SetBitmapBits", CharSet=CharSet.Unicode, SetLastError=true)]
-		private static extern int Win32SetBitmapBits(IntPtr hBitmap, int length, ref byte[] data);
+		private static extern int Win32SetBitmapBits(IntPtr hBitmap, int length, byte[] data);
 		[DllImport ("gdi32.dll", EntryPoint="Ellipse", SetLastError=true)]
 		private static extern int Win32Ellipse(IntPtr hdc, int x1, int y1, int x2, int y2);
 		[DllImport("gdi32.dll", EntryPoint="GetPixel", SetLastError=true)]
@@ -226,13 +226,13 @@ namespace Ralranor.Native
 			);
 
 		[DllImport("gdi32.dll", EntryPoint="GetDIBColorTable", SetLastError=true)]
-		private static extern uint Win32GetDIBColorTable(IntPtr hdc, uint uStartIndex, uint cEntries, out GDI.RGBQUAD[] pColor);
+		private static extern uint Win32GetDIBColorTable(IntPtr hdc, uint uStartIndex, uint cEntries, [Out] GDI.RGBQUAD[] pColor);
 		[DllImport("gdi32.dll", EntryPoint="SetDIBColorTable", SetLastError=true)]
 		private static extern uint Win32SetDIBColorTable(IntPtr hdc, uint uStartIndex, uint cEntries, GDI.RGBQUAD[] pColor);
 		[DllImport ("gdi32.dll", EntryPoint="CreateBitmap", SetLastError=true)]
 		private static extern IntPtr Win32CreateBitmap(int nWidth, int nHeight,uint cPlanes, uint cBitsPerPel,byte[] lpvBits);
 		[DllImport("user32.dll", EntryPoint="InvertRect", SetLastError=true)]
-		private static extern bool Win32InvertRect(	IntPtr hdc,	GDI.GdiRectangle rec );                   
+		private static extern bool Win32InvertRect(	IntPtr hdc,	ref GDI.GdiRectangle rec );
 
 		#endregion 
 
@@ -270,6 +270,10 @@ namespace Ralranor.Native
 			return (((argb >> 16) 
 				& 0xFF) | ((argb) & 0xFF00) | 
 				((argb) & 0xFF) << 16);
+		}
+		private static Color ColorRefToColor(int colorRef)
+		{
+			return Color.FromArgb(colorRef & 0xFF, (colorRef >> 8) & 0xFF, (colorRef >> 16) & 0xFF);
 		}
 		public static int GetSystemMetrics(GDI.SystemMetricsIndices nIndex)
 		{
@@ -358,11 +362,11 @@ namespace Ralranor.Native
 		{
 			if(m_UnderWindowsCE)
 			{
-				return CeCreatePen((int)penStyle, nWidth, color.ToArgb());
+				return CeCreatePen((int)penStyle, nWidth, ArgbToColorRef(color.ToArgb()));
 			}
 			else
 			{
-				return Win32CreatePen((int)penStyle, nWidth, color.ToArgb());
+				return Win32CreatePen((int)penStyle, nWidth, ArgbToColorRef(color.ToArgb()));
 			}
 		}
 		public static int  CreateSolidBrush(Color color)
@@ -502,27 +506,37 @@ namespace Ralranor.Native
 		public static bool Polygon(IntPtr hDC, Point[] points  )
 		{
 			GDI.GdiPoint[] gdiPoints = new GDI.GdiPoint[points.Length];
+			for(int i = 0; i < points.Length; i++)
+			{
+				gdiPoints[i].X = points[i].X;
+				gdiPoints[i].Y = points[i].Y;
+			}
 
 			if(m_UnderWindowsCE)
 			{
-				return CePolygon(hDC, ref gdiPoints,gdiPoints.Length)!=0;
+				return CePolygon(hDC, gdiPoints,gdiPoints.Length)!=0;
 			}
 			else
 			{
-				return Win32Polygon(hDC, ref gdiPoints, gdiPoints.Length)!=0;
+				return Win32Polygon(hDC, gdiPoints, gdiPoints.Length)!=0;
 			}
 		}
 		public static bool Polyline(IntPtr hDC, Point[] points) 
 		{
 			GDI.GdiPoint[] gdiPoints = new GDI.GdiPoint[points.Length];
+			for(int i = 0; i < points.Length; i++)
+			{
+				gdiPoints[i].X = points[i].X;
+				gdiPoints[i].Y = points[i].Y;
+			}
 
 			if(m_UnderWindowsCE)
 			{
-				return CePolyline(hDC, ref gdiPoints, gdiPoints.Length)!=0;
+				return CePolyline(hDC, gdiPoints, gdiPoints.Length)!=0;
 			}
 			else
 			{
-				return Win32Polyline(hDC, ref gdiPoints, gdiPoints.Length)!=0;
+				return Win32Polyline(hDC, gdiPoints, gdiPoints.Length)!=0;
 			}
 		}
 		public static bool Rectangle(IntPtr hDC, int  nLeftRect, int nTopRect, int nRightRect, int nBottomRect)
@@ -622,11 +636,11 @@ namespace Ralranor.Native
 		{
 			if(m_UnderWindowsCE)
 			{
-				return CeSetBitmapBits(hBitmap, length, ref data);
+				return CeSetBitmapBits(hBitmap, length, data);
 			}
 			else
 			{
-				return Win32SetBitmapBits(hBitmap, length, ref data);
+				return Win32SetBitmapBits(hBitmap, length, data);
 			}
 		}
 		/// <summary>
@@ -792,22 +806,22 @@ namespace Ralranor.Native
 		{
 			if(m_UnderWindowsCE)
 			{
-				return Color.FromArgb(CeGetPixel( hdc, pt.X,pt.Y));
+				return ColorRefToColor(CeGetPixel( hdc, pt.X,pt.Y));
 			}
 			else
 			{
-				return Color.FromArgb( Win32GetPixel( hdc, pt.X,pt.Y));
+				return ColorRefToColor( Win32GetPixel( hdc, pt.X,pt.Y));
 			}
 		}
 		public static Color SetPixel( IntPtr hdc, Point pt, Color crColor)
 		{
 			if(m_UnderWindowsCE)
 			{
-				return Color.FromArgb( CeSetPixel( hdc, pt.X,pt.Y, crColor.ToArgb()));
+				return ColorRefToColor( CeSetPixel( hdc, pt.X,pt.Y, ArgbToColorRef(crColor.ToArgb())));
 			}
 			else
 			{
-				return Color.FromArgb( Win32SetPixel( hdc, pt.X,pt.Y, crColor.ToArgb()));
+				return ColorRefToColor( Win32SetPixel( hdc, pt.X,pt.Y, ArgbToColorRef(crColor.ToArgb())));
 			}
 		}
 		/// <summary>
@@ -834,11 +848,13 @@ namespace Ralranor.Native
 		{
 			if(m_UnderWindowsCE)
 			{
-				return CeGetDIBColorTable(hdc, uStartIndex, cEntries, out pColor);
+				pColor = new GDI.RGBQUAD[cEntries];
+				return CeGetDIBColorTable(hdc, uStartIndex, cEntries, pColor);
 			}
 			else
 			{
-				return Win32GetDIBColorTable(hdc, uStartIndex, cEntries, out pColor);
+				pColor = new GDI.RGBQUAD[cEntries];
+				return Win32GetDIBColorTable(hdc, uStartIndex, cEntries, pColor);
 			}
 		}
 		public static uint SetDIBColorTable(IntPtr hdc, uint uStartIndex, uint cEntries, GDI.RGBQUAD[] pColor)
@@ -874,11 +890,13 @@ namespace Ralranor.Native
 		{
 			if(m_UnderWindowsCE)
 			{
-				return CeInvertRect(hdc, new GDI.GdiRectangle(rec));
+				GDI.GdiRectangle gdiRec = new GDI.GdiRectangle(rec);
+				return CeInvertRect(hdc, ref gdiRec);
 			}
 			else
 			{
-				return Win32InvertRect(hdc, new GDI.GdiRectangle(rec));
+				GDI.GdiRectangle gdiRec = new GDI.GdiRectangle(rec);
+				return Win32InvertRect(hdc, ref gdiRec);
 			}
 		}
 	}
