@@ -154,7 +154,7 @@ namespace Ralranor.Native
 		public const int WM_USER	= 0x0400;
 		public const uint WM_WININICHANGE = 0x001A;
 		public const uint PM_NOREMOVE           = 0;
-		public const uint PM_REMOVE             = 0;
+		public const uint PM_REMOVE             = 1;
 
 		// Messages for Command Bars
 		public const uint TB_ENABLEBUTTON            = WM_USER + 1;
@@ -1114,7 +1114,7 @@ namespace Ralranor.Native
 				int i = 0;
 				// This scans for the first NUL character. It stops at index 256 or at the end of
 				// the decoded string, whichever comes first.
-				for (i = 0; i < 256 && s[i] != 0; i++);
+				for (i = 0; i < 256 && i < s.Length && s[i] != 0; i++);
 				text = s.Substring(0, i);
 				return true;
 			}
@@ -1185,7 +1185,13 @@ namespace Ralranor.Native
 				return IntPtr.Zero;
 			}
 
-			return WinApi.FindWindow(child, className, windowText, recursive);
+			IntPtr found = WinApi.FindWindow(child, className, windowText, recursive);
+			if (found == IntPtr.Zero && recursive)
+			{
+				found = WinApi.FindChildWindow(child, className, windowText, true);
+			}
+
+			return found;
 		}
 
 		/// <summary>
@@ -1388,6 +1394,7 @@ namespace Ralranor.Native
 		/// A class rather than a struct, so it is marshaled by reference, which lets the native
 		/// call fill it in.
 		/// </summary>
+		[StructLayout(LayoutKind.Sequential)]
 		internal class PROCESS_INFORMATION 
 		{
 			public IntPtr		hProcess		= IntPtr.Zero;
