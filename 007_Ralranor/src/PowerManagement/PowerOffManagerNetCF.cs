@@ -1641,11 +1641,12 @@ namespace Ralranor.PowerManagement
                 try
                 {
                     int index;
-                    // The wait list always holds the two global service events. Index 0 means
+                    // The wait list holds the power on and inactivity events chosen in the
+                    // constructor, so the events waited on are the ones reset below. Index 0 means
                     // power on and index 1 means inactivity, and the switch below depends on this
                     // order. The loop ends when CheckState returns false, which lets
                     // StopEventWorker end the thread despite the infinite timeout.
-                    while (CheckState(TimeSpan.MaxValue, new[] { m_PowerOffManagerNetCF.m_GlobalPowerOnEvent, m_PowerOffManagerNetCF.m_GlobalInactivityEvent }, out index))
+                    while (CheckState(TimeSpan.MaxValue, new[] { m_PowerOnEvent, m_InactivityEvent }, out index))
                     {
                         switch (index)
                         {
