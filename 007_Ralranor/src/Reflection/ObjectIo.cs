@@ -331,7 +331,7 @@ namespace Ralranor.Reflection
                         DateTime dateTime = (DateTime)obj;
                         if (dateTime != DateTime.MinValue)
                         {
-                            m_Exporter.AddAttribute(objName, dateTime.ToString(DateTimeFormat));
+                            m_Exporter.AddAttribute(objName, dateTime.ToString(DateTimeFormat, (System.IFormatProvider)DefaultCulture));
                         }
                         break;
 
@@ -388,7 +388,7 @@ namespace Ralranor.Reflection
                         DateTime dateTime = (DateTime)obj;
                         if (dateTime != DateTime.MinValue)
                         {
-                            m_Exporter.AddAttribute(objName, this.m_CryptoHelper.EncryptString(dateTime.ToString(DateTimeFormat)));
+                            m_Exporter.AddAttribute(objName, this.m_CryptoHelper.EncryptString(dateTime.ToString(DateTimeFormat, (System.IFormatProvider)DefaultCulture)));
                         }
                         break;
 
@@ -698,9 +698,11 @@ namespace Ralranor.Reflection
                     case ObjectHelper.ObjectClass.Decimal:
                     case ObjectHelper.ObjectClass.DateTime:
                     case ObjectHelper.ObjectClass.TimeSpan:
-                    case ObjectHelper.ObjectClass.IEnumConverter:
                     case ObjectHelper.ObjectClass.IConvertible:
                         return ImportSimple(objClass, objType, m_Importer.GetAttribute(objIoInfo.Name));
+
+                    case ObjectHelper.ObjectClass.IEnumConverter:
+                        return ImportIEnumConverter(objType, null, m_Importer.GetAttribute(objIoInfo.Name), false);
 
                     case ObjectHelper.ObjectClass.Array:
                         return ImportArray(objIoInfo, false);
