@@ -157,13 +157,29 @@ namespace Ralranor.Resources
 			{
 				using (Stream resourceStream = GetStreamInternal(name, Namespace, assembly))
 				{
-					return (resourceStream != null) ? new Bitmap(resourceStream) : null;
+					return (resourceStream != null) ? new Bitmap(CopyToMemory(resourceStream)) : null;
 				}
 			}
 			catch 
 			{
 				return null;
 			}
+		}
+
+		/// <summary>
+		/// Copies the stream into a memory stream that stays alive with the bitmap built from it.
+		/// </summary>
+		private static MemoryStream CopyToMemory(Stream source)
+		{
+			MemoryStream memory = new MemoryStream();
+			byte[] data = new byte[4096];
+			int bytes;
+			while ((bytes = source.Read(data, 0, data.Length)) > 0)
+			{
+				memory.Write(data, 0, bytes);
+			}
+			memory.Position = 0;
+			return memory;
 		}
 
 		private static byte[] GetDataInternal(string name, string Namespace, Assembly assembly)
