@@ -25,6 +25,8 @@ namespace Ralranor.Scheduler
 
         private bool m_Started;
         private bool m_PowerOffLocked;
+        private int m_RunningChildren;
+        private readonly object m_RunLock = new object();
 
         private const string WakeUpApp = "RunAppAtTimeDummy.exe";
 
@@ -126,7 +128,7 @@ namespace Ralranor.Scheduler
         {
             get
             {
-                return this.RunningJobs.Count > 0;
+                return this.RunningJobs.Count > 0 || m_RunningChildren > 0;
             }
         }
 
@@ -322,8 +324,11 @@ namespace Ralranor.Scheduler
 
         public bool RunJob(DateTime time)
         {
-            m_NextStartUp = time;
-            return this.RunJob();
+            lock (m_RunLock)
+            {
+                m_NextStartUp = time;
+                return this.RunJob();
+            }
         }
 
         private void SetResumeTime(IJob job, DateTime time)
@@ -449,19 +454,20 @@ namespace Ralranor.Scheduler
         }
 
         /// <summary>
-        /// The job is added to RunningJobs before it runs, so the finally block keeps power-off
-        /// blocked until JobComplete removes it.
+        /// The job is added to RunningJobs before it runs. The finally block removes it, also when
+        /// it throws, and keeps power-off blocked while another job or an external program runs.
         /// </summary>
         private bool RunJob()
         {
             if (Jobs.Count == 0) return false;
             bool lockPowerOffResult = false;
+            IJob currentJob = null;
 
             try
             {
                 lockPowerOffResult = this.LockPowerOff(true);
 
-                IJob currentJob = this.GetCurrentJob();
+                currentJob = this.GetCurrentJob();
                 if (currentJob != null)
                     this.RunningJobs.Add(currentJob);
 
@@ -473,7 +479,6 @@ namespace Ralranor.Scheduler
                 }
 
                 this.Jobs.Reorganize();
-                this.JobComplete(currentJob);
 
                 return true;
             }
@@ -483,6 +488,7 @@ namespace Ralranor.Scheduler
             }
             finally
             {
+                this.JobComplete(currentJob);
                 // Released only if this call managed to take the lock, and only when no job is
                 // still running.
                 if (lockPowerOffResult)
@@ -526,11 +532,13 @@ namespace Ralranor.Scheduler
                     {
                         if (job.ExecutableSpecified)
                         {
-                            // One shared child-process object is reused, so a new start overwrites
-                            // the settings of any child still queued.
-                            this.ChildProcess.StartInfo = args.StartInfo;
-                            this.ChildProcess.ExitTimeout = args.Duration;
-                            System.Threading.ThreadPool.QueueUserWorkItem(new System.Threading.WaitCallback(this.RunChildProcessThread), this.ChildProcess);
+                            // Each start gets its own child-process object, so a new start does
+                            // not touch the settings of any child still queued.
+                            ChildProcessObject child = new ChildProcessObject();
+                            child.StartInfo = args.StartInfo;
+                            child.ExitTimeout = args.Duration;
+                            System.Threading.Interlocked.Increment(ref m_RunningChildren);
+                            System.Threading.ThreadPool.QueueUserWorkItem(new System.Threading.WaitCallback(this.RunChildProcessThread), child);
                         }
                     }
                 }
@@ -582,6 +590,12 @@ namespace Ralranor.Scheduler
                 }
                 finally
                 {
+                    System.Threading.Interlocked.Decrement(ref m_RunningChildren);
+                    lock (m_RunLock)
+                    {
+                        if (!this.JobIsRunning)
+                            this.LockPowerOff(false);
+                    }
                     System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
                 }
             }
