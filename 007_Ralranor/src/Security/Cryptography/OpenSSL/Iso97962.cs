@@ -65,7 +65,7 @@ namespace Ralranor.Security.Cryptography.OpenSSL
             Ensure.ArgumentNotNull(privateExponent, "privateExponent");
             Ensure.ArgumentNotNull(modulus, "modulus");
 
-            var signedData = new byte[privateExponent.Length];
+            var signedData = new byte[modulus.Length];
             int signatureStatus = NativeApi.Instance.Iso97962_EMSR3_Sign(message, message.Length, signedData, signedData.Length, privateExponent, privateExponent.Length, modulus, modulus.Length);
 
             if (signatureStatus != ISO97962_VERIFY_AUTHENTIC)
@@ -88,7 +88,7 @@ namespace Ralranor.Security.Cryptography.OpenSSL
             Ensure.ArgumentNotNull(exponent, "exponent");
             Ensure.ArgumentNotNull(modulus, "modulus");
 
-            var encData = new byte[message.Length];
+            var encData = new byte[modulus.Length];
             int encryptResult = NativeApi.Instance.Iso97962_Encrypt(message, message.Length, encData, encData.Length, exponent, exponent.Length, modulus, modulus.Length);
 
             if (encryptResult != ISO97962_VERIFY_AUTHENTIC)
