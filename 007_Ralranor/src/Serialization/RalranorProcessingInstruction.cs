@@ -110,7 +110,7 @@ namespace Ralranor.Serialization
 
         /// <summary>
         /// Example: {a:"1", b:"2"} gives a="1" b="2". Values are not escaped, so a value containing
-        /// a quote or a space will not parse back.
+        /// a quote will not parse back.
         /// </summary>
         private static string KeyValueCollectionToDataString(Dictionary<string, string> collection)
         {
@@ -125,17 +125,17 @@ namespace Ralranor.Serialization
         }
 
         /// <summary>
-        /// Splits on every space, so empty data, a doubled space or a space inside a quoted value
-        /// yields an entry without '=' and throws. A repeated key throws ArgumentException from
+        /// Splits on every space outside quotes, so empty data or a doubled space yields an entry
+        /// without '=' and throws. A repeated key throws ArgumentException from
         /// Add.
         /// </summary>
         private static Dictionary<string, string> ExtractKeyValuePairs(string input)
         {
-            var pairs = input.Split(new[] {' '});
-            var result = new Dictionary<string, string>(pairs.Length);
+            var pairs = SplitOutsideQuotes(input);
+            var result = new Dictionary<string, string>(pairs.Count);
             foreach (var pair in pairs)
             {
-                var keyValuePair = pair.Split(new[] {'='});
+                var keyValuePair = pair.Split(new[] {'='}, 2);
                 if (keyValuePair.Length != 2)
                     throw new InvalidCastException("Die Daten beinhalten keine Schlüssel-Wert-Paare.");
                 if (keyValuePair[0].IndexOf("\"") != -1 || !keyValuePair[1].StartsWith("\"") ||
@@ -145,6 +145,25 @@ namespace Ralranor.Serialization
                 result.Add(keyValuePair[0], keyValuePair[1].Trim(new[] {'"'}));
             }
             return result;
+        }
+
+        private static List<string> SplitOutsideQuotes(string input)
+        {
+            var parts = new List<string>();
+            var start = 0;
+            var inQuotes = false;
+            for (var i = 0; i < input.Length; i++)
+            {
+                if (input[i] == '"')
+                    inQuotes = !inQuotes;
+                else if (input[i] == ' ' && !inQuotes)
+                {
+                    parts.Add(input.Substring(start, i - start));
+                    start = i + 1;
+                }
+            }
+            parts.Add(input.Substring(start));
+            return parts;
         }
         #endregion
 
