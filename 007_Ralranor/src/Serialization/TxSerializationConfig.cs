@@ -136,10 +136,11 @@ namespace Ralranor.Serialization
 
         /// <summary>
         /// Linear search over all configs; the first spec with a matching name and namespace wins,
-        /// treating null and empty namespace as equal. _Types is read here without a lock.
+        /// treating null and empty namespace as equal. _Types is read here under its own lock.
         /// </summary>
         public TxTypeSpec GetTypeSpec(string name, string ns, Enum version)
         {
+            lock (_Types)
             foreach (KeyValuePair<Type, TxTypeConfig> kvp in _Types)
             {
                 TxTypeSpec spec;
