@@ -785,11 +785,24 @@ namespace Ralranor.Serialization
                     if (IgnoreRuleApplies(elementSpec.IgnoreRules))
                     {
                         // Attributes are read without moving the reader. An ignored child element
-                        // still costs one Read, so that the position stays aligned with the next
-                        // spec.
-                        if (elementSpec.Storage != TxElementStorage.NodeAttribute)
+                        // is skipped as a whole only when it is actually present, so that the
+                        // position stays aligned with the next spec. As the first child node it
+                        // steps into the wrapper's content first, like any child node below.
+                        if (elementSpec.Storage == TxElementStorage.ChildNode && !groupDescending)
                         {
+                            xmlReader.MoveToContent();
+                            if (xmlReader.IsEmptyElement)
+                            {
+                                isEmpty = true;
+                            }
                             xmlReader.Read();
+                            xmlReader.MoveToContent();
+                            groupDescending = true;
+                        }
+                        if (elementSpec.Storage != TxElementStorage.NodeAttribute &&
+                            xmlReader.IsStartElement(elementSpec.Name, ns))
+                        {
+                            xmlReader.Skip();
                         }
                         // Element ignorieren
                         continue;
@@ -858,10 +871,11 @@ namespace Ralranor.Serialization
                         {
                             // When unknown objects are allowed, the current node is skipped and
                             // the same spec is tried again at the next sibling. i-- repeats the
-                            // spec. Past the last sibling, this relies on IsStartElement reaching
-                            // an end tag and raising the error.
+                            // spec. Only a start tag is skipped, so at an end tag or the end of
+                            // input the error is raised.
                             if (_Context.Settings.IgnoreUnknownObjects &&
-                                elementSpec.Storage != TxElementStorage.NodeAttribute)
+                                elementSpec.Storage != TxElementStorage.NodeAttribute &&
+                                xmlReader.IsStartElement())
                             {
                                 i--;
                                 xmlReader.Skip();
@@ -1032,9 +1046,9 @@ namespace Ralranor.Serialization
                                 xmlReader.Skip();
                                 continue;
                             }
-                            var currentElementType = elementSpec.BaseType.GetElementType();
+                            var currentElementType = currentElement.BaseType.GetElementType();
                             if (currentElementType.IsAbstract &&
-                                elementSpec.ItemSpec.Type == TxElementType.Complex)
+                                currentElement.ItemSpec.Type == TxElementType.Complex)
                             {
                                 // Abstrakter Typ, Typ holen
                                 var found = false;
@@ -1157,9 +1171,16 @@ namespace Ralranor.Serialization
                     }
                     else if (_Context.Settings.IgnoreUnknownObjects)
                     {
-                        // Any unread remainder is skipped, from the current node to the end of its
-                        // subtree.
-                        xmlReader.Skip();
+                        // Any unread remainder is skipped, up to and including the element's end
+                        // tag.
+                        while (xmlReader.NodeType != XmlNodeType.EndElement && !xmlReader.EOF)
+                        {
+                            xmlReader.Skip();
+                        }
+                        if (xmlReader.NodeType == XmlNodeType.EndElement)
+                        {
+                            xmlReader.ReadEndElement();
+                        }
                     }
                     else
                     {
