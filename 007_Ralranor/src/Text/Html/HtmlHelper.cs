@@ -102,7 +102,7 @@ namespace Ralranor.Text.Html
 
 			// The alignment enum name is written as the align value, so enum member names must be
 			// valid HTML alignments.
-			sb.AppendFormat(null, "<table width=\"100%\" bgcolor=\"#{0}\"><tr><div align=\"{1}\">{2}</div></tr></table>", Convert(bgColor), alignment.ToString(), (maskReservedCharacters? MaskReservedCharacters(text, false) : text));
+			sb.AppendFormat(null, "<table width=\"100%\" bgcolor=\"#{0}\"><tr><td><div align=\"{1}\">{2}</div></td></tr></table>", Convert(bgColor), alignment.ToString(), (maskReservedCharacters? MaskReservedCharacters(text, false) : text));
 
 			return sb.ToString();
 		}
@@ -127,7 +127,7 @@ namespace Ralranor.Text.Html
 			StringBuilder sb = new StringBuilder();
 
 			// The text is escaped inside ColoredText, so it is not escaped again here.
-			sb.AppendFormat(null, "<table width=\"100%\" bgcolor=\"#{0}\"><tr><div align=\"{1}\">{2}</div></tr></table>", Convert(bgColor), alignment.ToString(), ColoredText(text, textColor, maskReservedCharacters));
+			sb.AppendFormat(null, "<table width=\"100%\" bgcolor=\"#{0}\"><tr><td><div align=\"{1}\">{2}</div></td></tr></table>", Convert(bgColor), alignment.ToString(), ColoredText(text, textColor, maskReservedCharacters));
 
 			return sb.ToString();
 		}
