@@ -141,7 +141,7 @@ namespace Ralranor.Text.Html
 			Attributes =	(m_Alignment == null ? "" : m_Alignment.ToHtml(configuration)) +
 							        (m_VAlignment == null ? "" : m_VAlignment.ToHtml(configuration)) +
 							        (m_width == null ? "" : m_width.ToHtml(configuration)) +
-							        (!m_bNoRap ? "" : " norap ") +
+							        (!m_bNoRap ? "" : " nowrap ") +
 							        (m_height == null ? "" : m_height.ToHtml(configuration)) +
 							        (m_colspan == null ? "" : m_colspan.ToHtml(configuration)) +
 							        (m_rowspan == null ? "" : m_rowspan.ToHtml(configuration)) +
