@@ -194,12 +194,12 @@ namespace Ralranor.Text.Html
 				string font = configuration.GetFontAttributes("Arial",(int)fontSize);
 				if(IsHyperlink(i))
 				{
-					// Plain text before the link is written in bold when requested, unescaped,
-					// followed by one non-breaking space.
+					// Plain text before the link is written in bold when requested, masked like
+					// the other row text, followed by one non-breaking space.
 					string textBeforeLink = TextBeforeHyperlink[i] as string;
 					if(textBeforeLink != null)
 					{
-						strBuilder.Append(String.Format("{0}{1}{2}&nbsp;",bold ? "<b>" : "",textBeforeLink,bold ? "</b>" : ""));
+						strBuilder.Append(String.Format("{0}{1}{2}&nbsp;",bold ? "<b>" : "",HtmlHelper.MaskReservedCharacters(textBeforeLink,false),bold ? "</b>" : ""));
 					}
 					strBuilder.Append(String.Format("<a href=\"{0}\">",HtmlHelper.MaskReservedCharacters(HyperlinkValue[i] as string,false)));
 					strBuilder.Append(String.Format("<font {0}>{1}{2}{3}{4}{5}",
