@@ -443,9 +443,16 @@ namespace Ralranor.Threading
           }
 
           // Stop may already have closed the event and set it to null after a timeout and abort.
-          if (m_ThreadAbortedEvent != null)
+          NativeEvent abortedEvent = m_ThreadAbortedEvent;
+          if (abortedEvent != null)
           {
-            m_ThreadAbortedEvent.Set();
+            try
+            {
+              abortedEvent.Set();
+            }
+            catch
+            {
+            }
           }
           m_ThreadFinished = true;
         }
