@@ -54,8 +54,8 @@ namespace Ralranor.Tlv
         public TlvDataChunk[] Chop(byte[] data)
         {
             // Rounds up; e.g. 10 bytes with chunk size 4 gives 3 chunks of 4, 4 and 2 bytes. Empty
-            // data gives no chunks; float precision may miscount very large lengths.
-            int chunkCount = Convert.ToInt32(Math.Ceiling(Convert.ToSingle(data.Length) / Convert.ToSingle(_chunkSize)));
+            // data gives no chunks.
+            int chunkCount = Convert.ToInt32(((long)data.Length + _chunkSize - 1) / _chunkSize);
             uint id = ComputeHashCode(data);
             TlvDataChunk[] result = new TlvDataChunk[chunkCount];
             for (int i = 0; i < chunkCount; i++)
