@@ -154,6 +154,38 @@ namespace ControlGui.Tests
 		}
 
 		[Fact]
+		public void LokSelectionDialog_ListsBothLocomotivesThatShareAName()
+		{
+			using (MainWindow window = new MainWindow())
+			{
+				Socket station = MainWindow.Get<Socket>(MainWindow.Get<object>(window.Server, "m_Form"), "m_CommunicationSocket");
+				station.Send(Encoding.UTF8.GetBytes("<EVENT 1001>\r\nname[\"BR 218\"]\r\n<END 0 (OK)>\r\n"));
+				Assert.True(LocalServer.WaitFor(() => window.Control.ECoSLokList.All(l => l.Description == "BR 218")));
+				window.AnswerDialogs(dialog => MainWindow.Get<ListBox>(dialog, "m_ListBox").SelectedIndex = 1);
+
+				window.Click("m_MenuItem_Anzeigen_LoksAuswahl");
+
+				Assert.Equal(1001, window.Get<ArrayList>("m_SingleLoks").Cast<ECoSLok>().Single().ID);
+			}
+		}
+
+		[Fact]
+		public void AccessoryWindow_ShowsBothAccessoriesThatShareADescription()
+		{
+			using (MainWindow window = new MainWindow("[Root.Schaltartikel.20000]\r\nVisible=true\r\n[Root.Schaltartikel.20001]\r\nVisible=true\r\n"))
+			{
+				Socket station = MainWindow.Get<Socket>(MainWindow.Get<object>(window.Server, "m_Form"), "m_CommunicationSocket");
+				station.Send(Encoding.UTF8.GetBytes("<EVENT 20001>\r\nname1[\"Weiche 1\"]\r\n<END 0 (OK)>\r\n"));
+				Assert.True(LocalServer.WaitFor(() => window.Control.ECoSSchaltartikelList.All(s => s.Description == "Weiche 1")));
+
+				window.Click("m_MenuItem_Anzeigen_Schaltartikel");
+
+				SchaltartikelControl[] controls = window.Get<SchaltartikelControl[]>("m_SchaltartikelControls");
+				Assert.Equal(new[] { 20000, 20001 }, controls.Select(c => MainWindow.Get<ECoSSchaltartikel>(c, "m_ECoSSchaltartikel").ID).OrderBy(id => id));
+			}
+		}
+
+		[Fact]
 		public void AccessoryWindow_SwitchesTheAccessoryAndShowsItsState()
 		{
 			using (MainWindow window = new MainWindow("[Root.Schaltartikel.20001]\r\nVisible=true\r\n"))
@@ -166,6 +198,23 @@ namespace ControlGui.Tests
 				Assert.True(LocalServer.WaitFor(() => MainWindow.Get<Button>(control, "m_Button_Func1").BackColor == Color.Red));
 				Assert.True(window.Server.HasReceived("set(20001,state[1])"));
 				Assert.Equal(Color.LightGray, MainWindow.Get<Button>(control, "m_Button_Func0").BackColor);
+			}
+		}
+
+		[Fact]
+		public void AccessoryWindow_ButtonOfARouteActivatesIt()
+		{
+			using (MainWindow window = new MainWindow("[Root.Schaltartikel.20001]\r\nVisible=true\r\n"))
+			{
+				Socket station = MainWindow.Get<Socket>(MainWindow.Get<object>(window.Server, "m_Form"), "m_CommunicationSocket");
+				station.Send(Encoding.UTF8.GetBytes("<EVENT 20001>\r\ntype[ROUTE]\r\n<END 0 (OK)>\r\n"));
+				Assert.True(LocalServer.WaitFor(() => window.Control.ECoSSchaltartikelList[1].Type == "ROUTE"));
+				window.Click("m_MenuItem_Anzeigen_Schaltartikel");
+				SchaltartikelControl control = window.Get<SchaltartikelControl[]>("m_SchaltartikelControls").Single();
+
+				window.OnUi(() => MainWindow.Call(control, "m_Button_Func0_MouseDown", null, null));
+
+				Assert.True(LocalServer.WaitFor(() => window.Server.HasReceived("set(20001,state[1])")));
 			}
 		}
 
