@@ -273,6 +273,17 @@ namespace ControlGui.Tests
 		}
 
 		[Fact]
+		public void SettingsDialog_WithAStoredValueOutOfRange_KeepsTheOtherSettings()
+		{
+			Konfiguration konfiguration = m_Main.Get<Konfiguration>("m_Konfiguration");
+			konfiguration.SetValue("S88BlinkDauer", 20);	// the dialog's maximum is 15
+			Konfiguration_EinstellungenForm form = m_Main.ClickFor<Konfiguration_EinstellungenForm>("m_MenuItem_Konfiguration_Einstellungen");
+			m_Main.Close(form);
+			Assert.Equal("auto", konfiguration.GetValueString("Sprache", ""));
+			Assert.Equal(15, konfiguration.GetValueInt("S88BlinkDauer", 0));
+		}
+
+		[Fact]
 		public void AccessorySelection_SavesTheChoiceThatTheAccessoryWindowShows()
 		{
 			Konfiguration_SchaltartikelAuswahlForm form = m_Main.ClickFor<Konfiguration_SchaltartikelAuswahlForm>("m_MenuItem_Konfiguration_SchaltartikelAuswahl");
