@@ -155,6 +155,19 @@ namespace ControlGui.Tests
 		}
 
 		[Fact]
+		public void NewTrackPlanView_OpenedTwice_EachWindowCloses()
+		{
+			m_Main.Click("menuItem2");
+			GleisplanExForm first = m_Main.Get<GleisplanExForm>("gleisplanExForm");
+			m_Main.Click("menuItem2");
+			GleisplanExForm second = m_Main.Get<GleisplanExForm>("gleisplanExForm");
+			m_Main.OnUi(() => first.Close());
+			Assert.False((bool)m_Main.OnUi(() => second.IsDisposed));
+			m_Main.OnUi(() => second.Close());
+			Assert.True((bool)m_Main.OnUi(() => second.IsDisposed));
+		}
+
+		[Fact]
 		public void NewTrackPlan_ObjectsAddedConnectedConfiguredSavedLoadedAndSwitched()
 		{
 			GleisplanExEditorForm editor = m_Main.ClickFor<GleisplanExEditorForm>("menuItem1");
