@@ -35,5 +35,19 @@ namespace Ralranor.Infrastructure.Tests
 
       Assert.Equal(new[] { "init a", "deinit a" }, log);
     }
+
+    [Fact]
+    public void NonCriticalFailureIsNotDeinitialized()
+    {
+      var log = new List<string>();
+      var initializer = new MultipleStagesInitializer(null);
+      initializer.Add(DelegatingInitializationStage.Create("a", e => log.Add("init a"), e => log.Add("deinit a")));
+      initializer.Add(DelegatingInitializationStage.Create("b", e => { throw new System.InvalidOperationException(); }, e => log.Add("deinit b")));
+
+      initializer.RunInit();
+      initializer.RunDeinit();
+
+      Assert.Equal(new[] { "init a", "deinit a" }, log);
+    }
   }
 }
