@@ -20,6 +20,7 @@ namespace Ralranor.Infrastructure.Tests
         "<Section Name=\"Jobs\"><Key Name=\"Type\" Value=\"Ralranor.Scheduler.JobCollection, Ralranor\" /><Key Name=\"Arguments\" Value=\"Clock\" /></Section>" +
         "<Section Name=\"Backup\"><Key Name=\"Type\" Value=\"Ralranor.Scheduler.JobInfo, Ralranor\" />" +
         "<Key Name=\"Arguments\" Value=\"'Backup', '2026-01-02T03:04:05'\" /><Key Name=\"Property:AppName\" Value=\"'backup.exe'\" /></Section>" +
+        "<Section Name=\"Text\"><Key Name=\"Type\" Value=\"System.Text.StringBuilder, mscorlib\" /><Key Name=\"Arguments\" Value=\"'Hallo'\" /></Section>" +
         "</Nini>");
     }
 
@@ -44,6 +45,18 @@ namespace Ralranor.Infrastructure.Tests
       Assert.Same(factory.Get<ITimeProvider>("Clock"), factory.Get<ITimeProvider>("Clock"));
       Assert.NotNull(factory.Get<JobCollection>("Jobs"));
       Assert.Throws<ActivationException>(() => factory.Get<object>("Unknown"));
+    }
+
+    [Fact]
+    public void PicksTheConstructorWhoseParameterTypesFitAmongOnesWithTheSameCount()
+    {
+      var factory = new StandardObjectFactory();
+      var binder = new NiniConfigurationBinder(factory);
+      factory.AddBinder(binder);
+      binder.LoadFromXml(m_Dir, "main.xml");
+
+      // StringBuilder has StringBuilder(int capacity) and StringBuilder(string value).
+      Assert.Equal("Hallo", factory.Get<System.Text.StringBuilder>("Text").ToString());
     }
   }
 }
