@@ -39,5 +39,17 @@ namespace Ralranor.Infrastructure.Tests
       // The maximum is reached: the counter starts again at the minimum.
       Assert.Equal("1", restarted.Get());
     }
+
+    [Fact]
+    public void EmptySecondPathWritesNoMirror()
+    {
+      string fileName = "beleg-" + Guid.NewGuid().ToString("N");
+      var manager = new SequentialNumberManager(m_Dir1, "", fileName, true);
+      manager.Initialize(5);
+
+      Assert.Equal("5", manager.Get());
+      Assert.True(manager.IsInitialized());
+      Assert.False(File.Exists(Path.Combine(Environment.CurrentDirectory, fileName)));
+    }
   }
 }
