@@ -34,5 +34,23 @@ namespace Ralranor.Tests
                 File.Delete(file);
             }
         }
+
+        [Fact]
+        public void ASectionWithAOneCharacterNameIsReadBack()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "RalranorIniTest" + Guid.NewGuid().ToString("N") + ".ini");
+            try
+            {
+                var ini = new IniReader(file);
+                Assert.True(ini.SetKey("A", "Name", "BR 01"));
+
+                var reread = new IniReader(file);
+                Assert.Equal("BR 01", reread.GetKey("A", "Name", "none"));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
     }
 }
