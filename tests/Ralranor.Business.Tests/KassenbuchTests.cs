@@ -74,5 +74,18 @@ namespace Ralranor.Business.Tests
             Assert.Equal(95.50m, schicht2.GetKassenbestand(Zahlarten.Bar).Single().Betrag);
             Assert.Contains("<4>", File.ReadAllText(Path.Combine(m_Dir, "kasse2.12.3.temp.1.kasse")));
         }
+
+        [Fact]
+        public void ACarryOverInTheReferenceCurrencyIsFoundByItsCode()
+        {
+            IDirectory directory = new DirectoryExDirectoryAdapter(m_Dir);
+            foreach (IUebertragModul modul in new IUebertragModul[] {
+                new StandardUebertragModul(directory, 12, 3, "EUR", "uebertrag"), new ZentralesUebertragModul(directory, 3, "EUR", "uebertrag") })
+            {
+                Assert.True(modul.Set(100m, "EUR"));
+                Assert.True(modul.Exists());
+                Assert.Equal(100m, modul.Get("EUR").Betrag);
+            }
+        }
     }
 }
