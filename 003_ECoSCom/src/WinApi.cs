@@ -716,7 +716,7 @@ namespace ECoSCom
 
     public const uint PM_NOREMOVE  = 0x0000;
 
-    public const uint PM_REMOVE   = 0x0000;
+    public const uint PM_REMOVE   = 0x0001;
 
     public const int CONTRASTCOMMAND = 0x00001805;
 
