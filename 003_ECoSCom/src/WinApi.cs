@@ -1257,10 +1257,10 @@ namespace ECoSCom
     private static extern int MoveToExIntern(IntPtr hDC, int nXEnd, int nYEnd, ref GdiPoint lpPoint);
 
     [DllImport(UserDllName, EntryPoint="Polygon", SetLastError=true)]
-    private static extern int PolygonIntern(IntPtr hDC, ref GdiPoint[] lpPoints, int nCount);
+    private static extern int PolygonIntern(IntPtr hDC, GdiPoint[] lpPoints, int nCount);
 
     [DllImport(UserDllName, EntryPoint="Polyline", SetLastError=true)]
-    private static extern int PolylineIntern(IntPtr hDC, ref GdiPoint[] lpPoints, int nCount);
+    private static extern int PolylineIntern(IntPtr hDC, GdiPoint[] lpPoints, int nCount);
 
     [DllImport(UserDllName, EntryPoint="Rectangle", SetLastError=true)]
     private static extern int RectangleIntern(IntPtr hDC, int nLeftRect, int nTopRect,
@@ -1586,16 +1586,16 @@ namespace ECoSCom
 
     public static bool Polygon(IntPtr hDC, Drawing.Point[] points)
     {
-      GdiPoint[] gdiPoints = new GdiPoint[points.Length];
+      GdiPoint[] gdiPoints = Array.ConvertAll(points, point => new GdiPoint(point));
 
-      return PolylineIntern(hDC, ref gdiPoints, gdiPoints.Length) != 0;
+      return PolygonIntern(hDC, gdiPoints, gdiPoints.Length) != 0;
     }
 
     public static bool Polyline(IntPtr hDC, Drawing.Point[] points)
     {
-      GdiPoint[] gdiPoints = new GdiPoint[points.Length];
+      GdiPoint[] gdiPoints = Array.ConvertAll(points, point => new GdiPoint(point));
 
-      return PolygonIntern(hDC, ref gdiPoints, gdiPoints.Length) != 0;
+      return PolylineIntern(hDC, gdiPoints, gdiPoints.Length) != 0;
     }
 
     public static bool Rectangle(IntPtr hDC, int nLeftRect, int nTopRect,
@@ -1711,12 +1711,12 @@ namespace ECoSCom
 
     public static Drawing.Color GetPixel(IntPtr hdc, Drawing.Point pt)
     {
-      return Drawing.Color.FromArgb(GetPixelIntern(hdc, pt.X, pt.Y));
+      return Drawing.ColorTranslator.FromWin32(GetPixelIntern(hdc, pt.X, pt.Y));
     }
 
     public static Drawing.Color SetPixel(IntPtr hdc, Drawing.Point pt, Drawing.Color crColor)
     {
-      return Drawing.Color.FromArgb(SetPixelIntern(hdc, pt.X, pt.Y, crColor.ToArgb()));
+      return Drawing.ColorTranslator.FromWin32(SetPixelIntern(hdc, pt.X, pt.Y, Drawing.ColorTranslator.ToWin32(crColor)));
     }
 
     public static bool FreeLibrary(IntPtr handle)
