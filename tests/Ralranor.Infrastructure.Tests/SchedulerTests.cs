@@ -23,6 +23,12 @@ namespace Ralranor.Infrastructure.Tests
       protected override void OnRun() { Runs++; Ran.Set(); }
     }
 
+    private class FailingJob : Scheduler.Job
+    {
+      public FailingJob(string name, DateTime time) : base(name, time) { }
+      protected override void OnRun() { throw new InvalidOperationException("Fehler"); }
+    }
+
     [Fact]
     public void StartsTheJobThatIsDueByTheTimeProviderAndWaitsForTheNext()
     {
@@ -66,6 +72,19 @@ namespace Ralranor.Infrastructure.Tests
       Assert.True(scheduler.RunJob(clock.Now));
       Assert.Equal(1, monthly.Runs);
       Assert.Equal(new DateTime(2025, 8, 15, 6, 30, 0), monthly.StartUpTime);
+      Assert.True(scheduler.Stop());
+    }
+
+    [Fact]
+    public void AJobThatThrowsDoesNotKeepTheSchedulerFromStopping()
+    {
+      var clock = new FixedTime { Now = new DateTime(2026, 3, 2, 8, 0, 0) };
+      var scheduler = new Scheduler.Scheduler(new LogNull(), new PowerOffManagerDummy());
+      scheduler.TimeProvider = clock;
+      scheduler.AddJob(new FailingJob("failing", clock.Now));
+
+      Assert.True(scheduler.Start(600000));
+      Assert.False(scheduler.RunJob(clock.Now));
       Assert.True(scheduler.Stop());
     }
   }
