@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.IO;
+using System.Threading;
 using Ralranor.Configuration;
 using Ralranor.Reflection;
 using Xunit;
@@ -32,6 +34,12 @@ namespace Ralranor.Infrastructure.Tests
 
       [ObjectIoInfo("Names", typeof(string))]
       public ArrayList Names { get; set; }
+
+      [ObjectIoInfo("Revision")]
+      public DateTime Revision { get; set; }
+
+      [ObjectIoInfo("Service", ObjectIoInfoAttribute.EncryptObject.Yes)]
+      public DateTime Service { get; set; }
     }
 
     private readonly string m_File = Path.Combine(Path.GetTempPath(), "rl-config-" + Guid.NewGuid().ToString("N") + ".xml");
@@ -62,6 +70,27 @@ namespace Ralranor.Infrastructure.Tests
       Assert.Equal("geheim", loaded.Password);
       Assert.Equal(new object[] { "Lok 1", "Lok 2" }, loaded.Names.ToArray());
       Assert.False(loaded.Edited);
+    }
+
+    [Fact]
+    public void DatesSavedUnderAnotherTimeSeparatorLoadBack()
+    {
+      var culture = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+      culture.DateTimeFormat.TimeSeparator = ".";
+      CultureInfo saved = Thread.CurrentThread.CurrentCulture;
+      Thread.CurrentThread.CurrentCulture = culture;
+      try
+      {
+        new DeviceConfig { Revision = new DateTime(2026, 3, 2, 8, 15, 30), Service = new DateTime(2026, 4, 1, 6, 0, 0) }.Save(m_File);
+
+        var loaded = (DeviceConfig)new DeviceConfig().Load(m_File);
+        Assert.Equal(new DateTime(2026, 3, 2, 8, 15, 30), loaded.Revision);
+        Assert.Equal(new DateTime(2026, 4, 1, 6, 0, 0), loaded.Service);
+      }
+      finally
+      {
+        Thread.CurrentThread.CurrentCulture = saved;
+      }
     }
   }
 }
