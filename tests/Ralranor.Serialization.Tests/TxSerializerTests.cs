@@ -143,6 +143,31 @@ namespace Ralranor.Serialization.Tests
             Assert.Equal(new[] {"Name", "Baujahr", "Funktionen", "Tempo"}, ChildNames(doc));
         }
 
+        [Fact]
+        public void DocumentWrittenUnderAnIgnoreRuleReadsBackUnderIt()
+        {
+            var serializer = CreateSerializer(TestVersion.V1);
+            var doc = serializer.Serialize(CreateLok(), new TxSerializationSettings {OmitTxBase = true});
+
+            var back = serializer.Deserialize<Lok>(doc, new TxSerializationSettings {OmitTxBase = true});
+            Assert.Null(back.Kennung);
+            Assert.Equal(new short[] {-5, 0, 17}, back.Funktionen);
+            Assert.Equal(120.5, back.Tempo.Wert);
+        }
+
+        [Fact]
+        public void MissingRequiredElementIsRefusedAlsoWhenUnknownObjectsAreIgnored()
+        {
+            const string xml = "<l:Lok xmlns:l='urn:lok' l:Adresse='3'><l:Name>BR 01</l:Name>"
+                               + "<l:Kennung>AB01</l:Kennung></l:Lok>";
+            var serializer = CreateSerializer(TestVersion.V1);
+
+            var ex = Assert.Throws<TxSerializationException>(
+                () => serializer.Deserialize<Lok>(new MemoryStream(Encoding.UTF8.GetBytes(xml)),
+                                                  new TxSerializationSettings {IgnoreUnknownObjects = true}));
+            Assert.Contains("Baujahr", ex.Message);
+        }
+
         private static string[] ChildNames(XmlDocument doc)
         {
             var names = new System.Collections.Generic.List<string>();
