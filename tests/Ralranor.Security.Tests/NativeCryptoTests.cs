@@ -111,5 +111,15 @@ namespace Ralranor.Security.Tests
             Assert.Equal(Data, recovered);
             Assert.Throws<CryptoException>(() => Iso97962.VerifyEMSR3Encoded(Altered(signature, 60), PublicExponent, Modulus, out recovered));
         }
+
+        [Fact]
+        public void Iso97962EncryptionOfAShortMessageGivesAFullBlockThatThePrivateKeyTurnsBack()
+        {
+            byte[] encrypted = Iso97962.Encrypt(Data, PublicExponent, Modulus);
+            Assert.Equal(Modulus.Length, encrypted.Length);
+
+            byte[] decrypted = Iso97962.Encrypt(encrypted, PrivateExponent, Modulus);
+            Assert.Equal(Data, decrypted.Skip(Modulus.Length - Data.Length).ToArray());
+        }
     }
 }
