@@ -26,6 +26,18 @@ namespace Ralranor.Security.Tests
             Assert.Equal(data, combiner.Combine());
         }
 
+        [Fact]
+        public void TlvDataAboveSixteenMegabytesKeepsItsLastByte()
+        {
+            // 4097 full chunks of 4096 bytes and one more byte
+            byte[] data = new byte[4096 * 4097 + 1];
+            data[data.Length - 1] = 0x5A;
+            TlvDataChunk[] chunks = new TlvDataChopper(4096).Chop(data);
+
+            Assert.Equal(4098, chunks.Length);
+            Assert.Equal(new byte[] { 0x5A }, chunks[4097].Data);
+        }
+
         private static IntelHexFile ReadHex(string text)
         {
             return new IntelHexFile(new StreamReader(new MemoryStream(Encoding.ASCII.GetBytes(text))));
