@@ -1153,9 +1153,7 @@ namespace ControlGui
 			if(VolumeThreadStarted && !VolumeThreadSuspended)
 			{
 				// The shared flag alone makes the thread wait at its next pass; the resume event
-				// is auto-reset and is cleared here so a stale signal cannot wake it at once.
-				WinApi.ResetEvent(VolumeThreadResumeEvent);
-
+				// is left as it is, so a resume that arrived meanwhile is kept.
 				VolumeThreadSuspended = true;
 			}
 		}
@@ -1164,7 +1162,7 @@ namespace ControlGui
 
 		private void ResumeVolumeThread()
 		{
-			if(VolumeThreadStarted && VolumeThreadSuspended)
+			if(VolumeThreadStarted)
 			{
 				// The flag is cleared before the event is set, so a thread that wakes sees the
 				// non-suspended state on its next pass.
