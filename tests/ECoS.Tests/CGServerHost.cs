@@ -124,9 +124,16 @@ namespace ECoS.Tests
                 throw new InvalidOperationException("CGServerHost: " + what + " failed");
         }
 
+        /// <summary>Runs before on the UI thread, then closes the window as its close button does; waits for the UI thread to end.</summary>
+        public bool CloseForm(Action before)
+        {
+            m_Form.BeginInvoke(new Action(() => { before(); m_Form.Close(); }));
+            return m_UiThread.Join(TimeSpan.FromSeconds(10));
+        }
+
         public void Dispose()
         {
-            if (m_Form != null && m_Loaded.WaitOne(0))
+            if (m_Form != null && m_Loaded.WaitOne(0) && !m_Form.IsDisposed)
             {
                 OnUi(() => { Call("StopServer"); m_Form.Close(); return null; });
                 m_UiThread.Join(TimeSpan.FromSeconds(10));
@@ -147,12 +154,17 @@ namespace ECoS.Tests
             m_Client.Connect(IPAddress.Loopback, port);
         }
 
+        public void Send(string request)
+        {
+            m_Client.Client.Send(System.Text.Encoding.ASCII.GetBytes(request));
+        }
+
         /// <summary>Sends the request and returns everything received until it contains expected (or 10 s pass).</summary>
         public string Ask(string request, string expected)
         {
             m_Received = "";
             Socket socket = m_Client.Client;
-            socket.Send(System.Text.Encoding.ASCII.GetBytes(request));
+            Send(request);
             var until = DateTime.UtcNow.AddSeconds(10);
             var buffer = new byte[4096];
             while (m_Received.IndexOf(expected, StringComparison.Ordinal) < 0 && DateTime.UtcNow < until)

@@ -76,6 +76,21 @@ namespace ECoS.Tests
         }
 
         [Fact]
+        public void ClosingTheWindowWhileTheWorkerLogsReceivedDataEndsTheWorkerThread()
+        {
+            using (var host = new CGServerHost(true, false).ListenOnFreePort())
+            using (var client = new ProtocolClient(host.Port))
+            {
+                Assert.Contains("status[GO]", client.Ask("get(1,status)", "<END"));
+                var worker = (Thread)host.GetField("m_WorkerThread");
+
+                // the worker logs the next request through the UI thread, which is busy until the window closes
+                Assert.True(host.CloseForm(() => { client.Send("get(1,status)"); Thread.Sleep(500); }));
+                Assert.True(worker.Join(TimeSpan.FromSeconds(10)));
+            }
+        }
+
+        [Fact]
         public void AutoStartListensOn15471LogsAndStopClosesThePort()
         {
             using (var host = new CGServerHost(true, true))

@@ -2,6 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using System.Threading;
 using ECoSCom;
 using ECoSCom.TCP;
@@ -70,6 +73,27 @@ namespace ECoS.Tests
         }
 
         [Fact]
+        public void CGComGoesOnAfterAReplyThatMatchesNoRequest()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var com = new CGCom(new LogNull(), "127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
+            var basis = new List<ITcpMessageObject>();
+            com.OnBasisInfo += msg => { lock (basis) basis.Add(msg); };
+            com.Start();
+            using (TcpClient station = listener.AcceptTcpClient())
+            {
+                byte[] data = Encoding.ASCII.GetBytes("<REPLY get(1,status)>\r\nstatus[GO]\r\n<END 0 (OK)>\r\n<EVENT 1>\r\nstatus[STOP]\r\n<END 0 (OK)>\r\n");
+                station.GetStream().Write(data, 0, data.Length);
+
+                // the event after the unrequested reply is passed on as well
+                WaitFor(() => { lock (basis) return basis.Count == 2; });
+                com.Stop();
+            }
+            listener.Stop();
+        }
+
+        [Fact]
         public void LokReadsNameAddressAndSpeedAndSendsASpeedChange()
         {
             var lok = new ECoSLok(m_LokDirectory, new LogNull(), false, 1001, m_Com, false, false);
@@ -83,6 +107,19 @@ namespace ECoS.Tests
             Assert.True(WasSent("set(1001,speed[30])"));
             Assert.Contains(changes, c => c[0] == 1001 && c[1] == 20 && c[2] == 30);
             lok.Dispose();
+        }
+
+        [Fact]
+        public void LokWithSpeedCalculationIsStoppedOnDisposeWithStopOnExit()
+        {
+            Directory.CreateDirectory(m_LokDirectory);
+            File.WriteAllText(Path.Combine(m_LokDirectory, "V 36.ini"), "[Allgemein]\r\nGeschwindigkeitssteuerung=1\r\n");
+            var lok = new ECoSLok(m_LokDirectory, new LogNull(), false, 1001, m_Com, true, false);
+            WaitFor(() => lok.Description == "V 36" && lok.Speed == 20);
+
+            lok.Dispose();
+
+            WaitFor(() => WasSent("set(1001,speed[0])"));
         }
 
         [Fact]
