@@ -77,6 +77,46 @@ namespace ControlGui.Tests
 		}
 
 		[Fact]
+		public void Schaltbedingung_EditedWithARowLackingItsState_StaysInTheList()
+		{
+			ECoSSchaltartikel weiche = m_Main.Control.ECoSSchaltartikelList[0];
+			ECoSSchaltartikel signal = m_Main.Control.ECoSSchaltartikelList[1];
+			SchaltbedingungenForm form = m_Main.ClickFor<SchaltbedingungenForm>("m_MenuItem_Konfiguration_Schaltbedingungen");
+			System.Collections.ArrayList rules = MainWindow.Get<System.Collections.ArrayList>(form, "m_Schaltbedingungen");
+			Action<string> press = button =>
+			{
+				m_Main.OnUiLater(() => MainWindow.Get<Button>(form, button).PerformClick());
+				Form message = m_Main.WaitForForm<Form>(f => f.GetType().Name == "MessageBoxForm");
+				Assert.NotNull(message);
+				m_Main.OnUi(() => message.Close());
+			};
+			m_Main.OnUi(() =>
+			{
+				MainWindow.Get<ComboBox>(form, "m_ComboBox_Name").Text = "Signal folgt Weiche";
+				MainWindow.Get<ComboBox>(form, "m_ComboBox_Wenn_Objekt1").SelectedItem = weiche;
+				MainWindow.Get<ComboBox>(form, "m_ComboBox_Wenn_Zustand1").SelectedItem = 1;
+				MainWindow.Get<ComboBox>(form, "m_ComboBox_Dann_Objekt1").SelectedItem = signal;
+				MainWindow.Get<ComboBox>(form, "m_ComboBox_Dann_Zustand1").SelectedItem = 1;
+			});
+			press("m_Button_Ok");
+			Schaltbedingung rule = (Schaltbedingung)m_Main.OnUi(() => rules.Cast<Schaltbedingung>().Single(r => r.Name == "Signal folgt Weiche"));
+
+			// The rule is edited: a second condition gets an object but no state, so OK reports an error.
+			m_Main.OnUi(() =>
+			{
+				MainWindow.Get<ComboBox>(form, "m_ComboBox_Name").SelectedItem = rule;
+				MainWindow.Get<ComboBox>(form, "m_ComboBox_Wenn_Objekt2").SelectedItem = signal;
+				MainWindow.Get<ComboBox>(form, "m_ComboBox_Wenn_Zustand2").SelectedIndex = -1;
+			});
+			press("m_Button_Ok");
+			bool kept = (bool)m_Main.OnUi(() => rules.Contains(rule));
+			// The rule is deleted again, as the other tests expect only their own rules.
+			press("m_Button_Delete");
+			m_Main.OnUi(() => form.Close());
+			Assert.True(kept);
+		}
+
+		[Fact]
 		public void Drehscheibe_SettingsDialogAddresses_TurningToATrackSendsItsCommands()
 		{
 			DrehscheibeEinstellungForm settings = m_Main.ClickFor<DrehscheibeEinstellungForm>("m_MenuItem_Konfiguration_Drehscheibe");
