@@ -178,6 +178,25 @@ namespace ControlGui.Tests
 		}
 
 		[Fact]
+		public void Kran_MovingSlider2WhileSlider3IsSet_KeepsSlider2()
+		{
+			m_Main.Click("m_MenuItem_Anzeigen_Kransteuerung_Kran2");
+			KranControlForm crane = m_Main.Get<KranControlForm[]>("m_KranControlForm")[1];
+			try
+			{
+				ScrollBar move2 = MainWindow.Get<ScrollBar>(crane, "m_ScrollbarMove2");
+				ScrollBar move3 = MainWindow.Get<ScrollBar>(crane, "m_ScrollbarMove3");
+				m_Main.OnUi(() => move3.Value = 20);
+				m_Main.OnUi(() => move2.Value = 30);
+				Assert.Equal(new[] { 30, 0 }, m_Main.OnUi(() => new[] { move2.Value, move3.Value }));
+			}
+			finally
+			{
+				m_Main.Click("m_MenuItem_Anzeigen_Kransteuerung_Kran2");
+			}
+		}
+
+		[Fact]
 		public void Hilfe_ShowsTheVersion()
 		{
 			HelpForm help = m_Main.ClickFor<HelpForm>("m_MenuItem_Hilfe");
