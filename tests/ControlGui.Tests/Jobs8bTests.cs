@@ -146,6 +146,18 @@ namespace ControlGui.Tests
 		}
 
 		[Fact]
+		public void Joystick_UnmovedStick_LeavesASpeedSetElsewhere()
+		{
+			m_Main.GiveJoystick(m_Main.LokControl(1000));
+			Lok.Speed = 30;
+			// The stick stays centred over several polls of 500 ms.
+			System.Threading.Thread.Sleep(1500);
+			Assert.Equal(30, Lok.Speed);
+			Lok.Speed = 0;
+			Assert.True(LocalServer.WaitFor(() => Lok.Speed == 0));
+		}
+
+		[Fact]
 		public void SoundProfiles_PlayOnSpeedFunctionAndSwitchChanges()
 		{
 			ControlGui.SoundProfile[] profiles = m_Main.Get<ControlGui.SoundProfile[]>("m_SoundProfiles");
