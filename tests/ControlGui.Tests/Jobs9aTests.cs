@@ -145,6 +145,32 @@ namespace ControlGui.Tests
 		}
 
 		[Fact]
+		public void TrackPlanEditor_SwitchChosenAfterAnAccessory_IsKept()
+		{
+			GleisplanEditorForm editor = m_Main.ClickFor<GleisplanEditorForm>("m_MenuItem_GP_Editor_5");
+			Panel toolbar = MainWindow.Get<Panel>(editor, "m_Toolbar_Panel");
+			GleisplanControl tool = (GleisplanControl)m_Main.OnUi(() => toolbar.Controls.OfType<GleisplanControl>().Single(c => c.Type == 3));
+			Press(tool.Picture);
+			GleisplanControl turnout = (GleisplanControl)MainWindow.Get<ArrayList>(editor, "m_Objects")[0];
+			Press(turnout.Picture);
+			m_Main.OnUiLater(() => MainWindow.Get<MenuItem>(editor, "m_MenuItem_Konfiguration").PerformClick());
+			GleisplanControlKonfigurationForm dialog = m_Main.WaitForForm<GleisplanControlKonfigurationForm>();
+			m_Main.OnUi(() =>
+			{
+				ComboBox accessories = MainWindow.Get<ComboBox>(dialog, "m_ComboBox_Schaltartikel");
+				accessories.SelectedItem = accessories.Items.Cast<ECoSSchaltartikel>().Single(s => s.ID == 20001);
+				MainWindow.Get<ComboBox>(dialog, "m_ComboBox_Schalter").SelectedIndex = 0;
+				dialog.Close();
+			});
+			Assert.True(LocalServer.WaitFor(() => (bool)m_Main.OnUi(() => dialog.IsDisposed)));
+			object chosen = m_Main.OnUi(() => turnout.Schalter);
+			m_Main.OnUi(() => MainWindow.Call(editor, "m_Panel_MouseUp", null, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)));
+			m_Main.OnUiLater(() => editor.Close());
+			Assert.True(LocalServer.WaitFor(() => (bool)m_Main.OnUi(() => editor.IsDisposed)), string.Join(" | ", m_Main.Messages));
+			Assert.NotNull(chosen);
+		}
+
+		[Fact]
 		public void OldBinaryTrackPlan_IsConvertedIntoTheGleisplanFolderOnConnect()
 		{
 			Assert.False(File.Exists(Path.Combine(m_Main.DataDirectory, "Konfiguration", "gleisplan_4.ini")));
