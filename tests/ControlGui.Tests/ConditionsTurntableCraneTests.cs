@@ -10,9 +10,9 @@ using Xunit;
 
 namespace ControlGui.Tests
 {
-	public sealed class Jobs9bFixture : IDisposable
+	public sealed class ConditionsTurntableCraneFixture : IDisposable
 	{
-		public Jobs9bFixture()
+		public ConditionsTurntableCraneFixture()
 		{
 			Main = new MainWindow();
 		}
@@ -30,11 +30,11 @@ namespace ControlGui.Tests
 	/// main window's menu against CGServer's request handling.
 	/// </summary>
 	[Collection("ControlGui main window")]
-	public class Jobs9bTests : IClassFixture<Jobs9bFixture>
+	public class ConditionsTurntableCraneTests : IClassFixture<ConditionsTurntableCraneFixture>
 	{
 		private readonly MainWindow m_Main;
 
-		public Jobs9bTests(Jobs9bFixture fixture)
+		public ConditionsTurntableCraneTests(ConditionsTurntableCraneFixture fixture)
 		{
 			m_Main = fixture.Main;
 		}

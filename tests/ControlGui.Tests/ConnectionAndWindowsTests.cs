@@ -18,8 +18,8 @@ namespace ControlGui.Tests
 	/// The main window's settings (Konfiguration) share one static INI reader, so these tests do
 	/// not run beside others.
 	/// </summary>
-	[CollectionDefinition("Jobs8a main window", DisableParallelization = true)]
-	public class Jobs8aCollection
+	[CollectionDefinition("ConnectionAndWindows main window", DisableParallelization = true)]
+	public class ConnectionAndWindowsCollection
 	{
 	}
 
@@ -28,8 +28,8 @@ namespace ControlGui.Tests
 	/// handling: connection options, connect/disconnect, emergency stop, locomotives, accessories,
 	/// S88, virtual switches and exit.
 	/// </summary>
-	[Collection("Jobs8a main window")]
-	public class Jobs8aTests
+	[Collection("ConnectionAndWindows main window")]
+	public class ConnectionAndWindowsTests
 	{
 		[Fact]
 		public void ConnectionOptions_OkSavesTheDialogToConfigIni()

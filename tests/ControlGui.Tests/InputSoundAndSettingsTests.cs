@@ -18,12 +18,12 @@ namespace ControlGui.Tests
 	/// group window 5 (the sixth), a sound
 	/// profile for it and one for the central (Sounds.ini), both on a 2 s sample.
 	/// </summary>
-	public sealed class Jobs8bFixture : IDisposable
+	public sealed class InputSoundAndSettingsFixture : IDisposable
 	{
 		private const string Config =
 			"[Root.Windows]\r\nLok_0_Show=true\r\nLok_5_Show=true\r\n[Root.Lok.1000]\r\nVisible_0=true\r\n[Root.Lok.1001]\r\nVisible_5=true\r\n";
 
-		public Jobs8bFixture()
+		public InputSoundAndSettingsFixture()
 		{
 			Main = new MainWindow(Config, dir =>
 			{
@@ -58,11 +58,11 @@ namespace ControlGui.Tests
 	}
 
 	[Collection("ControlGui main window")]
-	public class Jobs8bTests : IClassFixture<Jobs8bFixture>
+	public class InputSoundAndSettingsTests : IClassFixture<InputSoundAndSettingsFixture>
 	{
 		private readonly MainWindow m_Main;
 
-		public Jobs8bTests(Jobs8bFixture fixture)
+		public InputSoundAndSettingsTests(InputSoundAndSettingsFixture fixture)
 		{
 			m_Main = fixture.Main;
 		}

@@ -18,12 +18,12 @@ namespace ControlGui.Tests
 	/// to run then); its station address is "127.0.0.1:port", as the code builds its URLs as
 	/// http://{IP}/cgi-bin/..., and it answers the message boxes and file dialogs.
 	/// </summary>
-	public sealed class Jobs10WebJobsTests : IDisposable
+	public sealed class StationWebTests : IDisposable
 	{
 		private readonly CommandStationWebServer m_Station;
 		private readonly MainWindow m_Window;
 
-		public Jobs10WebJobsTests()
+		public StationWebTests()
 		{
 			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
 			probe.Start();

@@ -18,11 +18,11 @@ namespace ControlGui.Tests
 	/// plan (level 1: a turnout on accessory 20000 and S88 port 1, a straight on S88 port 2), an old
 	/// binary plan for level 4, and the background colour of level 1.
 	/// </summary>
-	public sealed class Jobs9aFixture : IDisposable
+	public sealed class TrackPlanFixture : IDisposable
 	{
 		internal static readonly Color Background = Color.FromArgb(200, 220, 240);
 
-		public Jobs9aFixture()
+		public TrackPlanFixture()
 		{
 			Main = new MainWindow("[Root.Windows]\r\nGP1BackColor=" + Background.ToArgb() + "\r\n", data =>
 			{
@@ -51,11 +51,11 @@ namespace ControlGui.Tests
 	}
 
 	[Collection("ControlGui main window")]
-	public class Jobs9aTests : IClassFixture<Jobs9aFixture>
+	public class TrackPlanTests : IClassFixture<TrackPlanFixture>
 	{
 		private readonly MainWindow m_Main;
 
-		public Jobs9aTests(Jobs9aFixture fixture)
+		public TrackPlanTests(TrackPlanFixture fixture)
 		{
 			m_Main = fixture.Main;
 		}
@@ -76,7 +76,7 @@ namespace ControlGui.Tests
 			GleisplanForm form = m_Main.ClickFor<GleisplanForm>("m_MenuItem_Anzeigen_Gleisplan1", f => MainWindow.Get<int>(f, "m_FormIndex") == 0);
 			Panel panel = MainWindow.Get<Panel>(form, "m_Panel1");
 			GleisplanControl turnout = (GleisplanControl)m_Main.OnUi(() => panel.Controls.OfType<GleisplanControl>().Single(c => c.Type == 3));
-			Assert.Equal(Jobs9aFixture.Background.ToArgb(), panel.BackColor.ToArgb());
+			Assert.Equal(TrackPlanFixture.Background.ToArgb(), panel.BackColor.ToArgb());
 			Assert.True(panel.DisplayRectangle.Contains(turnout.Bounds));
 			// Placeholder symbols are filled green in accessory state 0 and red in state 1.
 			Color[] fill = { Color.FromArgb(176, 224, 176), Color.FromArgb(224, 176, 176) };
