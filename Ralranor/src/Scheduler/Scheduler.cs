@@ -15,7 +15,6 @@ namespace Ralranor.Scheduler
 
         private JobCollection m_JobCollection;
         private JobCollection m_RunningJobs;
-        private ChildProcessObject m_ChildProcess;
         
         private IPowerOffManager m_PowerOffManager;
 
@@ -84,18 +83,6 @@ namespace Ralranor.Scheduler
         {
             get { return m_PowerOffManager; }
             set { m_PowerOffManager = value; }
-        }
-
-        private ChildProcessObject ChildProcess
-        {
-            get
-            {
-                if (m_ChildProcess == null)
-                {
-                    m_ChildProcess = new ChildProcessObject();
-                }
-                return m_ChildProcess;
-            }
         }
 
         private JobCollection Jobs
