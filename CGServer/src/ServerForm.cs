@@ -307,7 +307,7 @@ namespace CGServer
         // Waits until the worker's finally block sets the aborted event, handling messages
         // meanwhile so that a worker waiting in Invoke can finish; only then are the handles
         // closed.
-        while (ECoSCom.WinApi.WaitForMultipleObjects(new IntPtr[] { WorkerThreadAbortedEvent }, false, 0) == 258)
+        while (ECoSCom.WinApi.WaitForMultipleObjects(new IntPtr[] { WorkerThreadAbortedEvent }, false, 0) == ECoSCom.WinApi.WAIT_TIMEOUT)
         {
           Application.DoEvents();
           Thread.Sleep(0);
@@ -364,8 +364,7 @@ namespace CGServer
           {
             Thread.Sleep(0);
 
-            // 258 = WAIT_TIMEOUT
-            if (ECoSCom.WinApi.WaitForSingleObject(WorkerThreadShutdownEvent, WaitTimeOut) != 258 || stopWorking == true)
+            if (ECoSCom.WinApi.WaitForSingleObject(WorkerThreadShutdownEvent, WaitTimeOut) != ECoSCom.WinApi.WAIT_TIMEOUT || stopWorking == true)
             {
               // Any result other than a timeout ends the loop, i.e. the shutdown event is set or
               // the wait failed.

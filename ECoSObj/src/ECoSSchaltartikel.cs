@@ -1018,7 +1018,7 @@ namespace ECoSObj
 							//Let other threads run... this is important
 							System.Threading.Thread.Sleep(1);
 							//wait for ShutdownEvent; anything but a timeout ends the thread
-							if(ECoSCom.WinApi.WaitForSingleObject(WorkerThreadShutdownEvent, TO) != 258 || ExitOK)
+							if(ECoSCom.WinApi.WaitForSingleObject(WorkerThreadShutdownEvent, TO) != ECoSCom.WinApi.WAIT_TIMEOUT || ExitOK)
 								break;
 							
 							if(!m_WorkerThreadSuspended)

@@ -218,9 +218,9 @@ namespace ECoSObj
 					{
 						System.Threading.Thread.Sleep(1);
 
-						// 258 is WAIT_TIMEOUT: any other result, such as a signalled shutdown or a
+						// Any result but WAIT_TIMEOUT, such as a signalled shutdown or a
 						// failed wait on a closed handle, ends the loop.
-						if (ECoSCom.WinApi.WaitForSingleObject(WorkerThreadShutdownEvent, nTimeout) != 258 || shutdown)
+						if (ECoSCom.WinApi.WaitForSingleObject(WorkerThreadShutdownEvent, nTimeout) != ECoSCom.WinApi.WAIT_TIMEOUT || shutdown)
 							break;
 
 						//Auf Sigal-Reset warten

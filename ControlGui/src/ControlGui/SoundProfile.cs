@@ -1190,8 +1190,8 @@ namespace ControlGui
 					{
 						Thread.Sleep(1);
 
-						// 258 = WAIT_TIMEOUT: anything else means shutdown
-						if(WinApi.WaitForSingleObject(VolumeThreadShutdownEvent, timeOut) != 258 || stopThread)
+						// Anything but WAIT_TIMEOUT means shutdown
+						if(WinApi.WaitForSingleObject(VolumeThreadShutdownEvent, timeOut) != WinApi.WAIT_TIMEOUT || stopThread)
 							break;
 
 							if(!m_VolumeThreadSuspended)
@@ -1433,8 +1433,8 @@ namespace ControlGui
 					{
 						Thread.Sleep(1);
 
-						// 258 = WAIT_TIMEOUT: anything else means shutdown
-						if(WinApi.WaitForSingleObject(SpeedThreadShutdownEvent, timeOut) != 258 || stopThread)
+						// Anything but WAIT_TIMEOUT means shutdown
+						if(WinApi.WaitForSingleObject(SpeedThreadShutdownEvent, timeOut) != WinApi.WAIT_TIMEOUT || stopThread)
 							break;
 
 						if(!m_SpeedThreadSuspended)
