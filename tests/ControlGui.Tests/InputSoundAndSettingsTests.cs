@@ -168,7 +168,7 @@ namespace ControlGui.Tests
 			});
 			// The locomotive's sound button, then a speed and a function change reported by the station.
 			LokControl control = m_Main.LokControl(1000);
-			m_Main.GiveJoystick(m_Main.LokControl(1001, 5));	// the centred stick would hold 1000 at 0
+			m_Main.GiveJoystick(m_Main.LokControl(1001, 5));	// no joystick acts on 1000 here
 			m_Main.OnUi(() => MainWindow.Call(control, "m_Button_Sound_Click", control, EventArgs.Empty));
 			Lok.Speed = 30;
 			Assert.True(playing(1, 0), "motor sample");
@@ -219,7 +219,7 @@ namespace ControlGui.Tests
 		{
 			// The window keeps speed x seconds and seconds per locomotive in config.ini while it drives.
 			Konfiguration stats = new Konfiguration("Root.Lok", "1000");
-			m_Main.GiveJoystick(m_Main.LokControl(1001, 5));	// the centred stick would hold 1000 at 0
+			m_Main.GiveJoystick(m_Main.LokControl(1001, 5));	// no joystick acts on 1000 here
 			Lok.Speed = 20;
 			Assert.True(LocalServer.WaitFor(() => Lok.Speed == 20));
 			int sum = stats.GetValueInt("SpeedSum", 0), steps = stats.GetValueInt("SpeedSteps", 0);
