@@ -29,8 +29,8 @@ namespace ElbeVel
 
             private Ralranor.Log.ILogger m_Logger;
 
-            private string MDataDirectoryGleisplan;
-            private string MDataDirectoryGleisplanBilder;
+            private string m_DataDirectoryGleisplan;
+            private string m_DataDirectoryGleisplanBilder;
 
             private int m_FormIndex;
 
@@ -126,8 +126,8 @@ namespace ElbeVel
             {
                   this.m_Logger = logger;
 
-                  this.MDataDirectoryGleisplan = dataDirectoryGleisplan;
-                  this.MDataDirectoryGleisplanBilder = dataDirectoryGleisplanBilder;
+                  this.m_DataDirectoryGleisplan = dataDirectoryGleisplan;
+                  this.m_DataDirectoryGleisplanBilder = dataDirectoryGleisplanBilder;
 
                   InitializeComponent();
 
@@ -394,7 +394,7 @@ namespace ElbeVel
             /// </summary>
             private GleisplanControl CreateObject(System.Windows.Forms.Panel panel, int id, int type, System.Drawing.RotateFlipType rotateFlip, int x, int y, ECoSSchaltartikel schaltartikel, bool schaltartikelInvers_01, bool schaltartikelInvers_23, ECoSS88 s88, int s88Port, ECoSSchalter schalter, string textLine, int textSize, System.Drawing.Color textColor, System.Drawing.Color textBackColor, string direktAdresse)
             {
-                  GleisplanControl con = new GleisplanControl(this.m_Logger, panel.BackColor, this.MDataDirectoryGleisplanBilder, id, type, rotateFlip, x, y, schaltartikel, schaltartikelInvers_01, schaltartikelInvers_23, s88, s88Port, schalter, textLine, textSize, textColor, textBackColor, direktAdresse, this.m_Scale, false);
+                  GleisplanControl con = new GleisplanControl(this.m_Logger, panel.BackColor, this.m_DataDirectoryGleisplanBilder, id, type, rotateFlip, x, y, schaltartikel, schaltartikelInvers_01, schaltartikelInvers_23, s88, s88Port, schalter, textLine, textSize, textColor, textBackColor, direktAdresse, this.m_Scale, false);
                   con.OnStatusBarInfo += new GleisplanControl.OnStatusBarInfoEvent(this.con_OnStatusBarInfo);
                   panel.Controls.Add(con);
 
@@ -409,7 +409,7 @@ namespace ElbeVel
             /// </summary>
             private string GetFilename(int index)
             {
-                  string result = System.IO.Path.Combine(this.MDataDirectoryGleisplan, string.Format("gleisp_{0}.ini", index + 1));
+                  string result = System.IO.Path.Combine(this.m_DataDirectoryGleisplan, string.Format("gleisp_{0}.ini", index + 1));
                   return result;
             }
 
@@ -1649,7 +1649,7 @@ namespace ElbeVel
                         {
                               System.Drawing.Point loc = this.Location;
                               System.Drawing.Point p = new Point(loc.X + gpc.Location.X, this.Location.Y + gpc.Location.Y + this.m_DeltaY);
-                              ControlGui.GleisControlAuswahlForm gcaf = new ControlGui.GleisControlAuswahlForm(this.MDataDirectoryGleisplanBilder, gpc, p);
+                              ControlGui.GleisControlAuswahlForm gcaf = new ControlGui.GleisControlAuswahlForm(this.m_DataDirectoryGleisplanBilder, gpc, p);
                               System.Windows.Forms.DialogResult dr = gcaf.ShowDialog();
                               if (dr == System.Windows.Forms.DialogResult.OK)
                                     dest = gpc.States[gcaf.Result];
