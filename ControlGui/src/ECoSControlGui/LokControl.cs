@@ -523,12 +523,12 @@ namespace ECoSControlGui
 
                             // The picture is scaled to 160 pixels wide, keeping its aspect ratio.
                             // Example: 320x100 becomes 160x50.
-                            int schux = (int)(160/((decimal)image.Size.Width) * image.Size.Height);
+                            int pictureHeight = (int)(160/((decimal)image.Size.Width) * image.Size.Height);
 
                             m_PictureBoxLok = new PictureBox();
                             m_PictureBoxLok.Image = image;
                             m_PictureBoxLok.Location = new Point(0, 110);
-                            m_PictureBoxLok.Size = new Size(160, schux);
+                            m_PictureBoxLok.Size = new Size(160, pictureHeight);
                             m_PictureBoxLok.Visible = true;
                             m_PictureBoxLok.SizeMode = PictureBoxSizeMode.StretchImage;
                             m_PictureBoxLok.MouseEnter += new EventHandler(m_PictureBoxLok_MouseEnter);
