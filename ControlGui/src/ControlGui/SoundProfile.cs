@@ -1202,7 +1202,7 @@ namespace ControlGui
 								bool doSuspend = false;
 								try
 								{
-									for(int i=0; i<8; i++)
+									for(int i=0; i<MAX_STREAMS; i++)
 									{
 										// Applies the target values to the DirectSound buffers
 										// only while sounds are enabled; buffers that were never
@@ -1414,7 +1414,7 @@ namespace ControlGui
 
 			// Filled with 9999, which is larger than any index a short list produces, so the first
 			// speed lookup on each stream always counts as a change and queues its samples.
-			m_SpeedIndexLast		= new int[8];
+			m_SpeedIndexLast		= new int[MAX_STREAMS];
 
 			for(int i=0; i<m_SpeedIndexLast.Length; i++)
 			{
