@@ -205,7 +205,7 @@ namespace ControlGui {
         // to stay consistent. Ports must be at least 1, otherwise Value = 1 lies outside the range
         // and throws.
         m_NumericUpDown_S88_A.Minimum = 1;
-        m_NumericUpDown_S88_A.Maximum = (Decimal)s88.Ports;
+        m_NumericUpDown_S88_A.Maximum = s88.Ports;
         Application.DoEvents();
         m_NumericUpDown_S88_A.Value   = 1;
       }
@@ -219,7 +219,7 @@ namespace ControlGui {
       if (m_ComboBox_S88_B.SelectedItem is ECoSS88) {
         ECoSS88 s88 = (ECoSS88)m_ComboBox_S88_B.SelectedItem;
         m_NumericUpDown_S88_B.Minimum = 1;
-        m_NumericUpDown_S88_B.Maximum = (Decimal)s88.Ports;
+        m_NumericUpDown_S88_B.Maximum = s88.Ports;
         m_NumericUpDown_S88_B.Value   = 1;
       }
       else {

@@ -528,7 +528,7 @@ namespace ElbeVel
 				int state = m_S88.State;
 				// Occupancy maps to 1 when the sensor bit is set, 2 when it is clear, and stays 0
 				// without a sensor. S88Port is 1-based, so port 3 tests mask 1<<2 = 4.
-				s88State = (((state & (1<<(m_S88Port-1))) != 0) ? (int)1 : (int)2);
+				s88State = (((state & (1<<(m_S88Port-1))) != 0) ? 1 : 2);
 			}
 
 			m_PictureBox.BackgroundImage = GetValues(m_Scale, m_Type, m_RotateFlip, schaltartikelState, s88State, m_TextLine, 
@@ -716,7 +716,7 @@ namespace ElbeVel
 			if (m_S88 != null)
 			{
 				int state = m_S88.State;
-				s88State = (((state & (1<<(m_S88Port-1))) != 0) ? (int)1 : (int)2);
+				s88State = (((state & (1<<(m_S88Port-1))) != 0) ? 1 : 2);
 			}
 
 			if (m_Schaltartikel != null)
@@ -764,7 +764,7 @@ namespace ElbeVel
 			if (m_S88 != null)
 			{
 				int s88 = m_S88.State;
-				s88State = (((s88 & (1<<(m_S88Port-1))) != 0) ? (int)1 : (int)2);
+				s88State = (((s88 & (1<<(m_S88Port-1))) != 0) ? 1 : 2);
 			}
 
 			if (m_Schaltartikel != null)
@@ -816,7 +816,7 @@ namespace ElbeVel
 			}
 
 			// The flag from the event is used directly rather than re-reading the sensor state.
-			int s88State = ((stateSet == true) ? (int)1 : (int)2);
+			int s88State = ((stateSet == true) ? 1 : 2);
 
 			m_PictureBox.BackgroundImage = GetValues(m_Scale, m_Type, m_RotateFlip, schaltartikelState, s88State, m_TextLine, 
 				m_TextSize, m_TextColor, m_TextBackColor, this.Marked, ref states);
@@ -837,7 +837,7 @@ namespace ElbeVel
 			if (m_S88 != null)
 			{
 				int stateS88 = m_S88.State;
-				s88State = (((stateS88  & (1<<(m_S88Port-1))) != 0) ? (int)1 : (int)2);
+				s88State = (((stateS88  & (1<<(m_S88Port-1))) != 0) ? 1 : 2);
 			}
 
 			m_PictureBox.BackgroundImage = GetValues(m_Scale, m_Type, m_RotateFlip, schaltartikelState, s88State, m_TextLine, 
