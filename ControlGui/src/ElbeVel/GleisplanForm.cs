@@ -409,8 +409,7 @@ namespace ElbeVel
             /// </summary>
             private string GetFilename(int index)
             {
-                  string result = System.IO.Path.Combine(this.m_DataDirectoryGleisplan, string.Format("gleisp_{0}.ini", index + 1));
-                  return result;
+                  return System.IO.Path.Combine(this.m_DataDirectoryGleisplan, string.Format("gleisp_{0}.ini", index + 1));
             }
 
             /// <summary>
