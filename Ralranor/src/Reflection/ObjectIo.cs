@@ -171,9 +171,9 @@ namespace Ralranor.Reflection
                         case ObjectHelper.ObjectClass.TimeSpan:
                         case ObjectHelper.ObjectClass.IConvertible:
                             if (encryptProperty)
-                                ExportSimpleEncrypt(((ObjectHelper.ObjectClass)(map.PropertyClass[i])), value, map.PropertyIoInfo[i].Name);
+                                ExportSimpleEncrypt(map.PropertyClass[i], value, map.PropertyIoInfo[i].Name);
                             else
-                                ExportSimple(((ObjectHelper.ObjectClass)(map.PropertyClass[i])), value, map.PropertyIoInfo[i].Name);
+                                ExportSimple(map.PropertyClass[i], value, map.PropertyIoInfo[i].Name);
                             break;
 
                         case ObjectHelper.ObjectClass.IEnumConverter:
@@ -324,14 +324,14 @@ namespace Ralranor.Reflection
                         break;
 
                     case ObjectHelper.ObjectClass.Decimal:
-                        m_Exporter.AddAttribute(objName, ((decimal)obj).ToString((System.IFormatProvider)DefaultCulture));
+                        m_Exporter.AddAttribute(objName, ((decimal)obj).ToString(DefaultCulture));
                         break;
 
                     case ObjectHelper.ObjectClass.DateTime:
                         DateTime dateTime = (DateTime)obj;
                         if (dateTime != DateTime.MinValue)
                         {
-                            m_Exporter.AddAttribute(objName, dateTime.ToString(DateTimeFormat, (System.IFormatProvider)DefaultCulture));
+                            m_Exporter.AddAttribute(objName, dateTime.ToString(DateTimeFormat, DefaultCulture));
                         }
                         break;
 
@@ -347,7 +347,7 @@ namespace Ralranor.Reflection
                         break;
 
                     case ObjectHelper.ObjectClass.IConvertible:
-                        m_Exporter.AddAttribute(objName, Convert.ChangeType(obj, typeof(string), (System.IFormatProvider)DefaultCulture).ToString());
+                        m_Exporter.AddAttribute(objName, Convert.ChangeType(obj, typeof(string), DefaultCulture).ToString());
                         break;
                 }
             }
@@ -381,14 +381,14 @@ namespace Ralranor.Reflection
                         break;
 
                     case ObjectHelper.ObjectClass.Decimal:
-                        m_Exporter.AddAttribute(objName, this.m_CryptoHelper.EncryptString(((decimal)obj).ToString((System.IFormatProvider)DefaultCulture)));
+                        m_Exporter.AddAttribute(objName, this.m_CryptoHelper.EncryptString(((decimal)obj).ToString(DefaultCulture)));
                         break;
 
                     case ObjectHelper.ObjectClass.DateTime:
                         DateTime dateTime = (DateTime)obj;
                         if (dateTime != DateTime.MinValue)
                         {
-                            m_Exporter.AddAttribute(objName, this.m_CryptoHelper.EncryptString(dateTime.ToString(DateTimeFormat, (System.IFormatProvider)DefaultCulture)));
+                            m_Exporter.AddAttribute(objName, this.m_CryptoHelper.EncryptString(dateTime.ToString(DateTimeFormat, DefaultCulture)));
                         }
                         break;
 
@@ -401,7 +401,7 @@ namespace Ralranor.Reflection
                         break;
 
                     case ObjectHelper.ObjectClass.IConvertible:
-                        m_Exporter.AddAttribute(objName, this.m_CryptoHelper.EncryptString(Convert.ChangeType(obj, typeof(string), (System.IFormatProvider)DefaultCulture).ToString()));
+                        m_Exporter.AddAttribute(objName, this.m_CryptoHelper.EncryptString(Convert.ChangeType(obj, typeof(string), DefaultCulture).ToString()));
                         break;
                 }
             }
@@ -768,16 +768,16 @@ namespace Ralranor.Reflection
                             return value;
 
                         case ObjectHelper.ObjectClass.Decimal:
-                            return decimal.Parse(value, (System.IFormatProvider)DefaultCulture);
+                            return decimal.Parse(value, DefaultCulture);
 
                         case ObjectHelper.ObjectClass.DateTime:
-                            return DateTime.ParseExact(value, DateTimeFormat, (System.IFormatProvider)DefaultCulture);
+                            return DateTime.ParseExact(value, DateTimeFormat, DefaultCulture);
 
                         case ObjectHelper.ObjectClass.TimeSpan:
                             return new TimeSpan(long.Parse(value));
 
                         case ObjectHelper.ObjectClass.IConvertible:
-                            return Convert.ChangeType((object)value, objType, (System.IFormatProvider)DefaultCulture);
+                            return Convert.ChangeType(value, objType, DefaultCulture);
                     }
                 }
 
@@ -837,10 +837,10 @@ namespace Ralranor.Reflection
                             return m_CryptoHelper.DecryptString(value);
 
                         case ObjectHelper.ObjectClass.Decimal:
-                            return decimal.Parse(m_CryptoHelper.DecryptString(value), (System.IFormatProvider)DefaultCulture);
+                            return decimal.Parse(m_CryptoHelper.DecryptString(value), DefaultCulture);
 
                         case ObjectHelper.ObjectClass.DateTime:
-                            return DateTime.ParseExact(m_CryptoHelper.DecryptString(value), DateTimeFormat, (System.IFormatProvider)DefaultCulture);
+                            return DateTime.ParseExact(m_CryptoHelper.DecryptString(value), DateTimeFormat, DefaultCulture);
 
                         case ObjectHelper.ObjectClass.TimeSpan:
                             return new TimeSpan(long.Parse(m_CryptoHelper.DecryptString(value)));
@@ -852,7 +852,7 @@ namespace Ralranor.Reflection
                             break;
                         
                         case ObjectHelper.ObjectClass.IConvertible:
-                            return Convert.ChangeType((object)m_CryptoHelper.DecryptString(value), objType, (System.IFormatProvider)DefaultCulture);
+                            return Convert.ChangeType(m_CryptoHelper.DecryptString(value), objType, DefaultCulture);
                     }
                 }
 

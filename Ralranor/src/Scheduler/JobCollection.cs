@@ -51,7 +51,7 @@ namespace Ralranor.Scheduler
 
         public bool Contains(IJob job)
         {
-            return InnerList.Contains((object)job);
+            return InnerList.Contains(job);
         }
 
         public bool Contains(System.Type type)
@@ -276,7 +276,7 @@ namespace Ralranor.Scheduler
                 if (job.Floating)
                 {
                     IJob jobPred = GetPrevious(job.LowerStartUpMargin);
-                    if (jobPred != null && (object)jobPred != (object)job)
+                    if (jobPred != null && jobPred != job)
                     {
                         DateTime upper = jobPred.UpperStartUpMargin;
                         if ((job.StartUpTime - upper) < job.InactivityTime)

@@ -385,7 +385,7 @@ namespace Ralranor.Scheduler
         {
             if (currentJob != null)
             {
-                if ((job.StartUpTime < TimeProvider.GetTime()) || ((object)job == (object)currentJob))
+                if ((job.StartUpTime < TimeProvider.GetTime()) || (job == currentJob))
                 {
                     return Jobs.GetStartUp(job.GetNextStart(), NextStartUp);
                 }
@@ -415,7 +415,7 @@ namespace Ralranor.Scheduler
                 else
                 {
                     DateTime t;
-                    if ((object)nextJob == (object)job)
+                    if (nextJob == job)
                     {
                         DateTime time = nextJob.StartUpTime;
                         t = time.AddMilliseconds(startUp);

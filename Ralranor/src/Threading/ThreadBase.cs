@@ -359,7 +359,7 @@ namespace Ralranor.Threading
           case WaitTimeout:
             return true;
 
-          case (int) 0:
+          case 0:
             // Shutdown comes first, so WaitAny reports it even when other events are also set.
             return false;
 

@@ -40,7 +40,7 @@ namespace Ralranor.Tlv
         /// </summary>
         private uint ComputeHashCode(byte[] data)
         {
-            uint result = (uint)(0);
+            uint result = 0;
             for (int i = 0; i < data.Length; i++)
                 result = (result * 31) ^ data[i];
             return result;

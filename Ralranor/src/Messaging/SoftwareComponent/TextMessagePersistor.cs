@@ -35,7 +35,7 @@ namespace Ralranor.Messaging.SoftwareComponent
         if (node != null && node.ChildNodes.Count != 0)
         {
           // Only the first child is read, normally the text node written by Serialize.
-          text = (node as XmlNode).FirstChild.InnerText;
+          text = node.FirstChild.InnerText;
         }
         msg = new TextMessage(header.Sender, header.Subject, header.SentTime, header.Priority, text);
       }

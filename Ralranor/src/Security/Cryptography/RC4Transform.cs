@@ -179,7 +179,7 @@ namespace Ralranor.Security.Cryptography
                 {
                     m_State.state[i] = (byte) i;
                 }
-                m_State.x = (byte) (m_State.y = 0);
+                m_State.x = m_State.y = 0;
                 keyIndex = 0;
                 stateIndex = 0;
                 for (i = 0; i < 256; i++)

@@ -88,13 +88,13 @@ namespace Ralranor.Text.Html
 			{
 				// With no title, the text spans both columns in bold at m_TextSize. A null text is
 				// escaped to empty.
-				return String.Format("<tr bgcolor=\"#{0}\"><td bgcolor=\"#{0}\" align=\"left\" colspan=\"2\"><font {1}><b>{2}</b></font></td></tr>", HtmlHelper.Convert(m_BackgroundColor), configuration.GetFontAttributes("Arial", (int)m_TextSize, (int)m_TextColor.ToArgb()), HtmlHelper.MaskReservedCharacters(m_Text, false));
+				return String.Format("<tr bgcolor=\"#{0}\"><td bgcolor=\"#{0}\" align=\"left\" colspan=\"2\"><font {1}><b>{2}</b></font></td></tr>", HtmlHelper.Convert(m_BackgroundColor), configuration.GetFontAttributes("Arial", m_TextSize, m_TextColor.ToArgb()), HtmlHelper.MaskReservedCharacters(m_Text, false));
 			}
 			else
 			{
 				// With a title, the title is bold at size 1 in a 150px column and the text is at
 				// size 2; m_TextSize is not used in this branch.
-				return String.Format("<tr bgcolor=\"#{0}\"><td align=\"left\" width=\"150px\"><font {1}><b>{2}</b></font></td><td bgcolor=\"#{0}\"><font {3}>{4}</font></td></tr>", HtmlHelper.Convert(m_BackgroundColor), configuration.GetFontAttributes("Arial", 1, (int)m_TextColor.ToArgb()), HtmlHelper.MaskReservedCharacters(m_Title, false), configuration.GetFontAttributes("Arial", 2, (int)m_TextColor.ToArgb()), HtmlHelper.MaskReservedCharacters(m_Text, false));
+				return String.Format("<tr bgcolor=\"#{0}\"><td align=\"left\" width=\"150px\"><font {1}><b>{2}</b></font></td><td bgcolor=\"#{0}\"><font {3}>{4}</font></td></tr>", HtmlHelper.Convert(m_BackgroundColor), configuration.GetFontAttributes("Arial", 1, m_TextColor.ToArgb()), HtmlHelper.MaskReservedCharacters(m_Title, false), configuration.GetFontAttributes("Arial", 2, m_TextColor.ToArgb()), HtmlHelper.MaskReservedCharacters(m_Text, false));
 			}
 		}
 
