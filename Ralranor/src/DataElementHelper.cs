@@ -938,7 +938,7 @@ namespace Ralranor
 			success = success && !(value > SInt3MaxValue);
 
 			// now create the desired type
-			success = success && ToINT3((uint)((uint)value & 0xFFFFFF), out result);
+			success = success && ToINT3((uint)value & 0xFFFFFF, out result);
 
 			return success;
 		}

@@ -120,7 +120,7 @@ namespace Ralranor
         // matches, so it is included too.
         if ((longValue & flagValue) == longValue)
         {
-          yield return (T) (object) EnumEx.ToObject(@enum.GetType(), value);
+          yield return (T) EnumEx.ToObject(@enum.GetType(), value);
         }
       }
     }

@@ -51,7 +51,7 @@ namespace Ralranor.Io
             {
                 // A missing directory is reported as DirectoryNotFoundException with the path;
                 // every other error code goes through FileIo.GetException.
-                if (lastError == (int) Native.Constants.ERROR_FILE_NOT_FOUND)
+                if (lastError == Native.Constants.ERROR_FILE_NOT_FOUND)
                 {
                     throw new DirectoryNotFoundException(String.Format("Verzeichnis <{0}> existiert nicht", path));
                 }
@@ -165,8 +165,8 @@ namespace Ralranor.Io
             // Exists can fail instead of returning false.
             switch (lastError)
             {
-                case (int)Native.Constants.ERROR_SUCCESS:
-                case (int)Native.Constants.ERROR_PATH_NOT_FOUND:
+                case Native.Constants.ERROR_SUCCESS:
+                case Native.Constants.ERROR_PATH_NOT_FOUND:
                     return exists;
             }
 
@@ -310,7 +310,7 @@ namespace Ralranor.Io
             {
                 // A missing path raises FileNotFoundException here, not DirectoryNotFoundException
                 // as in Delete; other failures of the check go through GetException.
-                if (lastError == (int)Native.Constants.ERROR_PATH_NOT_FOUND)
+                if (lastError == Native.Constants.ERROR_PATH_NOT_FOUND)
                 {
                     throw new FileNotFoundException(String.Format("Verzeichnis <{0}> existiert nicht", path));
                 }
@@ -344,7 +344,7 @@ namespace Ralranor.Io
             // Same checks and exceptions as SetCreationTime.
             if (!FileIo.ExistsDirectory(path, out lastError))
             {
-                if (lastError == (int)Native.Constants.ERROR_PATH_NOT_FOUND)
+                if (lastError == Native.Constants.ERROR_PATH_NOT_FOUND)
                 {
                     throw new FileNotFoundException(String.Format("Verzeichnis <{0}> existiert nicht", path));
                 }
@@ -378,7 +378,7 @@ namespace Ralranor.Io
             // Same checks and exceptions as SetCreationTime.
             if (!FileIo.ExistsDirectory(path, out lastError))
             {
-                if (lastError == (int)Native.Constants.ERROR_PATH_NOT_FOUND)
+                if (lastError == Native.Constants.ERROR_PATH_NOT_FOUND)
                 {
                     throw new FileNotFoundException(String.Format("Verzeichnis <{0}> existiert nicht", path));
                 }
@@ -676,7 +676,7 @@ namespace Ralranor.Io
             int lastError;
             // ERROR_ALREADY_EXISTS counts as success, so creating an existing directory returns
             // normally, also when it appeared between the checks.
-            if (!FileIo.CreateDirectory(path, out lastError) && lastError != (int)Native.Constants.ERROR_ALREADY_EXISTS)
+            if (!FileIo.CreateDirectory(path, out lastError) && lastError != Native.Constants.ERROR_ALREADY_EXISTS)
             {
                 throw FileIo.GetException(path, lastError, "DirectoryEx.CreateDirectoriesInternal");
             }
@@ -774,10 +774,10 @@ namespace Ralranor.Io
             {
                 switch (lastError)
                 {
-                    case (int)Native.Constants.ERROR_PATH_NOT_FOUND:
+                    case Native.Constants.ERROR_PATH_NOT_FOUND:
                         throw new DirectoryNotFoundException(String.Format("Das Verzeichnis <{0}> existiert nicht!", fileSearchPath));
-                    case (int)Native.Constants.ERROR_FILE_NOT_FOUND:
-                    case (int)Native.Constants.ERROR_NO_MORE_FILES:
+                    case Native.Constants.ERROR_FILE_NOT_FOUND:
+                    case Native.Constants.ERROR_NO_MORE_FILES:
                         return new String[0];
                     default:
                         throw FileIo.GetException(fileSearchPath, lastError, "DirectoryEx.GetFileSystemEntries");

@@ -167,7 +167,7 @@ namespace Ralranor.Io
 
 			for ( ; ; )
 			{
-				findHandle = (IntPtr)WinApi.FindFirstFileEx(mask, WinApi.FileInfoLevel.FindExInfoStandard, findData.FlatStruct, WinApi.FileSearchOps.FindExSearchNameMatch, null, 0);
+				findHandle = WinApi.FindFirstFileEx(mask, WinApi.FileInfoLevel.FindExInfoStandard, findData.FlatStruct, WinApi.FileSearchOps.FindExSearchNameMatch, null, 0);
 				// The last error must be read immediately after the P/Invoke, before any other
 				// native call can overwrite it. The same pattern is used in every wrapper below.
 				error = Marshal.GetLastWin32Error();

@@ -214,7 +214,7 @@ namespace Ralranor.Kassenbuch
                 case "VERSION": return this.Version.ToString();
                 case "BELEGART": return ((int)this.AktuellerKassenbuchsatz.Belegart).ToString();
                 case "BUCHUNGSART": return ((int)this.AktuellerKassenbuchsatz.Buchungsart).ToString();
-                case "DRUCKKENNZEICHEN": return ((int)this.AktuellerKassenbuchsatz.Druckkennzeichen).ToString();
+                case "DRUCKKENNZEICHEN": return this.AktuellerKassenbuchsatz.Druckkennzeichen.ToString();
                 case "MANDANTID":
                     {
                         string tmp = this.m_MandantId.ToString();
