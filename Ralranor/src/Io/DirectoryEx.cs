@@ -216,7 +216,7 @@ namespace Ralranor.Io
         public static void Copy(string sourcePath, string destinationPath)
         {
             // 8192 is the default block size handed to FileEx.Copy for each file.
-            Copy(sourcePath, destinationPath, 8192);
+            Copy(sourcePath, destinationPath, FileEx.DefaultBufferSize);
         }
 
         /// <summary>

@@ -553,7 +553,7 @@ namespace Ralranor.Io
 			int n = FileIo.Read(handle, buffer, offset, count, out error);
 			// Treating this as end of data lets a reader of a closed pipe get 0, just as at end of
 			// file.
-			if (error == 109)    // 0x6D: The pipe has been ended. (MSDN, Win32 system error code 109: error_broken_pipe)
+			if (error == Native.WinApi.ERROR_BROKEN_PIPE)    // 0x6D: The pipe has been ended. (MSDN, Win32 system error code 109: error_broken_pipe)
 			{
 				n = 0;
 			}
