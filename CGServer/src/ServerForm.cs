@@ -281,7 +281,7 @@ namespace CGServer
 				// Counts as started only when the wait returns 0, after the worker has set the
 				// started event as its first step. The handle is closed right after because only
 				// this wait uses it.
-				WorkerThreadStarted = (ECoSCom.WinApi.WaitForSingleObject(WorkerThreadStartedEvent, -1) == 0);
+				WorkerThreadStarted = (ECoSCom.WinApi.WaitForSingleObject(WorkerThreadStartedEvent, ECoSCom.WinApi.INFINITE) == ECoSCom.WinApi.WAIT_OBJECT_0);
         ECoSCom.WinApi.CloseHandle(WorkerThreadStartedEvent);
 			}
       else
@@ -403,7 +403,7 @@ namespace CGServer
               // Signals that it is parked, then blocks until ResumeWorkerThread or
               // StopWorkerThread sets the resume event.
               ECoSCom.WinApi.SetEvent(WorkerThreadSuspendedEvent);
-              ECoSCom.WinApi.WaitForSingleObject(WorkerThreadResumeEvent, -1);
+              ECoSCom.WinApi.WaitForSingleObject(WorkerThreadResumeEvent, ECoSCom.WinApi.INFINITE);
 
               m_WorkerThreadSuspended = false;
             }

@@ -147,7 +147,7 @@ namespace ECoSObj
 
 				// The constructor blocks until the thread has signalled the started event; a wait
 				// result of 0 means it was signalled.
-				WorkerThreadStarted = ECoSCom.WinApi.WaitForSingleObject(WorkerThreadStartedEvent, -1) == 0;
+				WorkerThreadStarted = ECoSCom.WinApi.WaitForSingleObject(WorkerThreadStartedEvent, ECoSCom.WinApi.INFINITE) == ECoSCom.WinApi.WAIT_OBJECT_0;
 				ECoSCom.WinApi.CloseHandle(WorkerThreadStartedEvent);
 			}
 			else
@@ -167,7 +167,7 @@ namespace ECoSObj
 
 				// The worker sets the aborted event in its finally block, so this waits for the
 				// thread to end before the handles are closed.
-				while ((ECoSCom.WinApi.WaitForMultipleObjects(new System.IntPtr[] { WorkerThreadAbortedEvent }, false, -1)) == 1)
+				while ((ECoSCom.WinApi.WaitForMultipleObjects(new System.IntPtr[] { WorkerThreadAbortedEvent }, false, ECoSCom.WinApi.INFINITE)) == 1)
 				{
 					Thread.Sleep(0);
 				}
@@ -329,7 +329,7 @@ namespace ECoSObj
 							// The suspended event is signalled so that others can see the worker
 							// is parked before it blocks waiting for resume.
 							ECoSCom.WinApi.SetEvent(WorkerThreadSuspendedEvent);
-							ECoSCom.WinApi.WaitForSingleObject(WorkerThreadResumeEvent, -1);
+							ECoSCom.WinApi.WaitForSingleObject(WorkerThreadResumeEvent, ECoSCom.WinApi.INFINITE);
 							m_WorkerThreadSuspended = false;
 						}
 					}
