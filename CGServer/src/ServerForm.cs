@@ -748,7 +748,7 @@ namespace CGServer
                 {
                   // Id 10 lists locomotives, 11 accessories and 26 S88 modules, one ID per line.
                   // Other ids get the error reply. An empty list sends header and trailer only.
-                  if (id == 10)
+                  if (id == ECoSCom.Const.ECoS_OBJ_LokManager)
                   {
                     // Liste der definierten Lokomotiven
 
@@ -767,7 +767,7 @@ namespace CGServer
 
                     reply = CreateReply_Ok(header, tmpData);
                   }
-                  else if (id == 11)
+                  else if (id == ECoSCom.Const.ECoS_OBJ_SchaltartikelManager)
                   {
                     // Liste der definierten Zubehoer
 
@@ -786,7 +786,7 @@ namespace CGServer
 
                     reply = CreateReply_Ok(header, tmpData);
                   }
-                  else if (id == 26)
+                  else if (id == ECoSCom.Const.ECoS_OBJ_S88Manager)
                   {
                     // Liste der definierten S88-Busse
 
@@ -808,7 +808,7 @@ namespace CGServer
                 }
                 else if (methode == "set".ToUpper())
                 {
-                  if (id == 1)
+                  if (id == ECoSCom.Const.ECoS_OBJ_Basis)
                   {
                     // Any other value sent to id 1 leaves reply empty and ends in the error reply
                     // below.
@@ -857,7 +857,7 @@ namespace CGServer
                 }
                 else if (methode == "get".ToUpper())
                 {
-                  if (id == 1)
+                  if (id == ECoSCom.Const.ECoS_OBJ_Basis)
                   {
                     if (id_reply == "INFO")
                     {
