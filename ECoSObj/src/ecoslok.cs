@@ -169,7 +169,7 @@ namespace ECoSObj
 			m_ECoSCom.AddRequest(ID, "get", "speed");
 
 			//Load Function-Descriptions
-			for (int i = 0; i < 24; i++)
+			for (int i = 0; i < Const.ECoS_Max_Lok_Functions; i++)
 			{
 				// Protocol is still null at this point, because the protocol reply has not arrived
 				// yet, so the condition is true for every index and all 24 descriptions are
@@ -998,7 +998,7 @@ namespace ECoSObj
 			{
 				if (m_Function == null)
 				{
-					m_Function = new ECoSLokFunction[24];
+					m_Function = new ECoSLokFunction[Const.ECoS_Max_Lok_Functions];
 					for (int i = 0; i < m_Function.Length; i++)
 					{
 						m_Function[i] = new ECoSLokFunction(m_Logger, m_ECoSCom, this, i);
