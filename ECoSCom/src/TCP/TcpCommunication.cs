@@ -197,8 +197,7 @@ namespace ECoSCom.TCP
             catch (Exception ex)
             {
                 this.m_Logger.AddException(LogLevel.Error, ex);
-                bool result = false;
-                return result;
+                return false;
             }
             this.m_Logger.AddFormat(LogLevel.Info, "Deinitialisierung erfolgreich", "Deinit", new object[0]);
             return true;
