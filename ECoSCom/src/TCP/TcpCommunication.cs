@@ -132,21 +132,21 @@ namespace ECoSCom.TCP
                     return true;
                 }
                 this.TcpClient = new TcpClient();
-                IPAddress q;
+                IPAddress address;
                 // A literal IP address is connected directly; anything that does not parse is
                 // passed on as a host name for DNS resolution.
                 try
                 {
-                    q = IPAddress.Parse(this.TcpHostName);
+                    address = IPAddress.Parse(this.TcpHostName);
                 }
                 catch (Exception ex)
                 {
                     this.m_Logger.AddException(LogLevel.Error, ex);
-                    q = null;
+                    address = null;
                 }
-                if (q != null)
+                if (address != null)
                 {
-                    this.TcpClient.Connect(q, this.TcpPort);
+                    this.TcpClient.Connect(address, this.TcpPort);
                 }
                 else
                 {
