@@ -940,7 +940,10 @@ namespace ControlGui
 
 		private void OnLokSpeedRealChangedInternal(int id, double speedOld, double speedNew)
 		{
-			OnLokSpeedRealChangedInternalVoid(id, speedOld, speedNew, false);
+			// While sounds are off nothing is queued: switching them on selects the samples for the
+			// present speed.
+			if(m_SoundsEnabled)
+				OnLokSpeedRealChangedInternalVoid(id, speedOld, speedNew, false);
 		}
 		
 		//#####################################################################
