@@ -137,6 +137,7 @@ namespace ControlGui.Tests
 				int mark = Mark();
 				Manager.SetSimulatedState(0, -100, 0, 0, 0, 0, 0, 0);
 				Assert.True(Sent("set(1000,speed[60])", mark), string.Concat(m_Main.Server.Received));
+				Assert.True(LocalServer.WaitFor(() => Lok.Speed == 60));
 			}
 			finally
 			{
