@@ -111,26 +111,6 @@ namespace ElbeVel
             this.m_RangeTo = rangeTo;
         }
 
-        private static bool ArraysDiffer<T>(T[] a, T[] b)
-        {
-            if ((a == null) || (b == null))
-            {
-                return !ReferenceEquals(a, b);
-            }
-            if (a.Length != b.Length)
-            {
-                return true;
-            }
-            for (int i = 0; i < a.Length; i++)
-            {
-                if (!object.Equals(a[i], b[i]))
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
         private void m_Timer_Tick(object sender, EventArgs e)
         {
             if (m_ApplicationDevice != null)
@@ -140,7 +120,7 @@ namespace ElbeVel
                 Microsoft.DirectX.DirectInput.JoystickState m_State = this.m_LastState;
                 this.GetData();
                 this.m_LastState = JoystickControl.m_State;
-                if ((((((((JoystickControl.m_State.X != m_State.X) || (JoystickControl.m_State.Y != m_State.Y)) || ((JoystickControl.m_State.Z != m_State.Z) || (JoystickControl.m_State.Rx != m_State.Rx))) || (((JoystickControl.m_State.Ry != m_State.Ry) || (JoystickControl.m_State.Rz != m_State.Rz)) || ArraysDiffer(JoystickControl.m_State.GetSlider(), m_State.GetSlider()))) || ArraysDiffer(JoystickControl.m_State.GetButtons(), m_State.GetButtons())) && (this.OnJoystickStateChangedInternal != null))))
+                if ((((((((JoystickControl.m_State.X != m_State.X) || (JoystickControl.m_State.Y != m_State.Y)) || ((JoystickControl.m_State.Z != m_State.Z) || (JoystickControl.m_State.Rx != m_State.Rx))) || (((JoystickControl.m_State.Ry != m_State.Ry) || (JoystickControl.m_State.Rz != m_State.Rz)) || !Ralranor.ArrayEx.Compare(JoystickControl.m_State.GetSlider(), m_State.GetSlider()))) || !Ralranor.ArrayEx.Compare(JoystickControl.m_State.GetButtons(), m_State.GetButtons())) && (this.OnJoystickStateChangedInternal != null))))
                 {
                     this.OnJoystickStateChangedInternal(JoystickControl.m_State);
                     Thread.Sleep(1);
