@@ -107,16 +107,9 @@ namespace Ralranor.ComponentModel
       Ensure.ArgumentNotNull(argument, "argument");
       foreach (ComponentPool pool in _components)
       {
-        List<F<TConditionArgument, bool>> positiveMatches = pool.PositiveConditions.FindAll(
-          t => t(argument));
-        foreach(F<TConditionArgument, bool> positiveMatch in positiveMatches)
-        { 
-          List<F<TConditionArgument, bool>> notAllowedConditions = 
-            pool.NegativeConditions.FindAll(
-            t => t(argument));
-          if(notAllowedConditions.Find(u => u(argument)) == null)
-            return pool.Component ?? pool.ComponentCreator();
-        }
+        if (pool.PositiveConditions.Exists(t => t(argument)) &&
+            !pool.NegativeConditions.Exists(t => t(argument)))
+          return pool.Component ?? pool.ComponentCreator();
       }
       return null;
     }
@@ -127,19 +120,9 @@ namespace Ralranor.ComponentModel
       List<TComponent> foundComponents = new List<TComponent>();
       foreach (ComponentPool pool in _components)
       {
-        List<F<TConditionArgument, bool>> positiveMatches = pool.PositiveConditions.FindAll(
-          t => t(argument));
-        foreach (F<TConditionArgument, bool> positiveMatch in positiveMatches)
-        {
-          List<F<TConditionArgument, bool>> notAllowedConditions =
-            pool.NegativeConditions.FindAll(
-            t => t(argument));
-          if (notAllowedConditions.Find(u => u(argument)) == null)
-          {
-            foundComponents.Add(pool.Component ?? pool.ComponentCreator());
-            break;
-          }
-        }
+        if (pool.PositiveConditions.Exists(t => t(argument)) &&
+            !pool.NegativeConditions.Exists(t => t(argument)))
+          foundComponents.Add(pool.Component ?? pool.ComponentCreator());
       }
       return (foundComponents.Count > 0) ? foundComponents : null;
     }
