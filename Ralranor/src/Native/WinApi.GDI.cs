@@ -505,12 +505,7 @@ namespace Ralranor.Native
 		}
 		public static bool Polygon(IntPtr hDC, Point[] points  )
 		{
-			GDI.GdiPoint[] gdiPoints = new GDI.GdiPoint[points.Length];
-			for(int i = 0; i < points.Length; i++)
-			{
-				gdiPoints[i].X = points[i].X;
-				gdiPoints[i].Y = points[i].Y;
-			}
+			GDI.GdiPoint[] gdiPoints = Array.ConvertAll(points, point => new GDI.GdiPoint(point));
 
 			if(m_UnderWindowsCE)
 			{
@@ -523,12 +518,7 @@ namespace Ralranor.Native
 		}
 		public static bool Polyline(IntPtr hDC, Point[] points) 
 		{
-			GDI.GdiPoint[] gdiPoints = new GDI.GdiPoint[points.Length];
-			for(int i = 0; i < points.Length; i++)
-			{
-				gdiPoints[i].X = points[i].X;
-				gdiPoints[i].Y = points[i].Y;
-			}
+			GDI.GdiPoint[] gdiPoints = Array.ConvertAll(points, point => new GDI.GdiPoint(point));
 
 			if(m_UnderWindowsCE)
 			{
@@ -846,14 +836,13 @@ namespace Ralranor.Native
 		/// </summary>
 		public static uint GetDIBColorTable(IntPtr hdc, uint uStartIndex, uint cEntries, out GDI.RGBQUAD[] pColor)
 		{
+			pColor = new GDI.RGBQUAD[cEntries];
 			if(m_UnderWindowsCE)
 			{
-				pColor = new GDI.RGBQUAD[cEntries];
 				return CeGetDIBColorTable(hdc, uStartIndex, cEntries, pColor);
 			}
 			else
 			{
-				pColor = new GDI.RGBQUAD[cEntries];
 				return Win32GetDIBColorTable(hdc, uStartIndex, cEntries, pColor);
 			}
 		}
@@ -888,14 +877,13 @@ namespace Ralranor.Native
 		/// </summary>
 		public static bool InvertRect(IntPtr hdc, Rectangle rec)
 		{
+			GDI.GdiRectangle gdiRec = new GDI.GdiRectangle(rec);
 			if(m_UnderWindowsCE)
 			{
-				GDI.GdiRectangle gdiRec = new GDI.GdiRectangle(rec);
 				return CeInvertRect(hdc, ref gdiRec);
 			}
 			else
 			{
-				GDI.GdiRectangle gdiRec = new GDI.GdiRectangle(rec);
 				return Win32InvertRect(hdc, ref gdiRec);
 			}
 		}
