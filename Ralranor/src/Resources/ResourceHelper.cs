@@ -157,29 +157,14 @@ namespace Ralranor.Resources
 			{
 				using (Stream resourceStream = GetStreamInternal(name, Namespace, assembly))
 				{
-					return (resourceStream != null) ? new Bitmap(CopyToMemory(resourceStream)) : null;
+					// The bitmap reads from its own copy of the resource, which lives as long as it.
+					return (resourceStream != null) ? new Bitmap(new MemoryStream(StreamHelper.ReadToEnd(resourceStream))) : null;
 				}
 			}
 			catch 
 			{
 				return null;
 			}
-		}
-
-		/// <summary>
-		/// Copies the stream into a memory stream that stays alive with the bitmap built from it.
-		/// </summary>
-		private static MemoryStream CopyToMemory(Stream source)
-		{
-			MemoryStream memory = new MemoryStream();
-			byte[] data = new byte[4096];
-			int bytes;
-			while ((bytes = source.Read(data, 0, data.Length)) > 0)
-			{
-				memory.Write(data, 0, bytes);
-			}
-			memory.Position = 0;
-			return memory;
 		}
 
 		private static byte[] GetDataInternal(string name, string Namespace, Assembly assembly)
