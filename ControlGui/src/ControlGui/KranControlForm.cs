@@ -244,6 +244,26 @@ namespace ControlGui
 		}
 
 		/// <summary>
+		/// Sets the given sliders to 0 and returns true. While another MoveN is already zeroing
+		/// sliders it changes nothing and returns false, so the MoveN that a zeroed slider's
+		/// ValueChanged runs returns at once.
+		/// </summary>
+		private bool ZeroOtherSliders(params ScrollBar[] sliders)
+		{
+			if (m_ZeroingSliders)
+			{
+				return false;
+			}
+			m_ZeroingSliders = true;
+			foreach (ScrollBar slider in sliders)
+			{
+				slider.Value = 0;
+			}
+			m_ZeroingSliders = false;
+			return true;
+		}
+
+		/// <summary>
 		/// Axes 2 to 5 share m_LokHaus. Zeroing the other sliders raises their ValueChanged, but
 		/// their MoveN returns at once while this one is zeroing them. This function is then
 		/// switched on and the other mapped functions off, so the shared speed and direction act on
@@ -251,15 +271,10 @@ namespace ControlGui
 		/// </summary>
 		private void Move2(int val)
 		{
-			if (m_ZeroingSliders)
+			if (!ZeroOtherSliders(m_ScrollbarMove3, m_ScrollbarMove4, m_ScrollbarMove5))
 			{
 				return;
 			}
-			m_ZeroingSliders = true;
-			m_ScrollbarMove3.Value = 0;
-			m_ScrollbarMove4.Value = 0;
-			m_ScrollbarMove5.Value = 0;
-			m_ZeroingSliders = false;
 			if (m_LokHaus != null)
 			{
 				if (m_Function2 != -1)
@@ -286,15 +301,10 @@ namespace ControlGui
 
 		private void Move3(int val)
 		{
-			if (m_ZeroingSliders)
+			if (!ZeroOtherSliders(m_ScrollbarMove2, m_ScrollbarMove4, m_ScrollbarMove5))
 			{
 				return;
 			}
-			m_ZeroingSliders = true;
-			m_ScrollbarMove2.Value = 0;
-			m_ScrollbarMove4.Value = 0;
-			m_ScrollbarMove5.Value = 0;
-			m_ZeroingSliders = false;
 			if (m_LokHaus != null)
 			{
 				if (m_Function2 != -1)
@@ -322,15 +332,10 @@ namespace ControlGui
 
 		private void Move4(int val)
 		{
-			if (m_ZeroingSliders)
+			if (!ZeroOtherSliders(m_ScrollbarMove2, m_ScrollbarMove3, m_ScrollbarMove5))
 			{
 				return;
 			}
-			m_ZeroingSliders = true;
-			m_ScrollbarMove2.Value = 0;
-			m_ScrollbarMove3.Value = 0;
-			m_ScrollbarMove5.Value = 0;
-			m_ZeroingSliders = false;
 			if (m_LokHaus != null)
 			{
 				if (m_Function2 != -1)
@@ -360,15 +365,10 @@ namespace ControlGui
 
 		private void Move5(int val)
 		{
-			if (m_ZeroingSliders)
+			if (!ZeroOtherSliders(m_ScrollbarMove2, m_ScrollbarMove3, m_ScrollbarMove4))
 			{
 				return;
 			}
-			m_ZeroingSliders = true;
-			m_ScrollbarMove2.Value = 0;
-			m_ScrollbarMove3.Value = 0;
-			m_ScrollbarMove4.Value = 0;
-			m_ZeroingSliders = false;
 			if (m_LokHaus != null)
 			{
 				if (m_Function2 != -1)
