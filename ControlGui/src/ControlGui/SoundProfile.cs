@@ -865,8 +865,10 @@ namespace ControlGui
 		// ---------------------------------------------------------------
 		//#####################################################################
 
-		public SoundProfile(Device soundDevice, ECoSSchalter[] schalterList, string profileFilename)
+		public SoundProfile(Ralranor.Log.ILogger logger, Device soundDevice, ECoSSchalter[] schalterList, string profileFilename)
 		{
+			m_Logger = logger;
+
 			// Parameter merken:
 			m_SoundDevice	= soundDevice;
 			m_SchalterList	= schalterList;

@@ -690,7 +690,7 @@ namespace ECoSControlGui
                     Filename = Path.Combine(DataDirectoryKonfig, "Sounds.ini");
                     if (File.Exists(Filename))
                     {
-                        m_SoundProfiles[0] = new ControlGui.SoundProfile(m_SoundDevice, m_ECoSControl.ECoSSchalterList, Filename);
+                        m_SoundProfiles[0] = new ControlGui.SoundProfile(m_Logger, m_SoundDevice, m_ECoSControl.ECoSSchalterList, Filename);
                     }
 
                     for (int I = 0; I < CGControl.ECoSLokList.Length; I++)
