@@ -76,6 +76,22 @@ namespace Ralranor.Business.Tests
         }
 
         [Fact]
+        public void ARolledBackBookingIsNotCommittedWithALaterOne()
+        {
+            var belegnummern = new SequentialNumberManager(m_Dir, null, 12, 3, "beleg", true);
+            belegnummern.Initialize(1);
+            KassenbuchModul kasse = Open("kasse1", belegnummern);
+
+            Assert.True(kasse.Write(new KassenbuchObject { Waehrung = "EUR", Betrag = 10m, Datum = DateTime.Now, Bemerkung = "Storno" }));
+            kasse.Rollback();
+            Assert.True(kasse.Write(new KassenbuchObject { Waehrung = "EUR", Betrag = 20m, Datum = DateTime.Now, Bemerkung = "Fahrkarte" }));
+            Assert.True(kasse.Commit());
+
+            string[] lines = File.ReadAllLines(Path.Combine(m_Dir, "kasse1.12.3.kasse"), Encoding.GetEncoding(1252));
+            Assert.Equal(new[] { "<Fahrkarte>" }, lines.Select(l => Regex.Match(l, "<(Storno|Fahrkarte)>").Value));
+        }
+
+        [Fact]
         public void ACarryOverInTheReferenceCurrencyIsFoundByItsCode()
         {
             IDirectory directory = new DirectoryExDirectoryAdapter(m_Dir);

@@ -584,8 +584,9 @@ namespace Ralranor.Kassenbuch
 
 		public void Rollback()
 		{
-			// Only the temp file is deleted. The records kept for Commit remain in memory.
+			// The temp file is deleted and the records kept for Commit are dropped with it.
 			KassenbuchWriter.DeleteTempFile();
+			TempKassensaetze.Clear();
 		}
 		#endregion
 	}
