@@ -23,6 +23,16 @@ namespace Ralranor.Infrastructure.Tests
       protected override void OnRun() { Runs++; Ran.Set(); }
     }
 
+    /// <summary>Runs once; counts its Init calls.</summary>
+    private class OnceJob : Scheduler.Job
+    {
+      public int Inits;
+      public readonly bool Once;
+      public OnceJob(string name, DateTime time, bool once) : base(name, time) { Once = once; StartUpHandler = delegate { }; }
+      protected override bool OnInit() { Inits++; return true; }
+      protected override bool OnDone() { return Once; }
+    }
+
     private class FailingJob : Scheduler.Job
     {
       public FailingJob(string name, DateTime time) : base(name, time) { }
@@ -86,6 +96,23 @@ namespace Ralranor.Infrastructure.Tests
       Assert.True(scheduler.Start(600000));
       Assert.False(scheduler.RunJob(clock.Now));
       Assert.True(scheduler.Stop());
+    }
+
+    [Fact]
+    public void AFinishedJobHasNoNextStartAndIsDroppedWithoutSkippingTheJobAfterIt()
+    {
+      var clock = new FixedTime { Now = new DateTime(2026, 3, 2, 8, 0, 0) };
+      var jobs = new Scheduler.JobCollection(clock);
+      var once = new OnceJob("once", clock.Now, true) { TimeProvider = clock };
+      var next = new OnceJob("next", clock.Now.AddHours(4), false) { TimeProvider = clock };
+      jobs.Add(once);
+      jobs.Add(next);
+      once.Run();
+
+      Assert.Null(jobs.GetNext(once));
+      jobs.Init();
+      Assert.Equal(new[] { 0, 1 }, new[] { once.Inits, next.Inits });
+      Assert.Same(next, Assert.Single(jobs));
     }
   }
 }

@@ -92,7 +92,7 @@ namespace Ralranor.Scheduler
         public IJob GetNext(IJob job)
         {
             DateTime time = job.GetNextStart();
-            if (time == DateTime.MaxValue)
+            if (time == DateTime.MinValue)
                 return null;
 
             IJob next = this.GetNext(job.StartUpTime);
@@ -265,9 +265,11 @@ namespace Ralranor.Scheduler
 
                 if (job.Done)
                 {
-                    // The removal shifts later jobs down one place, but this job is still
-                    // processed for the rest of the pass.
+                    // The removal shifts later jobs down one place, so the same index is
+                    // visited again for the job that follows.
                     InnerList.Remove(job);
+                    i--;
+                    continue;
                 }
 
                 if (!stepBack && init) job.Init();
