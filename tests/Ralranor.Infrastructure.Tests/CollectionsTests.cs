@@ -22,7 +22,7 @@ namespace Ralranor.Infrastructure.Tests
     {
       var list = new ScrollableList<int>(Enumerable.Range(0, 5), 3);
       var changes = new List<string>();
-      list.PropertyChanged += (o, e) => changes.Add(e.PropertyName);
+      list.PropertyChanged += (o, e) => changes.Add(e.PropertyName + " " + string.Join(",", list));
 
       list.ScrollUp();
       list.ScrollUp();
@@ -31,7 +31,8 @@ namespace Ralranor.Infrastructure.Tests
       Assert.Equal(new[] { 2, 3, 4 }, list);
       Assert.False(list.HasNext);
       Assert.Equal(2, list.DownAvailable);
-      Assert.Equal(new[] { "ScrollableList", "ScrollableList" }, changes);
+      // Each move empties the window, then shows it refilled.
+      Assert.Equal(new[] { "ScrollableList ", "ScrollableList 1,2,3", "ScrollableList ", "ScrollableList 2,3,4" }, changes);
     }
 
     [Fact]

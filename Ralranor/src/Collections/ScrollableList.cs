@@ -55,8 +55,9 @@ namespace Ralranor.Collections
                 _index = (_index < 0) ? 0 : _index;
 
                 Clear();
-                // The source is enumerated again on every index change.
-                AddRange(_sourceList.Skip(Index).Take(PageSize));
+                // The source is enumerated again on every index change. The refill goes through
+                // NotifyList's AddRange, so listeners see the new window.
+                AddRange(_sourceList.Skip(Index).Take(PageSize).ToList());
             }
         }
 
