@@ -92,5 +92,16 @@ namespace Ralranor.Infrastructure.Tests
         Thread.CurrentThread.CurrentCulture = saved;
       }
     }
+
+    [Fact]
+    public void AnApplicationValueThatIsNoNumberReadsAsTheDefault()
+    {
+      var config = new Ralranor.Applications.ApplicationConfig(m_File);
+      config.StoreValue("Anzeige", "Breite", "breit");
+      config.StoreValue("Anzeige", "Hoehe", 600);
+
+      Assert.Equal(new[] { 800, 600 }, new[] { config.GetValue("Anzeige", "Breite", 800), config.GetValue("Anzeige", "Hoehe", 0) });
+      Assert.Equal(7u, config.GetValue("Anzeige", "Breite", 7u));
+    }
   }
 }

@@ -102,13 +102,15 @@ namespace Ralranor.Applications
 				{
 					String value = section.GetValue(name);
 					// String is checked first, so T = Object returns the raw string. A value that
-					// cannot be parsed throws instead of returning the default.
+					// cannot be parsed returns the default.
 					if (typeof(T).IsAssignableFrom(typeof(String)))
 						return (T)(Object)value;
+					UInt32 unsignedValue;
 					if (typeof(T).IsAssignableFrom(typeof(UInt32)))
-						return (T)(Object)UInt32.Parse(value);
+						return UInt32.TryParse(value, out unsignedValue) ? (T)(Object)unsignedValue : defaultValue;
+					Int32 signedValue;
 					if (typeof(T).IsAssignableFrom(typeof(Int32)))
-						return (T)(Object)Int32.Parse(value);
+						return Int32.TryParse(value, out signedValue) ? (T)(Object)signedValue : defaultValue;
 					throw new NotSupportedException("Parameter-Typ wird nicht unterstützt");
 				}
 				else
