@@ -124,6 +124,14 @@ namespace Ralranor.Serialization.Tests
         }
 
         [Fact]
+        public void NullableEnumMapsNullToNull()
+        {
+            var mapping = new TxEnumMapping(typeof(Antrieb?), TestVersion.V2);
+            Assert.Null(mapping.ToStringValue(null));
+            Assert.Equal("Diesel", mapping.ToStringValue(Antrieb.Diesel));
+        }
+
+        [Fact]
         public void DocumentWithoutRequiredElementIsRefused()
         {
             const string xml = "<l:Lok xmlns:l='urn:lok' l:Adresse='3'><l:Name>BR 01</l:Name>"

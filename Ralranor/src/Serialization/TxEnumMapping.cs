@@ -73,15 +73,14 @@ namespace Ralranor.Serialization
         }
 
         /// <summary>
-        /// For non-flag enums a null or unmapped value throws because the dictionary lookup runs
-        /// before the null check.
+        /// A null value of a nullable enum gives null; any other unmapped value throws.
         /// </summary>
         public string ToStringValue(object enumValue)
         {
-            if (!_IsFlag)
-                return _EnumToStringMapping[enumValue];
             if (_IsNullable && enumValue == null)
                 return null;
+            if (!_IsFlag)
+                return _EnumToStringMapping[enumValue];
 
             var result = "";
             // Each flag must itself be a mapped value; the names are joined by single spaces, the
