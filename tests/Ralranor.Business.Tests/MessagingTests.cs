@@ -41,6 +41,7 @@ namespace Ralranor.Business.Tests
             var logs = new LogMessageCollection();
             logs.Add(new LogMessage(sent, LogLevel.Info, false, "Booster", "Start", LoggerSkeleton.UnknownDiffToLastLogMessage, "1"));
             logs.Add(new LogMessage(sent, LogLevel.Warning, true, "Booster", "Kurzschluss <2>", LoggerSkeleton.UnknownDiffToLastLogMessage, "1"));
+            logs.Add(new LogMessage(sent.AddMilliseconds(250), LogLevel.Debug, false, "Booster", "Halt", LoggerSkeleton.UnknownDiffToLastLogMessage, "1"));
             var protocol = new ProtocolMessage("Gerät 4", "Protokoll", sent, MessagePriority.Normal, logs);
             var text = new TextMessage("Stellwerk", "Hinweis", sent, MessagePriority.Low, "Weiche 5 & 6 gesperrt");
 

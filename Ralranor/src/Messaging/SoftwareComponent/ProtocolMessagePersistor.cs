@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 using Ralranor.Messaging.Declarations;
 using Ralranor.Log;
@@ -35,9 +36,8 @@ namespace Ralranor.Messaging.SoftwareComponent
 						xnlogitem.AppendChild(element);
 
           element = xDoc.CreateElement("time");
-          // Time is written with the current culture's format and parsed back with DateTime.Parse,
-          // so reading must use a compatible culture.
-          element.InnerText = lm.Time.ToString();
+          // Time is written in the round-trip format, so it reads back whole under any culture.
+          element.InnerText = lm.Time.ToString("o", CultureInfo.InvariantCulture);
 					if(xnlogitem!=null)
 						xnlogitem.AppendChild(element);
 
@@ -113,7 +113,7 @@ namespace Ralranor.Messaging.SoftwareComponent
 
             // Children 1 to 3 are time, source and text; fewer than five children throws an index
             // exception that the catch below does not handle.
-            LogMessage lm = new LogMessage(DateTime.Parse(n.ChildNodes[1].InnerText), 
+            LogMessage lm = new LogMessage(DateTime.Parse(n.ChildNodes[1].InnerText, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind), 
               logLevel, forceLog, n.ChildNodes[2].InnerText, n.ChildNodes[3].InnerText,
 							LoggerSkeleton.UnknownDiffToLastLogMessage, LogUtilities.GetCurrentThreadId());
             logMessageCollection.Add(lm);
