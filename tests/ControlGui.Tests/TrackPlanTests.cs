@@ -254,6 +254,26 @@ namespace ControlGui.Tests
 			Assert.Equal(0, turnout.S88State);
 			module.State = 3;
 			Assert.True(LocalServer.WaitFor(() => turnout.S88State == 1));
+
+			// A new mark keeps the symbol of the turnout's state and occupancy (from the symbol folder).
+			string symbols = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "ControlGui", "GPObjectEx");
+			string symbol = Path.Combine(symbols, string.Format("{0}_{1}_1.bmp", turnout.GPObject.Type.Identifier, turnout.SwitchState));
+			Directory.CreateDirectory(symbols);
+			using (Bitmap red = new Bitmap(25, 25))
+			{
+				using (Graphics g = Graphics.FromImage(red))
+					g.Clear(Color.Red);
+				red.Save(symbol, System.Drawing.Imaging.ImageFormat.Bmp);
+			}
+			try
+			{
+				Color shown = (Color)m_Main.OnUi(() => { turnout.MarkType = MarkTypes.Outer; return ((Bitmap)MainWindow.Get<PictureBox>(turnout, "m_PictureBox").Image).GetPixel(12, 12); });
+				Assert.Equal(Color.Red.ToArgb(), shown.ToArgb());
+			}
+			finally
+			{
+				File.Delete(symbol);
+			}
 			m_Main.OnUi(() => view.Close());
 		}
 	}

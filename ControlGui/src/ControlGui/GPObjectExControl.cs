@@ -181,7 +181,7 @@ namespace ControlGui
 
         private void Redraw()
         {
-            Image image = GPObject.Type.GetImage(MarkType);
+            Image image = GPObject.GetImage(MarkType, SwitchState, S88State);
             m_PictureBox.Image = image;
         }
 
