@@ -181,8 +181,7 @@ namespace ControlGui
 
         private void Redraw()
         {
-            Image image = GPObject.GetImage(MarkType, SwitchState, S88State);
-            m_PictureBox.Image = image;
+            RefreshImage();
         }
 
         private void m_PictureBox_Click(object sender, EventArgs e)
